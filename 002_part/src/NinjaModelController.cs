@@ -1,0 +1,128 @@
+using UnityEngine;
+using TelreRex;
+using TelreRex.Data;
+
+public class NinjaModelController : MonoBehaviour
+{
+    [Header("References")]
+    public Transform clubSocket;
+    public Transform weaponSocket;
+    public Animator anim;
+
+    GameObject currentClubModel;
+    GameObject currentWeaponModel;
+
+    void Start()
+    {
+    }
+
+    /// <summary>
+    /// Replaces any held club or weapon, then loads the club model for this item.
+    /// </summary>
+    public void SetClub(GolfClub clubInfo)
+    {
+        anim.CrossFade("Waggle", .01f);
+
+        clubSocket.gameObject.SetActive(true);
+
+        if (currentClubModel)
+        {
+            Destroy(currentClubModel);
+        }
+
+        if (currentWeaponModel)
+        {
+            Destroy(currentWeaponModel);
+        }
+
+        if (clubSocket)
+        {
+            GameObject obj = Resources.Load<GameObject>("ClubModels/" + clubInfo.ItemId);
+
+            // With no model for the item, falls back to the default for its club type, then to a
+            // generic default club.
+            if (!obj)
+            {
+                switch (clubInfo.ClubType)
+                {
+                    case ClubType.Driver:
+                        obj = Resources.Load<GameObject>("ClubModels/DefaultDriver");
+                        break;
+
+                    case ClubType.FairwayWood:
+                        obj = Resources.Load<GameObject>("ClubModels/DefaultWood");
+                        break;
+
+                    case ClubType.Iron:
+                        obj = Resources.Load<GameObject>("ClubModels/DefaultIron");
+                        break;
+
+                    case ClubType.NinjaIron:
+                        obj = Resources.Load<GameObject>("ClubModels/DefaultNinjaIron");
+                        break;
+
+                    case ClubType.Wedge:
+                        obj = Resources.Load<GameObject>("ClubModels/DefaultWedge");
+                        break;
+
+                    case ClubType.Putter:
+                        obj = Resources.Load<GameObject>("ClubModels/DefaultPutter");
+                        break;
+                }
+
+                if (!obj)
+                {
+                    obj = Resources.Load<GameObject>("ClubModels/DefaultClub");
+                }
+            }
+
+            currentClubModel = Instantiate(obj, clubSocket, false);
+        }
+    }
+
+    /// <summary>
+    /// Loads the weapon model by item id with no fallback.
+    /// </summary>
+    public void SetWeapon(Weapon weapon)
+    {
+        anim.CrossFade("Idle", .01f);
+
+        weaponSocket.gameObject.SetActive(true);
+
+        if (currentClubModel)
+        {
+            Destroy(currentClubModel);
+        }
+
+        if (currentWeaponModel)
+        {
+            Destroy(currentWeaponModel);
+        }
+
+        if (weaponSocket)
+        {
+            GameObject obj = Resources.Load<GameObject>("WeaponModels/" + weapon.ItemId);
+            // The weapon is stored in currentClubModel, so the next SetClub or SetWeapon destroys
+            // it through that field.
+            currentClubModel = Instantiate(obj, weaponSocket, false);
+        }
+    }
+
+    /// <summary>
+    /// Hides both sockets without destroying the held models.
+    /// </summary>
+    public void SetIdle()
+    {
+        if (clubSocket)
+        {
+            clubSocket.gameObject.SetActive(false);
+        }
+
+        if (weaponSocket)
+        {
+            weaponSocket.gameObject.SetActive(false);
+        }
+
+        anim.CrossFade("Idle", .01f);
+    }
+}
