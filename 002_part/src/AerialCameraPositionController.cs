@@ -25,7 +25,7 @@ public partial class AerialCameraPositionController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GamePlayer[] gamePlayers = FindObjectOfType<GamePlayerManager>().GamePlayers;
+        var gamePlayers = FindObjectOfType<GamePlayerManager>().GamePlayers;
         foreach(GamePlayer gp in gamePlayers)
         {
             if(gp.IsLocalPlayer())

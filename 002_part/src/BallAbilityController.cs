@@ -61,7 +61,7 @@ public class BallAbilityController : MonoBehaviour
 
     public void BallBounce()
     {
-        if (_ball.BallAbility == BallAbilities.Explosive)
+        if (_ball.BallAbility == BallAbilities.Explode)
         {
             // Explodes before counting the bounce, so the explosion only fires on a shot's first
             // bounce.

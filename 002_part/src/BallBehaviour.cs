@@ -394,7 +394,7 @@ public partial class BallBehaviour : MonoBehaviour
 				if(!isRolling) // if we're not relegated to regular rolling (which is after a bounce), then we can be influenced by side gravity and wind
 				{
 					wind = windForce;
-					if(_ballAbilityController.Ability == BallAbilities.WindResistence)
+					if(_ballAbilityController.Ability == BallAbilities.WindResist)
                     {
 						wind = (windForce.magnitude * (1 - _ballAbilityController.AbilityValue)) * windForce.normalized;
                     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TelreRex;
-using TelreRex.Util;
 using TelreRex.Data;
 
 public class BotBallTarget : MonoBehaviour

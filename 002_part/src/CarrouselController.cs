@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using TelreRex.Events;
 using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 #if UNITY_EDITOR
 using UnityEditor;

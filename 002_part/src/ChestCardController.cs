@@ -16,7 +16,7 @@ public class ChestCardController : MonoBehaviour
         nameText.text = text;
         switch (type)
         {
-            case ChestReward.RewardType.COIN:
+            case ChestReward.RewardType.GOLD:
                 icon.sprite = Resources.Load<Sprite>("UI/Icons_GoldCoin");
                 break;
             case ChestReward.RewardType.GEM:

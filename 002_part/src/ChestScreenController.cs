@@ -256,7 +256,7 @@ public class ChestScreenController : MonoBehaviour
             else if (reward.Type == ChestReward.RewardType.SHARD)
             {
                 Shard shard = reward.Shard;
-                if (shard.ShardType == ShardTypes.Club)
+                if (shard.ShardType == ShardTypes.GolfClub)
                 {
                     GolfClub club;
                     // A shard whose club isn't in the catalog gets no card text and no inventory
@@ -289,7 +289,7 @@ public class ChestScreenController : MonoBehaviour
                         Debug.LogError("No club with ID: " + shard.ShardItemID);
                     }
                 }
-                else if (shard.ShardType == ShardTypes.NinjaSkin)
+                else if (shard.ShardType == ShardTypes.Skin)
                 {
                     NinjaSkin skin;
                     if (DataStore.SkinCatalog.TryGetItemById(shard.ShardItemID, out skin))

@@ -450,7 +450,7 @@ public static class CloudScriptFunctions
             var level = -1;
             switch(type)
             {
-                case ShardTypes.CLUB:
+                case ShardTypes.GolfClub:
 
                     foreach (var clubItem in DataStore.LocalPlayerData.Inventory.Clubs)
                     {
@@ -477,7 +477,7 @@ public static class CloudScriptFunctions
 
                     break;
 
-                case ShardTypes.SWING:
+                case ShardTypes.Weapon:
 
                     foreach(var weaponItem in DataStore.LocalPlayerData.Inventory.Weapons)
                     {
@@ -501,7 +501,7 @@ public static class CloudScriptFunctions
                     }
              
                     break;
-                case ShardTypes.SHOT:
+                case ShardTypes.RangedWeapon:
 
                     foreach (var weaponItem in DataStore.LocalPlayerData.Inventory.Weapons)
                     {

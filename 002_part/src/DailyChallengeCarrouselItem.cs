@@ -80,7 +80,7 @@ public class DailyChallengeCarrouselItem : MonoBehaviour
             // balance follows the server charge.
             CloudScriptFunctions.BuyDailyChallenge(() =>
             {
-                FindObjectOfType<PlayFabManager>().AddVirtualCurrency(CurrencyType.GEMS,
+                FindObjectOfType<PlayFabManager>().AddVirtualCurrency(CurrencyType.Gems,
                     -DataStore.DailyChallengeGemCost);
                 StartChallenge();
             }, () =>

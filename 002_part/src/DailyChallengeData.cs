@@ -31,14 +31,14 @@ public class DailyChallengeData
     }
 
     /// <summary>
-    /// Only Birdie objectives pay out. Under par gives first prize and exactly par gives second;
+    /// Only MakePar objectives pay out. Under par gives first prize and exactly par gives second;
     /// for example, on a par 4, 3 strokes wins first prize, 4 wins second and 5 wins nothing.
     /// </summary>
     public static DailyChallengePrizeResult GetDailyChallengeResult(GameStatsController stats)
     {
         DailyChallenge currentChallenge = DataStore.LocalPlayerData.DailyChallenge;
 
-        if (currentChallenge.ObjectiveType == DailyChallengeObjective.Birdie)
+        if (currentChallenge.ObjectiveType == DailyChallengeObjective.MakePar)
         {
             int playerStrokes = stats.Strokes;
             // Throws a NullReferenceException if the challenge's resort or hole is not found in

@@ -31,7 +31,7 @@ public class DailyDealClubController : MonoBehaviour
         // unchanged.
         foreach (Cost cost in club.CurrencyPrices)
         {
-            if (cost.Currency == CurrencyType.COINS)
+            if (cost.Currency == CurrencyType.Gold)
             {
                 price.text = cost.Amount.ToString();
             }

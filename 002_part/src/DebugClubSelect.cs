@@ -50,27 +50,27 @@ public class DebugClubSelect : MonoBehaviour
         {
             switch (gc.ClubType)
             {
-                case ClubType.DRIVER:
+                case ClubType.Driver:
                     drivers.Add(gc);
                     break;
 
-                case ClubType.WOOD:
+                case ClubType.Wood:
                     woods.Add(gc);
                     break;
 
-                case ClubType.IRON:
+                case ClubType.Iron:
                     irons.Add(gc);
                     break;
 
-                case ClubType.NINJA_IRON:
+                case ClubType.NinjaIron:
                     ninjaIrons.Add(gc);
                     break;
 
-                case ClubType.WEDGE:
+                case ClubType.Wedge:
                     wedges.Add(gc);
                     break;
 
-                case ClubType.PUTER:
+                case ClubType.Putter:
                     putters.Add(gc);
                     break;
             }
@@ -133,32 +133,32 @@ public class DebugClubSelect : MonoBehaviour
         // replaces them.
         if (driver == null)
         {
-            driver = new GolfClub("Offline Driver", ClubType.DRIVER, 1, 1, 1, 1, 1, 0, 0);
+            driver = new GolfClub("Offline Driver", ClubType.Driver, 1, 1, 1, 1, 1, 0, 0);
         }
 
         if (wood == null)
         {
-            wood = new GolfClub("Offline Wood", ClubType.WOOD, 1, 1, 1, 1, 1, 0, 0);
+            wood = new GolfClub("Offline Wood", ClubType.Wood, 1, 1, 1, 1, 1, 0, 0);
         }
 
         if (iron == null)
         {
-            iron = new GolfClub("Offline Iron", ClubType.IRON, 1, 1, 1, 1, 1, 0, 0);
+            iron = new GolfClub("Offline Iron", ClubType.Iron, 1, 1, 1, 1, 1, 0, 0);
         }
 
         if(ninjaIron == null)
         {
-            ninjaIron = new GolfClub("Offline Ninja Iron", ClubType.NINJA_IRON, 1, 1, 1, 1, 1, 0, 0);
+            ninjaIron = new GolfClub("Offline Ninja Iron", ClubType.NinjaIron, 1, 1, 1, 1, 1, 0, 0);
         }
 
         if (wedge == null)
         {
-            wedge = new GolfClub("Offline Wedge", ClubType.WEDGE, 1, 1, 1, 1, 1, 0, 0);
+            wedge = new GolfClub("Offline Wedge", ClubType.Wedge, 1, 1, 1, 1, 1, 0, 0);
         }
 
         if (putter == null)
         {
-            putter = new GolfClub("Offline Putter", ClubType.PUTER, 1, 1, 1, 1, 1, 0, 0);
+            putter = new GolfClub("Offline Putter", ClubType.Putter, 1, 1, 1, 1, 1, 0, 0);
         }
 
         gc.SetDebugGolfClubs(driver, wood, iron, ninjaIron, wedge, putter);
@@ -171,32 +171,32 @@ public class DebugClubSelect : MonoBehaviour
     {
         switch (club.ClubType)
         {
-            case ClubType.DRIVER:
+            case ClubType.Driver:
                 driver = club;
                 driverText.text = club.DisplayName;
                 break;
 
-            case ClubType.WOOD:
+            case ClubType.Wood:
                 wood = club;
                 woodText.text = club.DisplayName;
                 break;
 
-            case ClubType.IRON:
+            case ClubType.Iron:
                 iron = club;
                 ironText.text = club.DisplayName;
                 break;
 
-            case ClubType.NINJA_IRON:
+            case ClubType.NinjaIron:
                 ninjaIron = club;
                 ninjaIronText.text = club.DisplayName;
                 break;
 
-            case ClubType.WEDGE:
+            case ClubType.Wedge:
                 wedge = club;
                 wedgeText.text = club.DisplayName;
                 break;
 
-            case ClubType.PUTER:
+            case ClubType.Putter:
                 putter = club;
                 putterText.text = club.DisplayName;
                 break;

@@ -159,7 +159,7 @@ public class EnemyChestButtonController : MonoBehaviour
                 var playFabManager = FindObjectOfType<PlayFabManager>();
                 // The local gem balance is reduced by the cost the server reports, not by the cost
                 // that was sent.
-                playFabManager.AddVirtualCurrency(CurrencyType.GEMS, -result.GemCost);
+                playFabManager.AddVirtualCurrency(CurrencyType.Gems, -result.GemCost);
                 OnTimerRollover();
             }, 
             () =>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
+using TelreRex.Data;
 
 /// <summary>
 /// Drives the first-run setup as a linear state machine: intro popup, choose a ninja, name the

@@ -128,7 +128,7 @@ public class GameController : MonoBehaviour
             MPLog.LogFrameEvent("Sending runner ACK");
             // Confirms to the server that this client switched phase before the name banner is
             // shown.
-            NetworkPlayer.LocalNetworkPlayer.CallCmdSendAck();
+            NetworkPlayer.LocalNetworkPlayer.CmdSendAck();
         }
         StartCoroutine(ShowCurrentPlayerName());
     }
@@ -138,7 +138,7 @@ public class GameController : MonoBehaviour
         if (CommandLineArgs.IsMultiplayer)
         {
             MPLog.LogFrameEvent("Sending golf ACK");
-            NetworkPlayer.LocalNetworkPlayer.CallCmdSendAck();
+            NetworkPlayer.LocalNetworkPlayer.CmdSendAck();
         }
         StartCoroutine(ShowCurrentPlayerName());
     }

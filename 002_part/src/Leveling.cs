@@ -1,4 +1,3 @@
-using TelreRex.Http;
 using PlayFab;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

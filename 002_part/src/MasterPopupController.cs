@@ -59,7 +59,7 @@ public class MasterPopupController : MonoBehaviour
     /// Every call resets all five properties, and the text input is hidden unless it is asked for.
     /// That is why only the name step passes true.
     /// </summary>
-    public void SetMaster(MasterAnchor anchor, MasterScale scale, MasterText text, bool continueButton, bool textInput = false)
+    public void SetMaster(MasterAnchor anchor, MasterScale scale, MasterText text, bool continueButton = false, bool textInput = false)
     {
         SetAnchor(anchor);
         SetScale(scale);

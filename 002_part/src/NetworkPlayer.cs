@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MovementEffects;
 using Newtonsoft.Json;
 using TelreRex.Data;
 using UnityEngine;

@@ -49,7 +49,7 @@ public class NinjaModelController : MonoBehaviour
                         obj = Resources.Load<GameObject>("ClubModels/DefaultDriver");
                         break;
 
-                    case ClubType.FairwayWood:
+                    case ClubType.Wood:
                         obj = Resources.Load<GameObject>("ClubModels/DefaultWood");
                         break;
 

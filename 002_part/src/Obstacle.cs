@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGTools;
 
 /// <summary>
 /// This class will determine how the player will interact with obstacles

@@ -1,4 +1,3 @@
-using NGTools;
 using UnityEngine;
 
 /// <summary>

@@ -10,11 +10,8 @@ using PlayFab;
 using PlayFab.ClientModels;
 
 using Newtonsoft.Json;
-using VikingCrew.Tools.UI;
-using SimpleJSON;
 using Facebook.Unity;
 using TelreRex.Data;
-using UnityEngine.SocialPlatforms;
 using PlayFab.Json;
 using Random = UnityEngine.Random;
 
@@ -374,7 +371,7 @@ public class PlayFabManager : MonoBehaviour
                 // First throws if the player owns no club of this type. The login check only
                 // guarantees that some GolfClub exists, not one of every type.
                 var club = DataStore.LocalPlayerData.Inventory.Clubs.First(item => item.CatalogData.ClubType == saved.Key);
-                string key = string.Format("Current{0}", club.CatalogData.ClubType);
+                string key = SaveDataKeys.ClubTypeToSaveKey(club.CatalogData.ClubType);
                 saveData.Add(key, club.InstanceData.ItemInstanceId);
                 switch (saved.Key)
                 {
@@ -1034,7 +1031,7 @@ public class PlayFabManager : MonoBehaviour
 
     public void SaveCurrentClub(InventoryItem<GolfClub> selectedClub)
     {
-        string key = "Current" + selectedClub.CatalogData.ClubType.ToString();
+        string key = SaveDataKeys.ClubTypeToSaveKey(selectedClub.CatalogData.ClubType);
         UpdateUserDataRequest request = new UpdateUserDataRequest()
         {
             Data = new Dictionary<string, string> { { key, selectedClub.InstanceData.ItemInstanceId } },

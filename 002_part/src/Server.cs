@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Networking.NetworkSystem;
 using TelreRex.Data;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;

@@ -151,7 +151,7 @@ public class StarChestButtonController : MonoBehaviour
             waitingForServerResponse = false;
             var playFabManager = FindObjectOfType<PlayFabManager>();
             // Deducts the server-confirmed cost locally, which may differ from the price shown.
-            playFabManager.AddVirtualCurrency(CurrencyType.GEMS, -result.GemCost);
+            playFabManager.AddVirtualCurrency(CurrencyType.Gems, -result.GemCost);
             OnTimerRollover();
         }, 
         () =>

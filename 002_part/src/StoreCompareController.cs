@@ -64,10 +64,10 @@ public class StoreCompareController : MonoBehaviour {
 
 		// SC is shown as gold and HC as gems; a currency that is missing keeps its previous price.
 		foreach ( Cost cost in club.CurrencyPrices ) {
-			if ( cost.Currency == CurrencyType.SC ) {
+			if ( cost.Currency == CurrencyType.Gold ) {
 				goldPrice = cost.Amount;
 			}
-			else if ( cost.Currency == CurrencyType.HC ) {
+			else if ( cost.Currency == CurrencyType.Gems ) {
 				gemPrice = cost.Amount;
 			}
 		}

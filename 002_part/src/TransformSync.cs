@@ -84,7 +84,7 @@ public partial class TransformSync : MonoBehaviour
             // sends nothing.
             if (Vector3.Distance(pos, lastPosition) >= moveThreshold)
             {
-                NetworkPlayer.LocalNetworkPlayer.CallCmdSyncTransform(pos, rot);
+                NetworkPlayer.LocalNetworkPlayer.CmdSyncTransform(pos, rot);
                 lastPosition = pos;
             }
         }

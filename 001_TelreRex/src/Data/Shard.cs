@@ -23,6 +23,6 @@ namespace TelreRex.Data
 
     public enum ShardTypes
     {
-        GolfClub, Skin, Weapon
+        GolfClub, Skin, Weapon, RangedWeapon
     }
 }

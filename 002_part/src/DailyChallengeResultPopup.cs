@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows how a daily challenge round went: the prize won, or that there was none.
+/// </summary>
+public class DailyChallengeResultPopup : MonoBehaviour
+{
+    [SerializeField] private Text resultText;
+    [SerializeField] private Text rewardText;
+
+    private CloudScriptFunctions.EndGameResult endGameResult;
+
+    public CloudScriptFunctions.EndGameResult EndGameResult
+    {
+        get { return endGameResult; }
+        set
+        {
+            endGameResult = value;
+            resultText.text = value.HasWon ? "Challenge complete!" : "Challenge failed";
+            rewardText.text = string.IsNullOrEmpty(value.RewardID) ? "" : value.RewardID;
+        }
+    }
+}

@@ -1,0 +1,189 @@
+// Stand-in for the engine's player loop (UnityEngine is not rebuilt): the host program or a test
+// drives the frames; the engine's own lifecycle runs inside them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The frame loop that the host runs. Each frame: posted work, Start, Update, Invoke, timers,
+    /// coroutines, LateUpdate, then the destroys queued during the frame.
+    /// </summary>
+    public static class EngineHost
+    {
+        internal class Invocation
+        {
+            public MonoBehaviour Owner;
+            public string Method;
+            public float At;
+            public float Repeat;
+        }
+
+        private static List<Action> posted = new List<Action>();
+        private static readonly List<(float At, Action Action)> timers = new List<(float, Action)>();
+        private static readonly List<Object> destroyQueue = new List<Object>();
+
+        internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
+        internal static readonly List<Invocation> Invokes = new List<Invocation>();
+
+        /// <summary>Frames run since the last Reset.</summary>
+        public static int FrameCount { get; private set; }
+
+        /// <summary>Runs the action at the start of the next frame, never inside the call.</summary>
+        public static void Post(Action action)
+        {
+            posted.Add(action);
+        }
+
+        /// <summary>Runs the action once the given seconds of game time have passed.</summary>
+        public static void After(float seconds, Action action)
+        {
+            timers.Add((Time.time + seconds, action));
+        }
+
+        internal static void QueueDestroy(Object obj)
+        {
+            if (!destroyQueue.Contains(obj))
+            {
+                destroyQueue.Add(obj);
+            }
+        }
+
+        /// <summary>Runs one frame.</summary>
+        public static void Frame()
+        {
+            FrameCount++;
+            Time.Advance();
+
+            List<Action> now = posted;
+            posted = new List<Action>();
+            foreach (Action action in now)
+            {
+                action();
+            }
+
+            foreach (MonoBehaviour behaviour in Running().Where(b => !b.started))
+            {
+                if (behaviour.isActiveAndEnabled && !behaviour.started)
+                {
+                    behaviour.RunStart();
+                }
+            }
+
+            foreach (MonoBehaviour behaviour in Running().Where(b => b.started))
+            {
+                if (behaviour.isActiveAndEnabled)
+                {
+                    behaviour.SendMessage("Update");
+                }
+            }
+
+            foreach (Invocation invocation in Invokes.Where(i => i.At <= Time.time).ToList())
+            {
+                if (!Invokes.Contains(invocation))
+                {
+                    continue;
+                }
+                if (invocation.Repeat > 0f)
+                {
+                    invocation.At += invocation.Repeat;
+                }
+                else
+                {
+                    Invokes.Remove(invocation);
+                }
+                if (invocation.Owner)
+                {
+                    invocation.Owner.SendMessage(invocation.Method);
+                }
+            }
+
+            foreach (var timer in timers.Where(t => t.At <= Time.time).ToList())
+            {
+                timers.Remove(timer);
+                timer.Action();
+            }
+
+            foreach (Coroutine coroutine in Coroutines.ToList())
+            {
+                if (coroutine.Ready)
+                {
+                    coroutine.Step();
+                }
+            }
+
+            foreach (MonoBehaviour behaviour in Running().Where(b => b.started))
+            {
+                if (behaviour.isActiveAndEnabled)
+                {
+                    behaviour.SendMessage("LateUpdate");
+                }
+            }
+
+            while (destroyQueue.Count > 0)
+            {
+                Object obj = destroyQueue[0];
+                destroyQueue.RemoveAt(0);
+                if (obj)
+                {
+                    obj.DestroyNow();
+                }
+            }
+            SceneManagement.SceneManager.FinishOperations();
+        }
+
+        private static List<MonoBehaviour> Running()
+        {
+            return Behaviours.Where(b => b.isActiveAndEnabled).ToList();
+        }
+
+        /// <summary>Runs the given number of frames.</summary>
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Frame();
+            }
+        }
+
+        /// <summary>Runs frames until done is true or maxFrames have run; returns done.</summary>
+        public static bool RunUntil(Func<bool> done, int maxFrames = 100000)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+            {
+                Frame();
+            }
+            return done();
+        }
+
+        /// <summary>Runs frames for the given seconds of game time.</summary>
+        public static void RunSeconds(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (Time.time < end)
+            {
+                Frame();
+            }
+        }
+
+        /// <summary>Destroys every object, unloads the scenes and starts the clock again.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject g in GameObject.Live.Where(g => g.transform.parent == null))
+            {
+                g.DestroyNow();
+            }
+            posted.Clear();
+            timers.Clear();
+            destroyQueue.Clear();
+            Behaviours.Clear();
+            Coroutines.Clear();
+            Invokes.Clear();
+            FrameCount = 0;
+            Time.Reset();
+            SceneManagement.SceneManager.Reset();
+        }
+    }
+}

@@ -1,0 +1,245 @@
+// Stand-in for the engine's object model (UnityEngine is not rebuilt): objects, destroy and
+// instantiate, and the lookups over live objects.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Base of every engine object. A destroyed object compares equal to null, as in the engine.
+    /// </summary>
+    public class Object
+    {
+        private static int nextId;
+        private int id = ++nextId;
+        private string objectName;
+
+        internal bool destroyed;
+
+        public virtual string name
+        {
+            get { return objectName; }
+            set { objectName = value; }
+        }
+
+        public int GetInstanceID()
+        {
+            return id;
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().Name + ")";
+        }
+
+        public override bool Equals(object other)
+        {
+            return this == other as Object;
+        }
+
+        public override int GetHashCode()
+        {
+            return id;
+        }
+
+        public static implicit operator bool(Object obj)
+        {
+            return !ReferenceEquals(obj, null) && !obj.destroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = ReferenceEquals(a, null) || a.destroyed;
+            bool bNull = ReferenceEquals(b, null) || b.destroyed;
+            if (aNull || bNull)
+            {
+                return aNull && bNull;
+            }
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        /// <summary>Destroys the object at the end of the frame, or after t seconds.</summary>
+        public static void Destroy(Object obj, float t = 0f)
+        {
+            if (!obj)
+            {
+                return;
+            }
+            if (t > 0f)
+            {
+                EngineHost.After(t, () => Destroy(obj));
+                return;
+            }
+            EngineHost.QueueDestroy(obj);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj)
+            {
+                obj.DestroyNow();
+            }
+        }
+
+        internal virtual void DestroyNow()
+        {
+            destroyed = true;
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null)
+            {
+                go.transform.root.gameObject.scene = SceneManagement.SceneManager.DontDestroyOnLoadScene;
+            }
+        }
+
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return (T)FindObjectOfType(typeof(T));
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectsOfType(type).FirstOrDefault();
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        }
+
+        /// <summary>Live objects of the type whose game object is active in the hierarchy.</summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            if (typeof(GameObject).IsAssignableFrom(type))
+            {
+                return GameObject.Live.Where(g => g.activeInHierarchy).ToArray();
+            }
+            return GameObject.Live.Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.Components)
+                .Where(c => type.IsInstanceOfType(c) && !c.destroyed)
+                .Cast<Object>().ToArray();
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)Instantiate((Object)original, null, false);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent, false);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        {
+            return (T)Instantiate((Object)original, parent, instantiateInWorldSpace);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return Instantiate(original, position, rotation, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            T copy = (T)Instantiate((Object)original, parent, true);
+            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
+            if (t != null)
+            {
+                t.position = position;
+                t.rotation = rotation;
+            }
+            return copy;
+        }
+
+        public static Object Instantiate(Object original)
+        {
+            return Instantiate(original, null, false);
+        }
+
+        /// <summary>
+        /// Copies a game object with its children and components; references inside the copied
+        /// hierarchy are pointed at their copies. Other objects are copied member by member.
+        /// </summary>
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        {
+            if (!original)
+            {
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            }
+            GameObject sourceObject = original as GameObject ?? (original as Component)?.gameObject;
+            if (sourceObject == null)
+            {
+                Object plain = original.CloneMember();
+                plain.objectName = original.name + "(Clone)";
+                return plain;
+            }
+
+            var map = new Dictionary<Object, Object>();
+            GameObject copy = sourceObject.CloneHierarchy(map);
+            copy.name = sourceObject.name + "(Clone)";
+            foreach (var pair in map)
+            {
+                if (pair.Value is Component component)
+                {
+                    RemapFields(component, map);
+                }
+            }
+            Vector3 position = sourceObject.transform.position;
+            Quaternion rotation = sourceObject.transform.rotation;
+            copy.transform.SetParent(parent, false);
+            if (instantiateInWorldSpace)
+            {
+                copy.transform.position = position;
+                copy.transform.rotation = rotation;
+            }
+            copy.Register();
+            return original is GameObject ? copy : map[original];
+        }
+
+        private static void RemapFields(Component component, Dictionary<Object, Object> map)
+        {
+            for (Type type = component.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object value = field.GetValue(component);
+                    if (value is Object reference && map.TryGetValue(reference, out Object mapped))
+                    {
+                        field.SetValue(component, mapped);
+                    }
+                    else if (value is IList list && !(value is string) && list.Count > 0 && !list.IsReadOnly)
+                    {
+                        IList copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(value.GetType(), list);
+                        for (int i = 0; i < copy.Count; i++)
+                        {
+                            if (copy[i] is Object item && map.TryGetValue(item, out Object mappedItem))
+                            {
+                                copy[i] = mappedItem;
+                            }
+                        }
+                        field.SetValue(component, copy);
+                    }
+                }
+            }
+        }
+
+        internal Object CloneMember()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.id = ++nextId;
+            return copy;
+        }
+    }
+}
