@@ -164,7 +164,7 @@ namespace UnityEngine
             target.localScale = source.localScale;
             foreach (Component component in Components.Skip(1))
             {
-                Component clone = (Component)component.CloneMember();
+                Component clone = CopyComponent(component);
                 clone.gameObject = copy;
                 clone.ResetLifecycle();
                 copy.Components.Add(clone);

@@ -210,27 +210,80 @@ namespace UnityEngine
 
         private static void RemapFields(Component component, Dictionary<Object, Object> map)
         {
-            for (Type type = component.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            foreach (FieldInfo field in InstanceFields(component.GetType()))
             {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                object value = field.GetValue(component);
+                if (value is Object reference && map.TryGetValue(reference, out Object mapped))
                 {
-                    object value = field.GetValue(component);
-                    if (value is Object reference && map.TryGetValue(reference, out Object mapped))
+                    field.SetValue(component, mapped);
+                }
+                else if (value is IList list && !list.IsReadOnly || value is Array)
+                {
+                    IList items = (IList)value;
+                    for (int i = 0; i < items.Count; i++)
                     {
-                        field.SetValue(component, mapped);
-                    }
-                    else if (value is IList list && !(value is string) && list.Count > 0 && !list.IsReadOnly)
-                    {
-                        IList copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(value.GetType(), list);
-                        for (int i = 0; i < copy.Count; i++)
+                        if (items[i] is Object item && map.TryGetValue(item, out Object mappedItem))
                         {
-                            if (copy[i] is Object item && map.TryGetValue(item, out Object mappedItem))
-                            {
-                                copy[i] = mappedItem;
-                            }
+                            items[i] = mappedItem;
                         }
-                        field.SetValue(component, copy);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// A new component of the same type holding the original's saved state, as the engine
+        /// copies it: a script's public and [SerializeField] fields, an engine component's fields;
+        /// lists and arrays are copied, other state starts as a new object's does.
+        /// </summary>
+        internal static Component CopyComponent(Component original)
+        {
+            var copy = (Component)Activator.CreateInstance(original.GetType(), true);
+            bool engineType = IsEngineType(original.GetType());
+            foreach (FieldInfo field in InstanceFields(original.GetType()))
+            {
+                bool saved = engineType || field.IsPublic || field.GetCustomAttribute<SerializeField>() != null;
+                if (!saved || field.IsDefined(typeof(NonSerializedAttribute)))
+                {
+                    continue;
+                }
+                object value = field.GetValue(original);
+                if (value is Array array)
+                {
+                    value = array.Clone();
+                }
+                else if (value is IList list && value.GetType().IsGenericType)
+                {
+                    value = Activator.CreateInstance(value.GetType(), list);
+                }
+                else if (value != null && !value.GetType().IsValueType && !(value is string) && !(value is Object) && engineType)
+                {
+                    continue;
+                }
+                field.SetValue(copy, value);
+            }
+            return copy;
+        }
+
+        private static bool IsEngineType(Type type)
+        {
+            for (; type != null && type != typeof(Object); type = type.BaseType)
+            {
+                if (type.Namespace == null || !(type.Namespace.StartsWith("UnityEngine") || type.Namespace == "TMPro"))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        private static IEnumerable<FieldInfo> InstanceFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
+            {
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    yield return field;
                 }
             }
         }
