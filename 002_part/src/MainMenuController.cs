@@ -17,6 +17,11 @@ public class MainMenuController : MonoBehaviour
     /// </summary>
     public static string HoleScenePath { get; set; }
 
+    /// <summary>
+    /// The resort of the tour belt the player chose; matchmaking starts the round there.
+    /// </summary>
+    public static int SelectedResortID { get; set; }
+
     [Header("Screens")]
     [SerializeField] private GameObject homeScreen;
     [SerializeField] private GameObject rankScreen;

@@ -1,0 +1,42 @@
+using System.Linq;
+using TelreRex.Data;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One belt of the tour carousel: shows a resort and the gold price of its tour, and goes to
+/// matchmaking at that price when tapped.
+/// </summary>
+public class TourBeltController : MonoBehaviour
+{
+    [SerializeField] private Text nameText;
+    [SerializeField] private Text priceText;
+
+    private Resort _resort;
+    private Tour _tour;
+    private int _price;
+
+    /// <summary>
+    /// Shows the resort; its tour is the catalog tour whose TourNumber is the resort's ID.
+    /// </summary>
+    public void SetupResort(Resort resort)
+    {
+        _resort = resort;
+        _tour = DataStore.TourCatalog.GetItems().First(t => t.TourNumber == resort.ID.ToString());
+        _price = _tour.CurrencyPrices.First(c => c.Currency == CurrencyType.Gold).Amount;
+
+        nameText.text = resort.Name;
+        priceText.text = _price.ToString();
+        GetComponent<Button>().onClick.AddListener(StartTour);
+    }
+
+    /// <summary>
+    /// Goes to matchmaking for a round in this resort; the tour is named as MainController.Tours
+    /// names it ("WhiteBelt").
+    /// </summary>
+    public void StartTour()
+    {
+        MainMenuController.SelectedResortID = _resort.ID;
+        FindObjectOfType<MainMenuController>().GoToMatchmaking(_price, _tour.Colour + "Belt");
+    }
+}
