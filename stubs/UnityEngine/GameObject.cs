@@ -158,6 +158,16 @@ namespace UnityEngine
             map[this] = copy;
             Transform source = transform;
             Transform target = copy.transform;
+            if (source is RectTransform sourceRect)
+            {
+                RectTransform rect = target.BecomeRect();
+                rect.sizeDelta = sourceRect.sizeDelta;
+                rect.anchoredPosition = sourceRect.anchoredPosition;
+                rect.anchorMin = sourceRect.anchorMin;
+                rect.anchorMax = sourceRect.anchorMax;
+                rect.pivot = sourceRect.pivot;
+                target = rect;
+            }
             map[source] = target;
             target.localPosition = source.localPosition;
             target.localRotation = source.localRotation;
