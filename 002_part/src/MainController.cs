@@ -280,9 +280,9 @@ public class MainController : MonoBehaviour {
 
         EndMultiplayer();
 
-        // The menu is loaded before the Victory sub-scene is unloaded.
+        // The menu is loaded before the EndGame results sub-scene is unloaded.
         TransitionToMainMenu();
-        SceneManager.UnloadSceneAsync("Scenes/Victory");
+        SceneManager.UnloadSceneAsync("Scenes/EndGame");
     }
 
     #region Transition to different scenes
