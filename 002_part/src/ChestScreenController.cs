@@ -172,7 +172,7 @@ public class ChestScreenController : MonoBehaviour
                     break;
                 }
                 // Ball stuff
-                ChestReward reward = new ChestReward(ChestReward.RewardType.Ball, item.BundleContents[0], item.BundleContents.Count, item.ItemInstanceId);
+                ChestReward reward = new ChestReward(ChestReward.RewardType.Ball, item.BundleContents[0], item.BundleContents.Count, items.Find(i => i.ItemId == item.BundleContents[0]).ItemInstanceId);
                 rewards.Add(reward);
             }
         }
@@ -246,9 +246,7 @@ public class ChestScreenController : MonoBehaviour
                 }
                 if( !found )
                 {
-                    // A new ball starts at 1 use, not at reward.Amount, unlike a shard added
-                    // below, which starts at the full amount.
-                    var ballInstance = new ItemInstance() { ItemInstanceId = ballInstanceId, RemainingUses = 1 };
+                    var ballInstance = new ItemInstance() { ItemInstanceId = ballInstanceId, RemainingUses = reward.Amount };
                     var invenballItem = new InventoryItem<Ball>(ball, ballInstance);
                     DataStore.LocalPlayerData.Inventory.Balls.Add(invenballItem);
                 }

@@ -33,7 +33,7 @@ public class MainController : MonoBehaviour {
 
     public int gameWinnings { get; private set; }
     public int chestToOpen { get; private set; }
-    public ChestType Chest { get; private set; }
+    public ChestType? Chest { get; private set; }
 
     public enum ChestType { STAR, ENEMY, DAILY_CHALLENGE };
 
@@ -309,6 +309,7 @@ public class MainController : MonoBehaviour {
     public void TransitionToChestScreen (int chest)
     {
         chestToOpen = chest;
+        Chest = null;
         LoadNewScene("ChestOpening");
     }
 
