@@ -1,0 +1,230 @@
+using System;
+using System.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
+using TelreRex.Data;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs J12 (menu chest buttons), J13 (opening a chest) and J14 (timed chest slots).
+/// </summary>
+public class ChestTests : GameTest
+{
+    /// <summary>Buys a chest for gold through the store code and waits for it in the inventory.</summary>
+    private static void BuyChest(BootScene boot, string chestId)
+    {
+        int held = DataStore.LocalPlayerData.Inventory.Chests.Count;
+        boot.PlayFabManager.PurchaseChest(DataStore.ChestCatalog.Items[chestId]);
+        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.Chests.Count > held, 10));
+    }
+
+    /// <summary>The chest-opening scene's objects: the screen, the chest with its animation events, a card prefab.</summary>
+    private static ChestScreenController CreateChestScreen()
+    {
+        ChestCardController card = SceneBuilder.Create<ChestCardController>("CardPrefab", typeof(Animator));
+        var screen = SceneBuilder.Create<ChestScreenController>("ChestScreen");
+        screen.cardPrefab = card.gameObject;
+        var sound = SceneBuilder.Create<ChestSoundController>("ChestSound");
+        sound.thudSound = new AudioClip();
+        sound.openSound = new AudioClip();
+        SceneBuilder.Set(screen, "chestSoundController", sound);
+        SceneBuilder.Wire(screen.chest.gameObject.AddComponent<ChestController>());
+        return screen;
+    }
+
+    /// <summary>Taps the chest once the rewards are in and plays its animation events.</summary>
+    private static ChestCardController[] OpenChest(ChestScreenController screen)
+    {
+        Assert.True(EngineHost.RunUntil(() => screen.chest.Triggers.Contains("Open"), 10));
+        ChestController chest = screen.chest.GetComponent<ChestController>();
+        chest.OnMouseDown();
+        chest.Landed();
+        chest.Open();
+        chest.Opened();
+        return screen.worldSpaceCanvas.GetComponentsInChildren<ChestCardController>();
+    }
+
+    private static int BallUses(string ballId)
+    {
+        return DataStore.LocalPlayerData.Inventory.Balls.Where(b => b.CatalogData.ItemId == ballId).Sum(b => b.InstanceData.RemainingUses ?? 0);
+    }
+
+    [Fact]
+    public void OpeningAStarChestCreditsItsRewardsShowsTheirCardsAndRemovesIt()
+    {
+        BootScene boot = LogIn();
+        BuyChest(boot, "StarChest");
+        int gold = DataStore.LocalPlayerData.Gold;
+        int balls = BallUses("Ball-Explode");
+        boot.MainController.TransitionToChestScreen(MainController.ChestType.STAR);
+        ChestScreenController screen = CreateChestScreen();
+
+        ChestCardController[] cards = OpenChest(screen);
+
+        Assert.Equal(gold + 250, DataStore.LocalPlayerData.Gold);
+        Assert.Equal(5, DataStore.LocalPlayerData.Inventory.ShardsForItem("Katana"));
+        Assert.Equal(balls + 2, BallUses("Ball-Explode"));
+        Assert.Equal(new[] { "Gold x250", "Katana x5", "Bomb Ball x2" }, cards.Select(c => c.nameText.text + " " + c.amountText.text));
+        ChestSoundController sound = SceneBuilder.Get<ChestSoundController>(screen, "chestSoundController");
+        Assert.Equal(new[] { sound.thudSound, sound.openSound }, sound.audioSource.Played);
+        Assert.Empty(DataStore.LocalPlayerData.Inventory.Chests);
+        Assert.DoesNotContain(PlayFabBackend.Inventory(), i => i.ItemClass == "Chest");
+
+        cards.Last().EndAnimation();
+        Assert.True(screen.collectButton.activeSelf);
+        screen.CollectButton();
+        Assert.True(EngineHost.RunUntil(() => SceneManager.LoadedSceneNames.Contains("MainMenu"), 10));
+    }
+
+    [Fact]
+    public void OpeningByIndexOpensTheChestAtThatIndex()
+    {
+        BootScene boot = LogIn();
+        BuyChest(boot, "EnemyChest");
+        BuyChest(boot, "StarChest");
+        BuyChest(boot, "EnemyChest");
+        boot.MainController.TransitionToChestScreen(MainController.ChestType.STAR);
+        ChestScreenController screen = CreateChestScreen();
+        OpenChest(screen);
+        screen.CollectButton();
+        EngineHost.RunFrames(4);
+        UnityEngine.Object.Destroy(screen.gameObject);
+
+        boot.MainController.TransitionToChestScreen(1);
+        OpenChest(CreateChestScreen());
+
+        Assert.Equal(new[] { "EnemyChest" }, PlayFabBackend.Inventory().Where(i => i.ItemClass == "Chest").Select(i => i.ItemId));
+        Assert.Equal(DataStore.LocalPlayerData.Inventory.Chests.Single().InstanceData.ItemInstanceId, PlayFabBackend.Inventory().Single(i => i.ItemClass == "Chest").ItemInstanceId);
+    }
+
+    [Fact]
+    public void ANewlyWonBallIsTheBackendsBallAndCanBeSpent()
+    {
+        BootScene boot = LogIn();
+        InventoryItem<Ball> held = DataStore.LocalPlayerData.Inventory.Balls.Single();
+        for (int spent = 0; spent < 3; spent++)
+        {
+            boot.PlayFabManager.ConsumePlayerBall(held, (w, t) => { }, (w, t) => { }, 0, "");
+            EngineHost.RunFrames(2);
+        }
+        boot = Restart();
+        BuyChest(boot, "StarChest");
+        boot.MainController.TransitionToChestScreen(MainController.ChestType.STAR);
+        OpenChest(CreateChestScreen());
+        InventoryItem<Ball> won = DataStore.LocalPlayerData.Inventory.Balls.Single();
+        bool spentWon = false;
+
+        boot.PlayFabManager.ConsumePlayerBall(won, (w, t) => spentWon = true, (w, t) => { }, 0, "");
+        EngineHost.RunFrames(2);
+
+        Assert.True(spentWon);
+        Assert.Equal(1, won.InstanceData.RemainingUses);
+        Assert.Equal(1, PlayFabBackend.Inventory().Single(i => i.ItemId == "Ball-Explode").RemainingUses);
+    }
+
+    /// <summary>A chest button of the menu, with its gem skip button.</summary>
+    private static T CreateChestButton<T>() where T : MonoBehaviour
+    {
+        GemResetButton gemButton = SceneBuilder.Create<GemResetButton>("GemResetButton");
+        T button = SceneBuilder.Create<T>(typeof(T).Name);
+        SceneBuilder.Set(button, "gemResetButton", gemButton);
+        return button;
+    }
+
+    [Fact]
+    public void AStarChestButtonWhoseTimeHasRunOutOpensTheChestScreen()
+    {
+        BootScene boot = LogIn();
+        BuyChest(boot, "StarChest");
+        var star = CreateChestButton<StarChestButtonController>();
+        EngineHost.RunFrames(2);
+
+        Assert.True(SceneBuilder.Get<Button>(star, "starButton").interactable);
+        Assert.Equal("Ready For Unlock", SceneBuilder.Get<TextMeshProUGUI>(star, "timeRemainingText").text);
+        star.OpenChest();
+        EngineHost.RunFrames(2);
+
+        Assert.Contains("ChestOpening", SceneManager.LoadedSceneNames);
+        Assert.Equal(MainController.ChestType.STAR, boot.MainController.Chest);
+    }
+
+    [Fact]
+    public void ACountingChestButtonShowsItsGemPriceAndSkipsOnlyWhenTheGemsCoverIt()
+    {
+        BootScene boot = LogIn();
+        CloudScriptFunctions.UpdateKillChest(DataStore.EnemyChestEnemiesRequired, r => { }, () => { });
+        PlayFabManager.ReloadUserReadOnlyData(null);
+        EngineHost.RunFrames(4);
+        var enemy = CreateChestButton<EnemyChestButtonController>();
+        EngineHost.RunFrames(2);
+        GemResetButton gemButton = SceneBuilder.Get<GemResetButton>(enemy, "gemResetButton");
+        string killChestTime = PlayFabBackend.ReadOnlyData()["KillChestTime"];
+
+        Assert.True(gemButton.gameObject.activeSelf);
+        Assert.StartsWith("03:59:", SceneBuilder.Get<TextMeshProUGUI>(enemy, "timeRemainingText").text);
+        Assert.Equal("239", SceneBuilder.Get<TextMeshProUGUI>(gemButton, "gemCostText").text);
+        Assert.False(SceneBuilder.Get<Button>(enemy, "enemyButton").interactable);
+
+        enemy.OnGemResetButtonClicked();
+        EngineHost.RunFrames(2);
+        Assert.Equal(50, DataStore.LocalPlayerData.Gems);
+        Assert.Equal(50, PlayFabBackend.Balance("NG"));
+        Assert.Equal(killChestTime, PlayFabBackend.ReadOnlyData()["KillChestTime"]);
+        Assert.True(gemButton.gameObject.activeSelf);
+
+        Billing.Store.SetPaid("gem_pack_large");
+        Billing.Store.Purchase("gem_pack_large", null);
+        CloudScriptFunctions.CheckStorePurchases(r => { }, () => { });
+        boot.PlayFabManager.UpdateVirtualCurrencyBalance();
+        EngineHost.RunFrames(4);
+        enemy.OnGemResetButtonClicked();
+        EngineHost.RunFrames(2);
+
+        Assert.Equal(600 - 239, PlayFabBackend.Balance("NG"));
+        Assert.Equal(PlayFabBackend.Balance("NG"), DataStore.LocalPlayerData.Gems);
+        Assert.False(gemButton.gameObject.activeSelf);
+        Assert.True(SceneBuilder.Get<Slider>(enemy, "chestSlider").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FinishingASlotsUnlockWithGemsDeductsThemOnlyWhenTheBackendAgrees()
+    {
+        BootScene boot = LogIn();
+        MainController.IsDailyChallengeAttempt = true;
+        boot.MainController.SetCourseInfo(1, 2, "Temple Steps", 5, 0, 0);
+        var stats = SceneBuilder.Create<GameStatsController>("GameStats");
+        stats.Strokes = 5;
+        CloudScriptFunctions.EndGame(stats, r => { }, () => { });
+        MainController.IsDailyChallengeAttempt = false;
+        bool reloaded = false;
+        PlayFabManager.ReloadChestInventory(() => reloaded = true);
+        Assert.True(EngineHost.RunUntil(() => reloaded, 10));
+        InventoryItem<Chest> chest = DataStore.LocalPlayerData.Inventory.Chests.Single();
+        boot.PlayFabManager.StartChestOpen(chest.InstanceData);
+        boot.PlayFabManager.SetChestSlot(chest.InstanceData, 0);
+        var slot = SceneBuilder.Create<ChestSlotController>("ChestSlot", typeof(Button));
+        slot.SetUnlocking();
+        slot.SetTimeRemaining(TimeSpan.FromMinutes(chest.CatalogData.MinutesToOpen) - TimeSpan.FromSeconds(1));
+        int gemCost = int.Parse(slot.unlockingGemsText.text);
+        int finished = -1;
+
+        boot.PlayFabManager.FinishUnlockChest(gemCost - 1, 0, index => finished = index);
+        EngineHost.RunFrames(2);
+        Assert.Equal(-1, finished);
+        Assert.Equal(50, DataStore.LocalPlayerData.Gems);
+        Assert.Equal(50, PlayFabBackend.Balance("NG"));
+
+        boot.PlayFabManager.FinishUnlockChest(gemCost, 0, index => finished = index);
+        EngineHost.RunFrames(2);
+        Assert.Equal(0, finished);
+        Assert.Equal(50 - gemCost, DataStore.LocalPlayerData.Gems);
+        Assert.Equal(50 - gemCost, PlayFabBackend.Balance("NG"));
+        ItemInstance backendChest = PlayFabBackend.Inventory().Single(i => i.ItemId == "Tier2Chest");
+        Assert.Equal("0", backendChest.CustomData["Slot"]);
+        Assert.Equal("true", backendChest.CustomData["Unlocked"]);
+    }
+}
