@@ -1,3 +1,4 @@
+using TelreRex.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,9 +27,11 @@ public class CurrencyPurchaseController : MonoBehaviour
 
     public void PurchaseGold(int amount)
     {
+        FindObjectOfType<IAP>().PurchaseCurrency(CurrencyType.Gold, amount);
     }
 
     public void PurchaseGems(int amount)
     {
+        FindObjectOfType<IAP>().PurchaseCurrency(CurrencyType.Gems, amount);
     }
 }

@@ -124,9 +124,10 @@ public class StoreCompareController : MonoBehaviour {
 	}
 
 	public void BuyWithGold() {
-		
+		FindObjectOfType<PlayFabManager>().PurchaseGolfClub(selectClubItem, CurrencyType.Gold);
 	}
 
 	public void BuyWithGems() {
+		FindObjectOfType<PlayFabManager>().PurchaseGolfClub(selectClubItem, CurrencyType.Gems);
 	}
 }

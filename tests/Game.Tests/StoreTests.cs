@@ -1,0 +1,112 @@
+using System.Linq;
+using PlayFab;
+using TelreRex.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs J15 and J16: the store's club, tour and currency purchases, and ad rewards.
+/// </summary>
+public class StoreTests : GameTest
+{
+    private static StoreCompareController ComparePopup(string clubId)
+    {
+        var compare = SceneBuilder.Create<StoreCompareController>("StoreCompare");
+        EngineHost.RunFrames(1);
+        compare.SetClubs(DataStore.LocalPlayerData.Inventory.CurrentDriver.CatalogData, DataStore.ClubCatalog.Items[clubId]);
+        return compare;
+    }
+
+    private static int Owned(string itemId)
+    {
+        return PlayFabBackend.Inventory().Count(item => item.ItemId == itemId);
+    }
+
+    [Fact]
+    public void BuyingAClubWithEnoughGoldAddsItAndChargesTheBackend()
+    {
+        LogIn();
+        StoreCompareController compare = ComparePopup("DriverBasic");
+
+        compare.BuyWithGold();
+
+        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.GetClubsOfType(ClubType.Driver).Count() == 2, 10));
+        Assert.Equal("400 Gold", SceneBuilder.Get<Text>(compare, "goldPriceText").text);
+        Assert.Equal(2, Owned("DriverBasic"));
+        Assert.Equal(1000 - 400, PlayFabBackend.Balance("GC"));
+    }
+
+    [Fact]
+    public void AClubDearerThanTheBalanceIsNotBoughtInEitherCurrency()
+    {
+        LogIn();
+        StoreCompareController compare = ComparePopup("DriverDragon");
+
+        compare.BuyWithGold();
+        compare.BuyWithGems();
+        EngineHost.RunFrames(5);
+
+        Assert.Equal(0, Owned("DriverDragon"));
+        Assert.DoesNotContain(DataStore.LocalPlayerData.Inventory.Clubs, club => club.CatalogData.ItemId == "DriverDragon");
+        Assert.Equal(1000, PlayFabBackend.Balance("GC"));
+        Assert.Equal(50, PlayFabBackend.Balance("NG"));
+    }
+
+    [Fact]
+    public void ATourIsBoughtAndConsumed()
+    {
+        BootScene boot = LogIn();
+        bool? bought = null;
+
+        boot.PlayFabManager.PurchaseGolfTour(DataStore.TourCatalog.Items["Tour-White"], () => bought = true, () => bought = false);
+
+        Assert.True(EngineHost.RunUntil(() => bought != null, 10));
+        Assert.True(bought);
+        Assert.Equal(0, Owned("Tour-White"));
+        Assert.Equal(1000 - 50, PlayFabBackend.Balance("GC"));
+    }
+
+    [Fact]
+    public void ACurrencyPackIsCreditedOnlyOnceBillingAnswersPaid()
+    {
+        LogIn();
+        MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
+        CurrencyPurchaseController shop = SceneBuilder.Create<CurrencyPurchaseController>("BuyGems");
+        EngineHost.RunFrames(1);
+
+        shop.PurchaseGems(100);
+        EngineHost.RunFrames(5);
+
+        Assert.Equal(50, PlayFabBackend.Balance("NG"));
+        Assert.Equal(50, DataStore.LocalPlayerData.Gems);
+
+        Billing.Store.SetPaid("gem_pack_small");
+        shop.PurchaseGems(100);
+
+        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Gems == 150, 10));
+        Assert.Equal(150, PlayFabBackend.Balance("NG"));
+        Assert.Equal("150", SceneBuilder.Get<Text>(menu, "gemsText").text);
+    }
+
+    [Fact]
+    public void AnAdRewardIsClaimedOnlyWhenAnAdWasReady()
+    {
+        LogIn();
+        Assert.Equal(3, IronSourceHelper.AdRewardsAvailable);
+
+        IronSourceHelper.ShowRewardedVideo(5);
+        EngineHost.RunFrames(5);
+
+        Assert.Equal(50, PlayFabBackend.Balance("NG"));
+        Assert.Equal(3, IronSourceHelper.AdRewardsAvailable);
+
+        Ads.RewardedVideo.GiveAd();
+        IronSourceHelper.ShowRewardedVideo(5);
+
+        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Gems == 55, 10));
+        Assert.Equal(55, PlayFabBackend.Balance("NG"));
+        Assert.Equal(2, IronSourceHelper.AdRewardsAvailable);
+        Assert.Equal("2", PlayFabBackend.ReadOnlyData()["AdRewardsRemaining"]);
+    }
+}
