@@ -391,10 +391,10 @@ public static class CloudScriptFunctions
                         InventoryItem<GolfClub> inventoryItem = new InventoryItem<GolfClub>(golfClub, instance);
 
                         DataStore.LocalPlayerData.Inventory.Clubs.Add(inventoryItem);
-                        // One shard is removed locally for a club unlock; this count must match
-                        // what the server script deducts, or the local shard total drifts until
-                        // the next inventory reload.
-                        DataStore.LocalPlayerData.Inventory.RemoveShards(golfClub, 1);
+                        // The unlock price, UpgradeData's entry 0, is removed locally; this count
+                        // must match what the server script deducts, or the local shard total
+                        // drifts until the next inventory reload.
+                        DataStore.LocalPlayerData.Inventory.RemoveShards(golfClub, DataStore.UpgradeData.Upgrades[0].Shards);
                      
                         Debug.Log($"Successfully unlocked club: {clubID}");
                         onSuccess();
@@ -503,7 +503,7 @@ public static class CloudScriptFunctions
                     break;
                 case ShardTypes.RangedWeapon:
 
-                    foreach (var weaponItem in DataStore.LocalPlayerData.Inventory.Weapons)
+                    foreach (var weaponItem in DataStore.LocalPlayerData.Inventory.RangedWeapons)
                     {
                         if (((Item)weaponItem.CatalogData).ItemId == itemId)
                         {
@@ -601,9 +601,9 @@ public static class CloudScriptFunctions
                         InventoryItem<Weapon> inventoryItem = new InventoryItem<Weapon>(weapon, instance);
 
                         DataStore.LocalPlayerData.Inventory.Weapons.Add(inventoryItem);
-                        // One shard is removed locally per weapon unlock; this count must match
-                        // what the server deducts.
-                        DataStore.LocalPlayerData.Inventory.RemoveShards(weapon, 1);
+                        // The unlock price, UpgradeData's entry 0, is removed locally per weapon
+                        // unlock; this count must match what the server deducts.
+                        DataStore.LocalPlayerData.Inventory.RemoveShards(weapon, DataStore.UpgradeData.Upgrades[0].Shards);
 
                         Debug.Log($"Successfully unlocked weapon: {weaponID}");
                         onSuccess();
@@ -670,8 +670,8 @@ public static class CloudScriptFunctions
                         InventoryItem<NinjaSkin> inventoryItem = new InventoryItem<NinjaSkin>(ninjaSkin, instance);
 
                         DataStore.LocalPlayerData.Inventory.Skins.Add(inventoryItem);
-                        // A skin unlock removes 20 shards locally, not 1 as for clubs and weapons;
-                        // this count must match what the server deducts.
+                        // A skin unlock removes 20 shards locally, not the upgrade table's entry 0
+                        // as for clubs and weapons; this count must match what the server deducts.
                         DataStore.LocalPlayerData.Inventory.RemoveShards(ninjaSkin, 20);
 
                         Debug.Log($"Successfully unlocked skin: {skinID}");

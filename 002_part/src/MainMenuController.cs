@@ -42,6 +42,7 @@ public class MainMenuController : MonoBehaviour
     public GameObject ninja;
 
     private InventoryItem<GolfClub> selectedClub;
+    private InventoryItem<GolfClub> replacedClub;
 
     private void Awake()
     {
@@ -167,22 +168,26 @@ public class MainMenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// The club the compare and upgrade popups are about.
+    /// Makes the club the current club of its type: the ninja holds it and the choice is sent to
+    /// the listeners of EventManager.OnClubSelectionChanged, which save it. The club it replaces
+    /// is kept for the compare popup.
     /// </summary>
     public void SetSelectClub(InventoryItem<GolfClub> club)
     {
+        DataStore.LocalPlayerData.Inventory.CurrentClubs.TryGetValue(club.CatalogData.ClubType, out replacedClub);
         selectedClub = club;
+        DataStore.LocalPlayerData.Inventory.CurrentClubs[club.CatalogData.ClubType] = club;
+        ninja.GetComponentInChildren<NinjaModelController>().SetClub(club.CatalogData);
+        EventManager.SendClubSelectionChanged(club);
     }
 
     /// <summary>
-    /// Compares the selected club with the current club of its type.
+    /// Compares the selected club with the club it replaced.
     /// </summary>
     public void OpenPopupCompare(bool locked, bool readyForUpgrade)
     {
         clubComparePopup.SetActive(true);
-        InventoryItem<GolfClub> current;
-        DataStore.LocalPlayerData.Inventory.CurrentClubs.TryGetValue(selectedClub.CatalogData.ClubType, out current);
-        clubComparePopup.GetComponent<StoreCompareController>().SetClubs((current ?? selectedClub).CatalogData, selectedClub.CatalogData);
+        clubComparePopup.GetComponent<StoreCompareController>().SetClubs((replacedClub ?? selectedClub).CatalogData, selectedClub.CatalogData);
     }
 
     public void OpenClubUpgradePopup(InventoryItem<GolfClub> club)

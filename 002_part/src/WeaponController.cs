@@ -1,0 +1,103 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TelreRex.Data;
+
+/// <summary>
+/// One melee-weapon card showing shard progress toward unlocking or upgrading, level, and whether
+/// it is equipped; the counterpart of RangedWeaponButtonController.
+/// </summary>
+public class WeaponController : MonoBehaviour
+{
+    [Header("References")]
+    [SerializeField] private Image weaponImage;
+    [SerializeField] private Text weaponNameText;
+    [SerializeField] private GameObject selectedBanner;
+    [SerializeField] private GameObject lockedIcon;
+    [SerializeField] private Slider progressSlider;
+    [SerializeField] private Text progressText;
+    [SerializeField] private Text levelText;
+
+    private InventoryItem<Weapon> _selectedWeapon;
+    private int _shardsNeeded;
+    private bool _readyForUpgrade;
+
+    public InventoryItem<Weapon> SelectedWeapon => _selectedWeapon;
+
+    /// <summary>
+    /// locked marks a catalog weapon the player does not own; its upgrade and level data are not
+    /// read.
+    /// </summary>
+    public void SetWeapon(InventoryItem<Weapon> weapon, bool locked = false)
+    {
+        _selectedWeapon = weapon;
+        weaponNameText.text = weapon.CatalogData.DisplayName;
+
+        SetImage(weapon.CatalogData.ItemId);
+        int currentShards = DataStore.LocalPlayerData.Inventory.ShardsForItem(weapon.CatalogData);
+
+        if (!locked)
+        {
+            int cost;
+            if (LevelInfo.CanUpgrade(weapon.InstanceData, out _shardsNeeded, out cost))
+            {
+                _readyForUpgrade = true;
+                progressText.text = "Upgrade";
+            }
+        }
+        else
+        {
+            if (LevelInfo.CanUnlock(weapon.CatalogData, out _shardsNeeded))
+            {
+                _readyForUpgrade = true;
+                progressText.text = "Unlock";
+            }
+        }
+
+        if (_shardsNeeded != 0)
+        {
+            progressSlider.value = (float)currentShards / _shardsNeeded;
+            progressText.text = currentShards + "/" + _shardsNeeded;
+        }
+
+        if (locked)
+        {
+            levelText.text = "";
+        }
+        else
+        {
+            levelText.text = "Level " + LevelInfo.GetItemLevel(weapon.InstanceData);
+        }
+
+        // A locked weapon stays clickable only when enough shards exist to unlock it.
+        if (locked && !_readyForUpgrade)
+        {
+            lockedIcon.SetActive(true);
+            GetComponent<Button>().interactable = false;
+        }
+        else
+        {
+            GetComponent<Button>().interactable = true;
+            lockedIcon.SetActive(false);
+        }
+
+        selectedBanner.SetActive(DataStore.LocalPlayerData.Inventory.CurrentWeapon.CatalogData == weapon.CatalogData);
+    }
+
+    /// <summary>
+    /// Wraps a catalog weapon the player does not own in an empty instance.
+    /// </summary>
+    public void SetWeapon(Weapon weapon, bool locked)
+    {
+        SetWeapon(new InventoryItem<Weapon>(weapon, new PlayFab.ClientModels.ItemInstance()), locked);
+    }
+
+    private void SetImage(string id)
+    {
+        Sprite sprite = Resources.Load<Sprite>("WeaponIcons/" + id);
+        if (!sprite)
+        {
+            sprite = Resources.Load<Sprite>("WeaponIcons/DefaultWeapon");
+        }
+        weaponImage.sprite = sprite;
+    }
+}
