@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public partial class TransformSync
+{
+    /// <summary>
+    /// The position last sent; the local player sends again only once it is moveThreshold away.
+    /// </summary>
+    Vector3 lastPosition;
+
+    /// <summary>
+    /// One received sample of a remote player.
+    /// </summary>
+    private partial class TimedPosition
+    {
+        public Vector3 position;
+        /// <summary>
+        /// Euler angles.
+        /// </summary>
+        public Vector3 rotation;
+    }
+}
