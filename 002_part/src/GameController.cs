@@ -199,6 +199,12 @@ public class GameController : MonoBehaviour
 
     public void SetOpName()
     {
+        // The opponent (a player or a bot) is the one the server synced to the local player.
+        if (CommandLineArgs.IsMultiplayer && NetworkPlayer.LocalNetworkPlayer.Opponents.Count > 0)
+        {
+            OpName = NetworkPlayer.LocalNetworkPlayer.Opponents[0].DisplayName;
+            opNameText.GetComponent<Text>().text = OpName;
+        }
     }
 
     public void SetPlayerDistanceToHole(float distance)
