@@ -1,0 +1,271 @@
+using System;
+using System.IO;
+using Matchmaking;
+using Newtonsoft.Json;
+using TelreRex.Matchmaking;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Job J25: matchmaking and a networked round, the client side. The match server is not rebuilt:
+/// these tests play it, spawning the players' network objects as the engine would and calling
+/// their ClientRpcs as the server would.
+/// </summary>
+public class MultiplayerTests : GameTest
+{
+    public MultiplayerTests()
+    {
+        MatchmakingService.Reset();
+    }
+
+    [Fact]
+    public void RedeemedTicketMakesTheLocalPlayerWhoMayCancelUntilTheGameModeArrives()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+
+        Assert.Contains("Matchmaking", SceneManager.LoadedSceneNames);
+        Assert.Equal(MatchmakingService.LobbyOf(PlayFabManager.PlayFabId), connection.LobbyId);
+        Assert.Same(player, NetworkPlayer.LocalNetworkPlayer);
+        Assert.True(connection.CanCancelMatchmakingSearch);
+
+        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 90f, 3f);
+
+        Assert.False(connection.CanCancelMatchmakingSearch);
+    }
+
+    [Fact]
+    public void FailedSearchOrRefusedTicketCancelsMatchmaking()
+    {
+        int cancels = 0;
+        EventManager.CancelMatchmaking onCancel = () => cancels++;
+        EventManager.OnCancelMatchmaking += onCancel;
+        try
+        {
+            // Nobody is logged in, so the matchmaking service finds no session.
+            CommandLineArgs.IsMultiplayer = true;
+            ClientConnection unseated = SceneBuilder.Create<ClientConnection>("ClientConnection");
+            EngineHost.RunFrames(3);
+            Assert.Equal(1, cancels);
+            Assert.Null(unseated.LobbyId);
+
+            LogIn();
+            CommandLineArgs.IsMultiplayer = true;
+            ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
+            Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
+            NetworkPlayer player = Spawn(true);
+            EngineHost.Frame();
+            player.RpcOnRedeemMatchmakingTicket(false);
+
+            Assert.Equal(2, cancels);
+            Assert.True(NetworkPlayer.LocalNetworkPlayer == null);
+            Assert.False(connection.CanCancelMatchmakingSearch);
+        }
+        finally
+        {
+            EventManager.OnCancelMatchmaking -= onCancel;
+        }
+    }
+
+    [Fact]
+    public void ServersGameModeSwitchesThePhaseAndIsAcknowledged()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+
+        string log = Logged(() => player.RpcSetGameMode(NinjaGameMode.Running, 1, 45f, 2f));
+
+        Assert.Equal(NetworkPlayer.PlayerGameState.Running, player.PlayerState);
+        Assert.Equal(45f, MainController.WindDirection);
+        Assert.Equal(2f, MainController.WindStrength);
+        Assert.Contains("Got an Ack from client netId: " + player.netId, log);
+    }
+
+    [Fact]
+    public void OpponentsNameShowsOnItsTurnAndTheSwitchToGolfIsAcknowledged()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        player.RpcSyncPlayerData(new NetworkPlayer.PlayerSyncData { PlayFabId = "rival-id", DisplayName = "Rival", NetID = new NetworkInstanceId(9000), PlayerNumber = 1 });
+        GameController game = SceneBuilder.Create<GameController>("GameController");
+        game.playerNameText.AddComponent<Text>();
+        game.opNameText.AddComponent<Text>();
+        game.currentPlayerNameDisplay.AddComponent<Text>();
+        game.currentPlayerNameDisplay.AddComponent<Animator>();
+        Text banner = game.currentPlayerNameDisplay.GetComponent<Text>();
+
+        EngineHost.Frame();
+
+        Assert.Equal("Rival", game.opNameText.GetComponent<Text>().text);
+        Assert.Equal("Rival", banner.text);
+
+        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
+        string log = Logged(EventManager.SendSwitchToGolf);
+
+        Assert.Equal(PlayFabManager.DisplayName, banner.text);
+        Assert.Contains("Sending golf ACK", log);
+        Assert.Contains("Got an Ack from client netId: " + player.netId, log);
+    }
+
+    [Fact]
+    public void OpponentsSyncedPositionMovesItsRemoteCopy()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
+        NetworkPlayer opponent = Spawn(false);
+        EngineHost.Frame();
+        GolfNinjaBehavior golfNinja = opponent.GetComponentInChildren<GolfNinjaBehavior>();
+
+        // The opponent walks along x and turns, sent at the server's 5 Hz.
+        for (int i = 0; i <= 5; i++)
+        {
+            player.RpcSyncTransform(opponent.netId, new Vector3(i, 0f, 0f), new Vector3(0f, 10f * i, 0f));
+            EngineHost.RunSeconds(0.2f);
+        }
+
+        Assert.InRange(golfNinja.transform.position.x, 1f, 5f);
+        Assert.InRange(opponent.GetComponentInChildren<RunningBehavior>().transform.position.x, 1f, 5f);
+        Assert.InRange(golfNinja.parent.transform.rotation.eulerAngles.y, 5f, 50f);
+    }
+
+    [Fact]
+    public void OpponentsEmoteShowsItsChatBubbleForTheChatTimeOnItsSide()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        ChatBubbleController prefab = SceneBuilder.Create<ChatBubbleController>("ChatBubble", typeof(Animator));
+        prefab.gameObject.SetActive(false);
+        GolfChatController chat = SceneBuilder.Create<GolfChatController>("GolfChat");
+        chat.chatBubblePrefab = prefab.gameObject;
+        var niceShot = new Sprite();
+        chat.emoteSprites = new[] { new Sprite(), new Sprite(), niceShot, new Sprite(), new Sprite() };
+
+        player.RpcSendChat(GolfChatController.Emotes.NiceShot);
+
+        ChatBubbleController bubble = chat.opChatAnchor.GetComponentInChildren<ChatBubbleController>();
+        Assert.True(bubble.gameObject.activeSelf);
+        Assert.Same(niceShot, bubble.emote.sprite);
+        Assert.Null(chat.playerChatAnchor.GetComponentInChildren<ChatBubbleController>());
+
+        EngineHost.RunSeconds(chat.chatTime + 0.6f);
+
+        Assert.Contains("TransOut", bubble.GetComponent<Animator>().Triggers);
+        Assert.False(bubble.gameObject.activeSelf);
+
+        // The bubble is kept for that side's next emote; the player's own show on the other side.
+        player.RpcSendChat(GolfChatController.Emotes.Hello);
+        chat.Talk(GolfChatController.Emotes.Oops);
+
+        Assert.True(bubble.gameObject.activeSelf);
+        Assert.Same(chat.emoteSprites[0], bubble.emote.sprite);
+        Assert.Same(chat.emoteSprites[3], chat.playerChatAnchor.GetComponentInChildren<ChatBubbleController>().emote.sprite);
+    }
+
+    [Fact]
+    public void EndMultiplayerDisconnectsAndClearsTheBots()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        player.RpcSyncBotData(new BotPlayer.BotSyncData { DisplayName = "Bot Ninja", PlayerNumber = 1, CurrentSkinName = "NinjaMale" });
+        Assert.Contains(player.Opponents, opponent => opponent.DisplayName == "Bot Ninja");
+
+        UnityEngine.Object.FindObjectOfType<MainController>().EndMultiplayer();
+        EngineHost.Frame();
+
+        Assert.Empty(NetworkPlayer.Bots);
+        Assert.True(NetworkPlayer.LocalNetworkPlayer == null);
+        Assert.True(UnityEngine.Object.FindObjectOfType<NetworkPlayer>() == null);
+        Assert.True(UnityEngine.Object.FindObjectOfType<ClientConnection>() == null);
+        Assert.Null(MatchmakingService.LobbyOf(PlayFabManager.PlayFabId));
+        Assert.False(CommandLineArgs.IsMultiplayer);
+    }
+
+    [Fact]
+    public void WinnerHasFewerStrokesThenMoreKillsAndATieGoesToThePlayer()
+    {
+        Assert.True(PlayerWins(3, 4, 0, 5));
+        Assert.False(PlayerWins(5, 4, 9, 0));
+        Assert.True(PlayerWins(4, 4, 3, 2));
+        Assert.False(PlayerWins(4, 4, 1, 2));
+        Assert.True(PlayerWins(4, 4, 3, 3));
+    }
+
+    private static bool PlayerWins(int playerStrokes, int opStrokes, int playerKills, int opKills)
+    {
+        GameController game = SceneBuilder.Create<GameController>("GameController");
+        foreach (GameObject label in new[] { game.playerStrokesText, game.opStrokesText, game.playerNinjasKilledText, game.opNinjasKilledText })
+        {
+            label.AddComponent<Text>();
+        }
+        for (int i = 0; i < playerStrokes; i++) game.IncPlayerStrokes();
+        for (int i = 0; i < opStrokes; i++) game.IncOpStrokes();
+        for (int i = 0; i < playerKills; i++) game.IncPlayerNinjasKilled();
+        for (int i = 0; i < opKills; i++) game.IncOpNinjasKilled();
+        game.TransitionToVictory();
+        return game.IsPlayerWinner();
+    }
+
+    /// <summary>
+    /// A logged-in player picks multiplayer (the menu sets it), the matchmaking scene's connection
+    /// gets a seat, the engine spawns the player's network object, whose Start asks the match server
+    /// to redeem the ticket, and the server redeems it at the matchmaking service.
+    /// </summary>
+    private static (ClientConnection, NetworkPlayer) JoinMatch()
+    {
+        BootScene boot = LogIn();
+        CommandLineArgs.IsMultiplayer = true;
+        boot.MainController.TransitionToMatchmaking(100);
+        ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
+        Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
+        NetworkPlayer player = Spawn(true);
+        EngineHost.Frame();
+
+        RedeemMatchmakingTicketResponse answer = MatchmakingService.Redeem(new RedeemMatchmakingTicketRequest
+        {
+            PlayFabId = PlayFabManager.PlayFabId,
+            LobbyId = connection.LobbyId,
+            Ticket = JsonConvert.DeserializeObject<MatchmakingTicket>(connection.MatchmakingAuthTicket)
+        });
+        player.RpcOnRedeemMatchmakingTicket(answer.Error == null);
+        return (connection, player);
+    }
+
+    /// <summary>
+    /// A player's network object as the engine spawns it: the player, its golf ninja under the
+    /// object that turns it, and its running ninja.
+    /// </summary>
+    private static NetworkPlayer Spawn(bool isLocalPlayer)
+    {
+        var root = new GameObject(isLocalPlayer ? "Player" : "Opponent");
+        root.SetActive(false);
+        NetworkPlayer networkPlayer = root.AddComponent<NetworkPlayer>();
+        networkPlayer.isLocalPlayer = isLocalPlayer;
+        root.AddComponent<GamePlayer>();
+        root.AddComponent<TransformSync>();
+        var turn = new GameObject("GolfNinjaTurn");
+        turn.transform.SetParent(root.transform, false);
+        GolfNinjaBehavior golfNinja = new GameObject("GolfNinja").AddComponent<GolfNinjaBehavior>();
+        golfNinja.transform.SetParent(turn.transform, false);
+        golfNinja.parent = turn;
+        SceneBuilder.Create<RunningBehavior>("RunNinja").transform.SetParent(root.transform, false);
+        root.SetActive(true);
+        return networkPlayer;
+    }
+
+    /// <summary>What the game logs while the action runs.</summary>
+    private static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        Debug.Verbose = true;
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Debug.Verbose = false;
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+}
