@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The boot scene's objects: the main controller, the backend manager, the loading screen, the
-/// music, the store and Facebook helpers.
+/// music, the store and Facebook helpers, the leaderboard cache.
 /// </summary>
 public class BootScene
 {
@@ -20,6 +20,7 @@ public class BootScene
         scene.MainController = SceneBuilder.Create<MainController>("MainController");
         SceneBuilder.Create<IAP>("IAP");
         SceneBuilder.Create<FacebookHelper>("FacebookHelper");
+        SceneBuilder.Create<LeaderboardData>("LeaderboardData");
         scene.PlayFabManager = SceneBuilder.Create<PlayFabManager>("PlayFabManager");
         scene.LoadingUI = SceneBuilder.Create<LoadingUI>("LoadingUI");
         GameObject resultPopup = SceneBuilder.Get<GameObject>(scene.LoadingUI, "dailyChallengeResultPopup");
