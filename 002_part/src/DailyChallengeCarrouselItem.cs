@@ -61,8 +61,8 @@ public class DailyChallengeCarrouselItem : MonoBehaviour
 
     public void ButtonClick()
     {
-        // Blocks repeat taps while an entry is in flight; the flag is cleared only by the
-        // StartDailyChallenge callback.
+        // Blocks repeat taps while an entry is in flight; the flag is cleared once the entry has
+        // been answered or has turned to the gem shop.
         if (_isWaitingForButtonCallback)
         {
             return;
@@ -85,11 +85,13 @@ public class DailyChallengeCarrouselItem : MonoBehaviour
                 StartChallenge();
             }, () =>
             {
+                _isWaitingForButtonCallback = false;
             });
         }
         else
         {
             _mainMenuController.OpenPopupBuyGems();
+            _isWaitingForButtonCallback = false;
         }
     }
 

@@ -6,14 +6,15 @@ using System.Text;
 public static class TextUtil
 {
     /// <summary>
-    /// Puts a space before each capital that follows another letter: "MakePar" gives "Make Par".
+    /// Puts a space before each capital that follows a small letter or a digit: "MakePar" gives
+    /// "Make Par", "Tier1Chest" gives "Tier1 Chest".
     /// </summary>
     public static string AddSpaceBetweenWords(string text)
     {
         var spaced = new StringBuilder();
         for (int i = 0; i < text.Length; i++)
         {
-            if (i > 0 && char.IsUpper(text[i]) && char.IsLetter(text[i - 1]) && !char.IsUpper(text[i - 1]))
+            if (i > 0 && char.IsUpper(text[i]) && (char.IsLower(text[i - 1]) || char.IsDigit(text[i - 1])))
             {
                 spaced.Append(' ');
             }
