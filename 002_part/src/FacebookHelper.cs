@@ -10,6 +10,11 @@ public class FacebookHelper : MonoBehaviour
 {
     private static readonly List<string> ReadPermissions = new List<string> { "public_profile", "email" };
 
+    private void Awake()
+    {
+        FB.Init();
+    }
+
     /// <summary>
     /// Asks Facebook to sign the player in; onComplete runs once Facebook has answered, signed in
     /// or not.

@@ -52,6 +52,26 @@ public class MainMenuController : MonoBehaviour
         // Looks up MainController once at start-up; this stays null if the scene has none.
         mainController = FindObjectOfType(typeof(MainController)) as MainController;
         UpdateCurrency();
+        FindObjectOfType<MusicController>().PlayMainMenuTrack();
+        FindObjectOfType<PlayFabManager>().GetExperience(OnExperience);
+    }
+
+    /// <summary>
+    /// Keeps the player's exp on MainController and shows it on the profile badge: at once the
+    /// first time, and as a gain from the last known exp after that.
+    /// </summary>
+    private void OnExperience(int exp)
+    {
+        bool known = mainController.InitExp;
+        mainController.SetExp(exp);
+        if (known)
+        {
+            profileImage.AnimateExpGain(mainController.PrevExp, mainController.CurrentExp);
+        }
+        else
+        {
+            profileImage.SetExp(exp, true);
+        }
     }
 
     void OnEnable()
