@@ -151,10 +151,7 @@ public class BoardsTests : GameTest
 
     private void CreateMenu()
     {
-        ProfileImageController profileImage = SceneBuilder.Create<ProfileImageController>("ProfileImage", typeof(Animator));
-        menu = SceneBuilder.Create<MainMenuController>("MainMenu");
-        SceneBuilder.Set(menu, "profileImage", profileImage);
-        SceneBuilder.Set(profileImage, "mainMenuController", menu);
+        menu = CreateMainMenu();
     }
 
     private DailyChallengeCarrouselItem CreateChallengeItem()

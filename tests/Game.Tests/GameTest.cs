@@ -41,6 +41,16 @@ public abstract class GameTest : IDisposable
         return Restart();
     }
 
+    /// <summary>The main menu's controller with its profile badge.</summary>
+    protected static MainMenuController CreateMainMenu()
+    {
+        ProfileImageController badge = SceneBuilder.Create<ProfileImageController>("ProfileImage", typeof(Animator));
+        MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
+        SceneBuilder.Set(menu, "profileImage", badge);
+        SceneBuilder.Set(badge, "mainMenuController", menu);
+        return menu;
+    }
+
     /// <summary>Starts the game again on the same device and waits for the loading screen.</summary>
     protected static BootScene Restart()
     {

@@ -36,7 +36,7 @@ public class GearTests : GameTest
     /// <summary>The main menu with its ninja model and its club and weapon compare popups.</summary>
     private static MainMenuController Menu()
     {
-        MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
+        MainMenuController menu = CreateMainMenu();
         SceneBuilder.Wire(menu.ninja.AddComponent<NinjaModelController>());
         SceneBuilder.Wire(SceneBuilder.Get<GameObject>(menu, "clubComparePopup").AddComponent<StoreCompareController>());
         GameObject weaponCompare = SceneBuilder.Get<GameObject>(menu, "weaponComparePopup");

@@ -82,7 +82,7 @@ public class MenuTests : GameTest
 
         boot.MainController.EndGame();
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("MainMenu"));
-        MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenuController");
+        MainMenuController menu = CreateMainMenu();
         EngineHost.RunFrames(3);
 
         Assert.Equal(PlayFabBackend.Balance("GC").ToString(), SceneBuilder.Get<Text>(menu, "goldText").text);
@@ -117,7 +117,7 @@ public class MenuTests : GameTest
         }
         ((RectTransform)belt.transform).sizeDelta = new Vector2(300, 400);
 
-        SceneBuilder.Create<MainMenuController>("MainMenuController");
+        CreateMainMenu();
         var scroll = SceneBuilder.Create("Scroll", typeof(RectTransform), typeof(ScrollRect));
         carrousel = SceneBuilder.Create<CarrouselController>("Carrousel", typeof(RectTransform), typeof(HorizontalLayoutGroup));
         carrousel.transform.SetParent(scroll.transform, false);

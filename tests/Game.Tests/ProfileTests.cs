@@ -112,11 +112,8 @@ public class ProfileTests : GameTest
     /// <summary>The main menu with its profile badge; the profile popup given is hidden until opened.</summary>
     private static ProfileImageController CreateMenu(GameObject profilePopup)
     {
-        ProfileImageController badge = SceneBuilder.Create<ProfileImageController>("ProfileImage", typeof(Animator));
-        MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
-        SceneBuilder.Set(menu, "profileImage", badge);
+        MainMenuController menu = CreateMainMenu();
         SceneBuilder.Set(menu, "profilePopup", profilePopup);
-        SceneBuilder.Set(badge, "mainMenuController", menu);
-        return badge;
+        return SceneBuilder.Get<ProfileImageController>(menu, "profileImage");
     }
 }

@@ -71,7 +71,7 @@ public class StoreTests : GameTest
     public void ACurrencyPackIsCreditedOnlyOnceBillingAnswersPaid()
     {
         LogIn();
-        MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
+        MainMenuController menu = CreateMainMenu();
         CurrencyPurchaseController shop = SceneBuilder.Create<CurrencyPurchaseController>("BuyGems");
         EngineHost.RunFrames(1);
 
