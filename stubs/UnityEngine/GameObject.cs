@@ -137,6 +137,7 @@ namespace UnityEngine
         /// <summary>Puts this hierarchy into the scene and wakes what is active.</summary>
         internal void Register()
         {
+            List<Behaviour> before = ActiveBehaviours();
             foreach (GameObject g in Hierarchy())
             {
                 if (!g.registered)
@@ -149,7 +150,7 @@ namespace UnityEngine
             {
                 ownScene = SceneManager.GetActiveScene();
             }
-            Refresh(new List<Behaviour>());
+            Refresh(before);
         }
 
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
