@@ -106,6 +106,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
 
     public void PlaceBelowMap()
     {
+        startingPos = transform.position;
     }
 
     public void PoofSpawn()

@@ -84,7 +84,7 @@ public partial class PickupController : MonoBehaviour
 	    }
 	    	    
 	    coinEffect = Resources.Load<GameObject>("Effects/Pickups/PRT_Coin_Pickup");
-	    pickupEffect = Resources.Load<GameObject>("Effects/Pickups/PRT_Coin_Pickup");
+	    pickupEffect = Resources.Load<GameObject>("Effects/Pickups/PRT_Powerup_Pickup");
 
 	    // Snaps to the given height above the first collider below; if nothing is hit, the placed
 	    // position stays.
@@ -205,6 +205,11 @@ public partial class PickupController : MonoBehaviour
 		if (gameStatsController)
 		{
 			gameStatsController.IncCoinsCollected();
+			// A DOUBLECOINS power-up in effect counts the coin twice.
+			if (powerupController != null && powerupController.IsActive(PickupType.DOUBLECOINS))
+			{
+				gameStatsController.IncCoinsCollected();
+			}
 		}
 		
 		//Add a coin to the UI on top of the player

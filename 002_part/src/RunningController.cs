@@ -13,7 +13,7 @@ public class RunningController : MonoBehaviour
 
     public float rotationInc;
     List<PickupController> pickups;
-    public List<EnemyNinjaBehavior> enemies;
+    public List<EnemyNinjaBehavior> enemies = new List<EnemyNinjaBehavior>();
 
     public GameController gameController;
 
@@ -186,7 +186,7 @@ public class RunningController : MonoBehaviour
         if (!pickups.Contains(p))
         {
             pickups.Add(p);
-            p.SeedRotation(rotationSeed);
+            p.GetComponent<PickupBehaviour>().SeedRotation(rotationSeed);
             p.SeedBobbing(rotationSeed);
             rotationSeed += rotationInc;
         }
