@@ -7,8 +7,9 @@ using System.Linq;
 namespace UnityEngine
 {
     /// <summary>
-    /// The frame loop that the host runs. Each frame: posted work, Start, Update, Invoke, timers,
-    /// coroutines, LateUpdate, then the destroys queued during the frame.
+    /// The frame loop that the host runs. Each frame: posted work, Start, FixedUpdate (one fixed
+    /// step a frame), Update, Invoke, timers, coroutines, LateUpdate, then the destroys queued
+    /// during the frame.
     /// </summary>
     public static class EngineHost
     {
@@ -69,6 +70,14 @@ namespace UnityEngine
                 if (behaviour.isActiveAndEnabled && !behaviour.started)
                 {
                     behaviour.RunStart();
+                }
+            }
+
+            foreach (MonoBehaviour behaviour in Running().Where(b => b.started))
+            {
+                if (behaviour.isActiveAndEnabled)
+                {
+                    behaviour.SendMessage("FixedUpdate");
                 }
             }
 
