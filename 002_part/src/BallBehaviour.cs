@@ -334,7 +334,8 @@ public partial class BallBehaviour : MonoBehaviour
 				float frix = 10f;
 				if (terrain != null)
 				{
-					frix = terrain.GetTerrainFriction();
+					// On the green the ball slows by its own greenFriction.
+					frix = terrain.terrainType == GolfTerrain.TerrainType.GREEN ? greenFriction : terrain.GetTerrainFriction();
 					stepResult.terrain = terrain;
 				}
 
@@ -354,8 +355,10 @@ public partial class BallBehaviour : MonoBehaviour
 				}
 			}
 
-			// A spin that is still running keeps the ball moving even below the stop threshold.
-			if (vel.magnitude < putStopThreshold && spinTimer <= 0f)
+			// The ball stops under putStopThreshold on the green and under stopThreshold elsewhere;
+			// a spin that is still running keeps the ball moving even below the stop threshold.
+			float threshold = stepResult.terrain != null && stepResult.terrain.terrainType == GolfTerrain.TerrainType.GREEN ? putStopThreshold : stopThreshold;
+			if (vel.magnitude < threshold && spinTimer <= 0f)
 			{
 				stepResult.shouldStop = true;
 				// The ball then follows any moving platform under it in Update.
