@@ -17,12 +17,13 @@ public class TourBeltController : MonoBehaviour
     private int _price;
 
     /// <summary>
-    /// Shows the resort; its tour is the catalog tour whose TourNumber is the resort's ID.
+    /// Shows the resort; its tour is the catalog tour whose TourNumber is the resort's number, the
+    /// zero-based ID plus one, as the leaderboard's "Tour" labels count.
     /// </summary>
     public void SetupResort(Resort resort)
     {
         _resort = resort;
-        _tour = DataStore.TourCatalog.GetItems().First(t => t.TourNumber == resort.ID.ToString());
+        _tour = DataStore.TourCatalog.GetItems().First(t => t.TourNumber == (resort.ID + 1).ToString());
         _price = _tour.CurrencyPrices.First(c => c.Currency == CurrencyType.Gold).Amount;
 
         nameText.text = resort.Name;

@@ -112,7 +112,7 @@ public class BoardsTests : GameTest
     public void ChallengeRoundUnderParWinsTheFirstPrizeAndAtParTheSecond()
     {
         LogIn();
-        int par = DataStore.ResortData.Resorts.Find(r => r.ID == 1).Holes.Find(h => h.ID == 2).Par;
+        int par = DataStore.ResortData.Resorts.Find(r => r.ID == 0).Holes.Find(h => h.ID == 2).Par;
         GameStatsController stats = SceneBuilder.Create<GameStatsController>("Stats");
 
         stats.Strokes = par - 1;
@@ -126,7 +126,7 @@ public class BoardsTests : GameTest
     /// <summary>Ends a round on Mount Fuji's first hole (par 4), as the end of a round reports it.</summary>
     private static void PlayRound(MainController main, int strokes)
     {
-        main.SetCourseInfo(1, 1, "Bamboo Forest", 4, 0, 0);
+        main.SetCourseInfo(0, 1, "Bamboo Forest", 4, 0, 0);
         MainController.IsDailyChallengeAttempt = false;
         GameStatsController stats = SceneBuilder.Create<GameStatsController>("Stats");
         stats.Strokes = strokes;
@@ -163,7 +163,7 @@ public class BoardsTests : GameTest
         return item;
     }
 
-    /// <summary>The menu with its hidden rank screen (a tab per hole of resort 1) and the resort picks.</summary>
+    /// <summary>The menu with its hidden rank screen (a tab per hole of the first resort) and the resort picks.</summary>
     private void CreateRankScreen()
     {
         CreateMenu();

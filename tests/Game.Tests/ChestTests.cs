@@ -195,7 +195,7 @@ public class ChestTests : GameTest
     {
         BootScene boot = LogIn();
         MainController.IsDailyChallengeAttempt = true;
-        boot.MainController.SetCourseInfo(1, 2, "Temple Steps", 5, 0, 0);
+        boot.MainController.SetCourseInfo(0, 2, "Temple Steps", 5, 0, 0);
         var stats = SceneBuilder.Create<GameStatsController>("GameStats");
         stats.Strokes = 5;
         CloudScriptFunctions.EndGame(stats, r => { }, () => { });

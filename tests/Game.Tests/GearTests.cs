@@ -88,7 +88,7 @@ public class GearTests : GameTest
     /// </summary>
     private static void WinDailyChallengePrize(int strokes)
     {
-        Object.FindObjectOfType<MainController>().SetCourseInfo(1, 2, "Temple Steps", 5, 0, 0);
+        Object.FindObjectOfType<MainController>().SetCourseInfo(0, 2, "Temple Steps", 5, 0, 0);
         GameStatsController stats = SceneBuilder.Create<GameStatsController>("GameStats");
         stats.Strokes = strokes;
         bool ended = false;
