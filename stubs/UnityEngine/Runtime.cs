@@ -136,7 +136,8 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; }
 
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-data");
+        /// <summary>The app's own data folder, which exists as on a device; the host may set another.</summary>
+        public static string persistentDataPath { get; set; } = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-data")).FullName;
 
         public static RuntimePlatform platform
         {
