@@ -22,6 +22,7 @@ public abstract class GameTest : IDisposable
         PlayFabManager.IsNewPlayer = false;
         PlayFabManager.DisplayName = null;
         CommandLineArgs.IsMultiplayer = false;
+        DebugLoader.FORCED_SCENE_LOAD_NAME = null;
         DataStore.Reset();
         Debug.Verbose = false;
     }
