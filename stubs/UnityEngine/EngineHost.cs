@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The frame loop that the host runs. Each frame: posted work, Start, FixedUpdate (one fixed
-    /// step a frame), Update, Invoke, timers, coroutines, LateUpdate, then the destroys queued
-    /// during the frame.
+    /// step a frame), the pointer's messages, Update, Invoke, timers, coroutines, LateUpdate, then
+    /// the destroys queued during the frame.
     /// </summary>
     public static class EngineHost
     {
@@ -24,6 +24,7 @@ namespace UnityEngine
         private static List<Action> posted = new List<Action>();
         private static readonly List<(float At, Action Action)> timers = new List<(float, Action)>();
         private static readonly List<Object> destroyQueue = new List<Object>();
+        private static GameObject mouseTarget;
 
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
@@ -80,6 +81,8 @@ namespace UnityEngine
                     behaviour.SendMessage("FixedUpdate");
                 }
             }
+
+            SendMouseMessages();
 
             foreach (MonoBehaviour behaviour in Running().Where(b => b.started))
             {
@@ -143,6 +146,27 @@ namespace UnityEngine
             SceneManagement.SceneManager.FinishOperations();
         }
 
+        /// <summary>
+        /// The pointer's messages to objects, before Update: a press picks the collider under the
+        /// pointer as seen by the main camera, and the release sends OnMouseUp to its object.
+        /// </summary>
+        private static void SendMouseMessages()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                Camera view = Camera.main;
+                mouseTarget = view && Physics.Raycast(view.PixelRay(Input.mousePosition), out RaycastHit hit) ? hit.collider.gameObject : null;
+            }
+            if (Input.GetMouseButtonUp(0) && mouseTarget)
+            {
+                foreach (MonoBehaviour behaviour in mouseTarget.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled))
+                {
+                    behaviour.SendMessage("OnMouseUp");
+                }
+                mouseTarget = null;
+            }
+        }
+
         private static List<MonoBehaviour> Running()
         {
             return Behaviours.Where(b => b.isActiveAndEnabled).ToList();
@@ -187,6 +211,7 @@ namespace UnityEngine
             posted.Clear();
             timers.Clear();
             destroyQueue.Clear();
+            mouseTarget = null;
             Behaviours.Clear();
             Coroutines.Clear();
             Invokes.Clear();

@@ -254,6 +254,14 @@ namespace UnityEngine
             return new Vector3(Screen.width * 0.5f + local.x * scale, Screen.height * 0.5f + local.y * scale, local.z);
         }
 
+        /// <summary>The ray from the camera through a pixel, the reverse of WorldToScreenPoint.</summary>
+        internal Ray PixelRay(Vector3 pixel)
+        {
+            float scale = Screen.height * 0.5f / (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            Vector3 local = new Vector3((pixel.x - Screen.width * 0.5f) / scale, (pixel.y - Screen.height * 0.5f) / scale, 1f);
+            return new Ray(transform.position, transform.TransformDirection(local));
+        }
+
         public static Camera main
         {
             get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled); }

@@ -292,6 +292,7 @@ namespace UnityEngine
         {
             pressFrame = Time.frameCount + 1;
             (down ? pressedThisFrame : releasedThisFrame).Add(button);
+            (down ? releasedThisFrame : pressedThisFrame).Remove(button);
             if (down)
             {
                 held.Add(button);
