@@ -207,6 +207,11 @@ public class RunningBehavior : MonoBehaviour
         {
             transform.forward = velocity.normalized;
         }
+        // The tutorial's run step is done once the runner moves.
+        if (velocity.sqrMagnitude > 0.01f && golfController.isTutorial)
+        {
+            golfController.tutorialController.Running();
+        }
     }
 
     /// <summary>
