@@ -54,7 +54,10 @@ public class GameController : MonoBehaviour
 
         if (mainController)
         {
-            mainController.TransitionToGolfLevel(GetGolfHoleToLoad());
+            // A single-player round's hole was loaded with the golf scene by MainController.StartGame
+            // or StartGameDebug; a networked round loads the match's hole here.
+            if (CommandLineArgs.IsMultiplayer)
+                mainController.TransitionToGolfLevel(GetGolfHoleToLoad());
             currentPlayerNameDisplay.SetActive(false);
             SetPlayerName();
             SetOpName();

@@ -327,8 +327,7 @@ public class MainController : MonoBehaviour {
 
     public void TransitionToGolfLevel (int level)
     {
-        // The level argument is ignored, and the same hole loads every time.
-        string levelToLoad = "GolfHoles/" + "TestHole5";
+        string levelToLoad = "GolfHoles/" + "TestHole" + level;
         LoadNewSubScene(levelToLoad);
     }
 

@@ -45,6 +45,15 @@ public class MenuTests : GameTest
         Assert.Contains(MainController.GolfGameSceneName, SceneManager.LoadedSceneNames);
         Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
         Assert.DoesNotContain("MainMenu", SceneManager.LoadedSceneNames);
+
+        // The golf scene's GameController starts; the round keeps its one hole.
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName(MainController.GolfGameSceneName));
+        GameController game = SceneBuilder.Create<GameController>("GameController");
+        game.playerNameText.AddComponent<Text>();
+        game.currentPlayerNameDisplay.AddComponent<Text>();
+        game.currentPlayerNameDisplay.AddComponent<Animator>();
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { SceneManager.BootSceneName, MainController.GolfGameSceneName, hole.Path }, SceneManager.LoadedSceneNames);
     }
 
     [Theory]
