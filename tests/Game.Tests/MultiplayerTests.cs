@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Matchmaking;
 using Newtonsoft.Json;
 using TelreRex.Matchmaking;
@@ -69,6 +70,45 @@ public class MultiplayerTests : GameTest
         }
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void MatchmakingScreenShowsTheOpponentAndCancelsOnlyUntilTheGameModeArrives(bool gameModeArrived)
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        string lobby = connection.LobbyId;
+        MatchmakingController screen = OpenMatchmakingScreen();
+        player.RpcSyncPlayerData(new NetworkPlayer.PlayerSyncData { PlayFabId = "rival-id", DisplayName = "Rival", NetID = new NetworkInstanceId(9000), PlayerNumber = 1 });
+        EngineHost.Frame();
+        Assert.Equal("Rival", SceneBuilder.Get<Text[]>(screen, "opponentNameTexts")[0].text);
+        if (gameModeArrived)
+        {
+            player.RpcSetGameMode(NinjaGameMode.Golf, 2, 0f, 0f);
+        }
+
+        screen.OnCancelButtonClicked();
+        EngineHost.Frame();
+
+        Assert.Equal(gameModeArrived, SceneManager.LoadedSceneNames.Contains("Matchmaking"));
+        Assert.Equal(!gameModeArrived, SceneManager.LoadedSceneNames.Contains("MainMenu"));
+        Assert.Equal(gameModeArrived, CommandLineArgs.IsMultiplayer);
+        Assert.Equal(gameModeArrived ? lobby : null, MatchmakingService.LobbyOf(PlayFabManager.PlayFabId));
+    }
+
+    [Fact]
+    public void RefusedTicketTakesThePlayerBackToTheMenu()
+    {
+        (_, NetworkPlayer player) = Seat();
+        OpenMatchmakingScreen();
+
+        player.RpcOnRedeemMatchmakingTicket(false);
+        EngineHost.Frame();
+
+        Assert.Contains("MainMenu", SceneManager.LoadedSceneNames);
+        Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
+        Assert.False(CommandLineArgs.IsMultiplayer);
+    }
+
     [Fact]
     public void ServersGameModeSwitchesThePhaseAndIsAcknowledged()
     {
@@ -96,6 +136,7 @@ public class MultiplayerTests : GameTest
 
         EngineHost.Frame();
 
+        Assert.Contains("TestHole" + game.GetGolfHoleToLoad(), SceneManager.LoadedSceneNames);
         Assert.Equal("Rival", game.opNameText.GetComponent<Text>().text);
         Assert.Equal("Rival", banner.text);
 
@@ -210,13 +251,7 @@ public class MultiplayerTests : GameTest
     /// </summary>
     private static (ClientConnection, NetworkPlayer) JoinMatch()
     {
-        BootScene boot = LogIn();
-        CommandLineArgs.IsMultiplayer = true;
-        boot.MainController.TransitionToMatchmaking(100);
-        ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
-        Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
-        NetworkPlayer player = Spawn(true);
-        EngineHost.Frame();
+        (ClientConnection connection, NetworkPlayer player) = Seat();
 
         RedeemMatchmakingTicketResponse answer = MatchmakingService.Redeem(new RedeemMatchmakingTicketRequest
         {
@@ -226,6 +261,32 @@ public class MultiplayerTests : GameTest
         });
         player.RpcOnRedeemMatchmakingTicket(answer.Error == null);
         return (connection, player);
+    }
+
+    /// <summary>
+    /// The player's side up to the ticket's redemption: the matchmaking scene's connection gets a
+    /// seat and the player's network object asks the match server to redeem the ticket.
+    /// </summary>
+    private static (ClientConnection, NetworkPlayer) Seat()
+    {
+        BootScene boot = LogIn();
+        CommandLineArgs.IsMultiplayer = true;
+        boot.MainController.TransitionToMatchmaking(100);
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName("Matchmaking"));
+        ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
+        Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
+        NetworkPlayer player = Spawn(true);
+        EngineHost.Frame();
+        return (connection, player);
+    }
+
+    /// <summary>The matchmaking scene's screen, with one opponent label.</summary>
+    private static MatchmakingController OpenMatchmakingScreen()
+    {
+        MatchmakingController screen = SceneBuilder.Create<MatchmakingController>("MatchmakingScreen");
+        SceneBuilder.Set(screen, "opponentNameTexts", new[] { SceneBuilder.Create("OpponentName", typeof(Text)).GetComponent<Text>() });
+        EngineHost.Frame();
+        return screen;
     }
 
     /// <summary>
