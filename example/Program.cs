@@ -25,7 +25,8 @@ public static class Program
         }
 
         PlayerInventory inventory = DataStore.LocalPlayerData.Inventory;
-        Console.WriteLine("Loading screen: login button \"" + boot.LoginButtonText + "\"" + (PlayFabManager.IsNewPlayer ? " (new player, first-run setup next)" : ""));
+        string loginText = boot.LoginButtonText == "" ? "login button shown" : "login button \"" + boot.LoginButtonText + "\"";
+        Console.WriteLine("Loading screen: " + loginText + (PlayFabManager.IsNewPlayer ? " (new player, first-run setup next)" : ""));
         Console.WriteLine("Player: " + PlayFabManager.DisplayName);
         Console.WriteLine("Gold: " + DataStore.LocalPlayerData.Gold + "  Gems: " + DataStore.LocalPlayerData.Gems);
         foreach (ClubType clubType in Enum.GetValues(typeof(ClubType)))
