@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The boot scene's objects: the main controller, the backend manager, the loading screen, the
-/// music, the store and Facebook helpers, the leaderboard cache.
+/// The boot scene's objects: the main controller with its leaderboard intro popup, the backend
+/// manager, the loading screen, the music, the store and Facebook helpers, the leaderboard cache.
 /// </summary>
 public class BootScene
 {
@@ -18,6 +18,12 @@ public class BootScene
         var scene = new BootScene();
         scene.MusicController = SceneBuilder.Create<MusicController>("MusicController", typeof(AudioSource));
         scene.MainController = SceneBuilder.Create<MainController>("MainController");
+        GameObject intro = SceneBuilder.Get<GameObject>(scene.MainController, "leaderboardIntroPopup");
+        intro.AddComponent<Animator>();
+        LeaderboardIntroPopup introPopup = intro.AddComponent<LeaderboardIntroPopup>();
+        SceneBuilder.Wire(introPopup);
+        SceneBuilder.Set(introPopup, "leaderboardEntry", SceneBuilder.Create<LeaderboardEntry>("LeaderboardRow"));
+        intro.SetActive(false);
         SceneBuilder.Create<IAP>("IAP");
         SceneBuilder.Create<FacebookHelper>("FacebookHelper");
         SceneBuilder.Create<LeaderboardData>("LeaderboardData");

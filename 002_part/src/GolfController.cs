@@ -52,6 +52,12 @@ public class GolfController : MonoBehaviour
     /// </summary>
     public ShotResultsController shotResults;
 
+    /// <summary>
+    /// The end-of-hole recap (the timeline holding the RewardCanvasController), shown when the
+    /// local player's ball drops.
+    /// </summary>
+    public GameObject rewardCanvas;
+
     public AerialCameraPositionController aerialCamera;
 
     private GamePlayer player;
@@ -103,6 +109,15 @@ public class GolfController : MonoBehaviour
             if (!CommandLineArgs.IsMultiplayer)
             {
                 EventManager.SendRequestEnterGameMode(player, NinjaGameMode.Golf);
+                // The round's clock starts once the intro popup has been shown.
+                if (MainController.IsDailyChallengeAttempt)
+                {
+                    mainController.ShowDailyChallengeInfo();
+                }
+                else if (!isTutorial)
+                {
+                    mainController.OpenPopupLeaderboardIntro();
+                }
             }
         }
     }
@@ -403,7 +418,8 @@ public class GolfController : MonoBehaviour
 
     /// <summary>
     /// The ball dropped in: the local player's round ends with its strokes against the hole's
-    /// par shown, called out and handed to MainController for the rewards.
+    /// par shown, called out and handed to MainController for the rewards; the round's stats go to
+    /// the backend and the recap shows them.
     /// </summary>
     private void EndHole()
     {
@@ -422,6 +438,19 @@ public class GolfController : MonoBehaviour
         ShowResult().SetGameResults(HoleResult(stats.Strokes, overPar), overPar);
         golfSound.PlayScoreSound(ScoreCall(stats.Strokes, overPar));
         mainController.SetRewardInfo(stats.Strokes, stats.NinjasKilled, (float)stats.TotalTime.TotalSeconds);
+        CloudScriptFunctions.EndGame(stats, OnEndGame, () => { });
+        rewardCanvas.SetActive(true);
+    }
+
+    /// <summary>
+    /// A daily challenge's result is shown in its own popup.
+    /// </summary>
+    private void OnEndGame(CloudScriptFunctions.EndGameResult result)
+    {
+        if (MainController.IsDailyChallengeAttempt)
+        {
+            mainController.ShowDailyChallengeResult(result);
+        }
     }
 
     private static ShotResultsController.GameResults HoleResult(int strokes, int overPar)

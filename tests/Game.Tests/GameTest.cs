@@ -22,6 +22,7 @@ public abstract class GameTest : IDisposable
         PlayFabManager.IsNewPlayer = false;
         PlayFabManager.DisplayName = null;
         CommandLineArgs.IsMultiplayer = false;
+        MainController.IsDailyChallengeAttempt = false;
         DataStore.Reset();
         Debug.Verbose = false;
     }

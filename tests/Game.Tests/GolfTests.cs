@@ -38,12 +38,13 @@ public class GolfTests : GameTest
 
     /// <summary>
     /// The hole's objects: fairway from z -100 to 600, the green beyond it with the hole at Cup, the
-    /// player with the ball at ballAt. Without a logged-in MainController the debug clubs are used.
+    /// player with the ball at ballAt. Without a given MainController a player is logged in and the
+    /// debug clubs are used.
     /// </summary>
     private static Hole BuildHole(Vector3 ballAt, MainController main = null, float wind = 0f, Ball special = null)
     {
         var hole = new Hole();
-        hole.Main = main ?? SceneBuilder.Create<MainController>("MainController");
+        hole.Main = main ?? LogIn().MainController;
         hole.Main.SetCourseInfo(1, 1, "Test Hole", Par, (int)wind, 90);
         if (special != null)
         {
