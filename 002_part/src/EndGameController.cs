@@ -232,7 +232,7 @@ public class EndGameController : MonoBehaviour
     private void EndGame()
     {
         DeleteGameNinjas();
-        mainController.TransitionToMainMenu();
+        mainController.EndGame();
     }
 
     private void DeleteGameNinjas()
@@ -269,9 +269,9 @@ public class EndGameController : MonoBehaviour
 
     void StartSequence(CloudScriptFunctions.GiveStarsResult result)
     {
-        // Stars are added locally once the cloud grant succeeds, keeping the local count in line
-        // with the server.
-        DataStore.LocalPlayerData.CurrentStars += ParStars;
+        // The server's star count and chest wait are kept locally, as the kill path does.
+        DataStore.LocalPlayerData.CurrentStars = result.starCount;
+        DataStore.LocalPlayerData.SecondsRemainingStarChest = result.starChestWaitTime;
 
         StartCoroutine(results.SlideIn());
     }
