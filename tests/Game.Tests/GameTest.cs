@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
         PlayFabManager.DisplayName = null;
         CommandLineArgs.IsMultiplayer = false;
         DebugLoader.FORCED_SCENE_LOAD_NAME = null;
+        MainController.IsDailyChallengeAttempt = false;
         DataStore.Reset();
         Debug.Verbose = false;
     }
