@@ -49,10 +49,9 @@ public class TutorialController : MonoBehaviour
         _golfController.golfHUD.SetActive(false);
         tutorialFinger.SetActive(false);
 
-        // Registers this instance with the golf controller and marks the hole as the tutorial, so
-        // the golf controller, the runner and the running HUD call the event handlers below.
+        // Registers this instance with the golf controller, which is presumably what calls the
+        // event handlers below.
         _golfController.tutorialController = this;
-        _golfController.isTutorial = true;
     }
 
     /// <summary>

@@ -179,6 +179,7 @@ public class FtueTests : GameTest
         golfObject.SetActive(false);
         golfObject.transform.SetParent(player.transform, false);
         GolfController golf = golfObject.AddComponent<GolfController>();
+        golf.isTutorial = true;
         golf.hole = cup.transform;
         golf.shotResults = SceneBuilder.Create<ShotResultsController>("ShotResult");
         golf.shotResults.gameObject.SetActive(false);
