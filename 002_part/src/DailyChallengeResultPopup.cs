@@ -9,16 +9,12 @@ public class DailyChallengeResultPopup : MonoBehaviour
     [SerializeField] private Text resultText;
     [SerializeField] private Text rewardText;
 
-    private CloudScriptFunctions.EndGameResult endGameResult;
-
     public CloudScriptFunctions.EndGameResult EndGameResult
     {
-        get { return endGameResult; }
         set
         {
-            endGameResult = value;
             resultText.text = value.HasWon ? "Challenge complete!" : "Challenge failed";
-            rewardText.text = string.IsNullOrEmpty(value.RewardID) ? "" : value.RewardID;
+            rewardText.text = value.RewardID ?? "";
         }
     }
 }

@@ -106,7 +106,6 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
 
     public void PlaceBelowMap()
     {
-        startingPos = transform.position;
     }
 
     public void PoofSpawn()
@@ -141,6 +140,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        startingPos = transform.position;
         if (!animController)
         {
             animController = GetComponent<Animator>();

@@ -106,7 +106,7 @@ public class GamePlayer : MonoBehaviour
     /// <summary>
     /// Puts the player in the mode and sends EventManager.OnEnterGameMode.
     /// </summary>
-    public void EnterGameMode(NinjaGameMode gameMode)
+    private void EnterGameMode(NinjaGameMode gameMode)
     {
         GameMode = gameMode;
         EventManager.SendEnterGameMode(this);

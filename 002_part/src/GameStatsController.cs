@@ -46,9 +46,13 @@ public class GameStatsController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Counts a coin; a DOUBLECOINS power-up in effect counts it twice.
+    /// </summary>
     public void IncCoinsCollected()
     {
-        CoinsCollected++;
+        PowerupController powerups = player != null ? player.PowerupController : null;
+        CoinsCollected += powerups != null && powerups.IsActive(PickupController.PickupType.DOUBLECOINS) ? 2 : 1;
     }
 
     public void IncNinjasKilled()

@@ -205,11 +205,6 @@ public partial class PickupController : MonoBehaviour
 		if (gameStatsController)
 		{
 			gameStatsController.IncCoinsCollected();
-			// A DOUBLECOINS power-up in effect counts the coin twice.
-			if (powerupController != null && powerupController.IsActive(PickupType.DOUBLECOINS))
-			{
-				gameStatsController.IncCoinsCollected();
-			}
 		}
 		
 		//Add a coin to the UI on top of the player
