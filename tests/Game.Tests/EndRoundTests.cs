@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using PlayFab;
 using TelreRex.Data;
 using TMPro;
@@ -17,7 +16,6 @@ using Xunit;
 public class EndRoundTests : GameTest
 {
     private const int Par = 4;
-    private static readonly Vector3 Cup = new Vector3(0f, 0f, 50f);
 
     private BootScene boot;
     private GamePlayer player;
@@ -25,59 +23,22 @@ public class EndRoundTests : GameTest
     private RewardCanvasController recap;
 
     /// <summary>
-    /// The logged-in player on a hole of resort 0, built as GolfTests builds a hole: the ball on the
-    /// green 12 from the cup, the recap hidden under its timeline until the hole ends.
+    /// The logged-in player on a hole of resort 0 (GolfHole): the ball on the green 12 from the
+    /// cup, the recap hidden under its timeline until the hole ends.
     /// </summary>
     private void BuildHole(int holeId = 1, int par = Par)
     {
         boot = LogIn();
         boot.MainController.TransitionToGolf();
         boot.MainController.SetCourseInfo(0, holeId, "Test Hole", par, 0, 0);
-        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
-        GolfSoundController sound = SceneBuilder.Create<GolfSoundController>("GolfSound");
-        foreach (FieldInfo clips in typeof(GolfSoundController).GetFields().Where(f => f.FieldType == typeof(AudioClip[])))
-        {
-            clips.SetValue(sound, new AudioClip[0]);
-        }
-        RunningController running = SceneBuilder.Create<RunningController>("RunningController");
-        running.enemies = new List<EnemyNinjaBehavior>();
-        var green = new GameObject("Green", typeof(BoxCollider));
-        green.transform.position = new Vector3(0f, -0.5f, 50f);
-        green.GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
-        green.AddComponent<GolfTerrain>().terrainType = GolfTerrain.TerrainType.GREEN;
-        var cup = new GameObject("Hole");
-        cup.transform.position = Cup;
-
-        player = new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController), typeof(GolfNinjaEffectController)).GetComponent<GamePlayer>();
-        var ball = new GameObject("Ball");
-        ball.SetActive(false);
-        ball.transform.SetParent(player.transform, false);
-        ball.transform.position = Cup + new Vector3(0f, 0.5f, -12f);
-        new GameObject("Ball_SmallDimples_Skelmesh").transform.SetParent(ball.transform, false);
-        BallBehaviour behaviour = ball.AddComponent<BallBehaviour>();
-        behaviour.greenFriction = 10f;
-        behaviour.putStopThreshold = 1f;
-        BallAbilityController abilities = ball.AddComponent<BallAbilityController>();
-        SceneBuilder.Wire(abilities);
-        SceneBuilder.Set(abilities, "runningController", running);
-        SceneBuilder.Set(behaviour, "_ballAbilityController", abilities);
-        ball.SetActive(true);
-
         var timeline = new GameObject("RewardTimeline", typeof(PlayableDirector));
         timeline.SetActive(false);
         recap = SceneBuilder.Create<RewardCanvasController>("RewardCanvas");
         recap.transform.SetParent(timeline.transform, false);
-
-        var golfSide = new GameObject("Golf");
-        golfSide.SetActive(false);
-        golfSide.transform.SetParent(player.transform, false);
-        golf = golfSide.AddComponent<GolfController>();
-        golf.hole = cup.transform;
-        golf.shotResults = SceneBuilder.Create<ShotResultsController>("ShotResult");
-        golf.shotResults.gameObject.SetActive(false);
+        var hole = new GolfHole(GolfHole.Cup + new Vector3(0f, 0.5f, -12f));
+        player = hole.Player;
+        golf = hole.Golf;
         golf.rewardCanvas = timeline;
-        SceneBuilder.Wire(golf);
-        golfSide.SetActive(true);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using PlayFab;
 using TMPro;
 using UnityEngine;
@@ -135,60 +134,19 @@ public class FtueTests : GameTest
     }
 
     /// <summary>
-    /// The tutorial hole with a logged-in player: the player's golf side, ball, runner and HUDs on
-    /// a long fairway with the hole far down it, the master's popup, the course panel and the
-    /// tutorial with its hint finger.
+    /// The tutorial hole with a logged-in player: a GolfHole whose golf side is the tutorial's,
+    /// with its aerial camera, the runner and its HUDs, the master's popup, the course panel and
+    /// the tutorial with its hint finger.
     /// </summary>
     private TutorialController BuildTutorialHole(out GamePlayer player)
     {
-        BootScene boot = LogIn();
-        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
-        GolfSoundController sound = SceneBuilder.Create<GolfSoundController>("GolfSound");
-        foreach (FieldInfo clips in typeof(GolfSoundController).GetFields().Where(f => f.FieldType == typeof(AudioClip[])))
-        {
-            clips.SetValue(sound, new AudioClip[0]);
-        }
-        SceneBuilder.Create<HoleSoundController>("HoleSound");
-        new GameObject("Main Camera", typeof(Camera), typeof(GolfCameraBehaviour)).tag = "MainCamera";
-        RunningController level = SceneBuilder.Create<RunningController>("RunningController");
-        var ground = new GameObject("Fairway", typeof(BoxCollider));
-        ground.transform.position = new Vector3(0f, -0.5f, 300f);
-        ground.GetComponent<BoxCollider>().size = new Vector3(400f, 1f, 1000f);
-        ground.AddComponent<GolfTerrain>().terrainType = GolfTerrain.TerrainType.FAIRWAY;
-        var cup = new GameObject("Hole");
-        cup.transform.position = new Vector3(0f, 0f, 750f);
-
-        player = new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController), typeof(GolfNinjaEffectController)).GetComponent<GamePlayer>();
-        var ball = new GameObject("Ball");
-        ball.SetActive(false);
-        ball.transform.SetParent(player.transform, false);
-        ball.transform.position = new Vector3(0f, 0.5f, 0f);
-        new GameObject("Ball_SmallDimples_Skelmesh").transform.SetParent(ball.transform, false);
-        BallBehaviour ballBehaviour = ball.AddComponent<BallBehaviour>();
-        ballBehaviour.bounceDamp = 0.5f;
-        ballBehaviour.stopThreshold = 2f;
-        ballBehaviour.golfParticleController = SceneBuilder.Create<GolfParticleController>("Particles");
-        ballBehaviour.golfParticleController.transform.SetParent(ball.transform, false);
-        var abilities = ball.AddComponent<BallAbilityController>();
-        SceneBuilder.Wire(abilities);
-        SceneBuilder.Set(abilities, "runningController", level);
-        SceneBuilder.Set(ballBehaviour, "_ballAbilityController", abilities);
-        ball.SetActive(true);
-
-        var golfObject = new GameObject("Golf");
-        golfObject.SetActive(false);
-        golfObject.transform.SetParent(player.transform, false);
-        GolfController golf = golfObject.AddComponent<GolfController>();
+        LogIn();
+        var hole = new GolfHole(new Vector3(0f, 0.5f, 0f));
+        player = hole.Player;
+        GolfController golf = hole.Golf;
         golf.isTutorial = true;
-        golf.hole = cup.transform;
-        golf.shotResults = SceneBuilder.Create<ShotResultsController>("ShotResult");
-        golf.shotResults.gameObject.SetActive(false);
         golf.aerialCamera = SceneBuilder.Create<AerialCameraPositionController>("AerialCamera");
         golf.aerialCamera.gameObject.SetActive(false);
-        SceneBuilder.Wire(golf);
-        golf.golfHUD.AddComponent<Animator>();
-        golf.golfHUD.AddComponent<GolfHUD>();
-        golfObject.SetActive(true);
         var runner = new GameObject("Runner", typeof(Animator));
         runner.transform.SetParent(player.transform, false);
         runner.AddComponent<RunningBehavior>();
