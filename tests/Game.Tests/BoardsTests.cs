@@ -19,8 +19,8 @@ public class BoardsTests : GameTest
     [Fact]
     public void CourseBoardListsTheSeededPlayersInScoreOrderWithTheOwnRowHighlighted()
     {
-        BootScene boot = LogIn();
-        PlayRound(boot.MainController, 4);
+        LogIn();
+        EndRound(1, 4);
         CreateRankScreen();
         EngineHost.Frame();
 
@@ -36,13 +36,13 @@ public class BoardsTests : GameTest
     [Fact]
     public void WithinTheCacheTimeTheBoardAnswersAtOnceAndAfterTheNextRoundFlagsANewBest()
     {
-        BootScene boot = LogIn();
-        PlayRound(boot.MainController, 4);
+        LogIn();
+        EndRound(1, 4);
         CreateRankScreen();
         EngineHost.Frame();
         picks.GetComponentsInChildren<LeaderboardSelection>()[0].OnSelectClicked();
         Assert.True(EngineHost.RunUntil(() => !Scrim.activeSelf, 10));
-        PlayRound(boot.MainController, 2);
+        EndRound(1, 2);
         Button global = SceneBuilder.Get<Button[]>(rank, "leaderboardButtons")[1];
 
         rank.OnGlobalLeaderboardClicked(global);
@@ -121,18 +121,6 @@ public class BoardsTests : GameTest
         Assert.Equal(DailyChallengeData.DailyChallengePrizeResult.SecondPrize, DailyChallengeData.GetDailyChallengeResult(stats));
         stats.Strokes = par + 1;
         Assert.Equal(DailyChallengeData.DailyChallengePrizeResult.Nothing, DailyChallengeData.GetDailyChallengeResult(stats));
-    }
-
-    /// <summary>Ends a round on Mount Fuji's first hole (par 4), as the end of a round reports it.</summary>
-    private static void PlayRound(MainController main, int strokes)
-    {
-        main.SetCourseInfo(0, 1, "Bamboo Forest", 4, 0, 0);
-        MainController.IsDailyChallengeAttempt = false;
-        GameStatsController stats = SceneBuilder.Create<GameStatsController>("Stats");
-        stats.Strokes = strokes;
-        bool done = false;
-        CloudScriptFunctions.EndGame(stats, result => done = true, null);
-        Assert.True(EngineHost.RunUntil(() => done, 10));
     }
 
     /// <summary>Uses the player's free ticket and spends gems on the backend, then starts the game again.</summary>

@@ -14,14 +14,6 @@ using Xunit;
 /// </summary>
 public class ChestTests : GameTest
 {
-    /// <summary>Buys a chest for gold through the store code and waits for it in the inventory.</summary>
-    private static void BuyChest(BootScene boot, string chestId)
-    {
-        int held = DataStore.LocalPlayerData.Inventory.Chests.Count;
-        boot.PlayFabManager.PurchaseChest(DataStore.ChestCatalog.Items[chestId]);
-        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.Chests.Count > held, 10));
-    }
-
     /// <summary>The chest-opening scene's objects: the screen, the chest with its animation events, a card prefab.</summary>
     private static ChestScreenController CreateChestScreen()
     {
@@ -57,7 +49,7 @@ public class ChestTests : GameTest
     public void OpeningAStarChestCreditsItsRewardsShowsTheirCardsAndRemovesIt()
     {
         BootScene boot = LogIn();
-        BuyChest(boot, "StarChest");
+        BuyChest("StarChest");
         int gold = DataStore.LocalPlayerData.Gold;
         int balls = BallUses("Ball-Explode");
         boot.MainController.TransitionToChestScreen(MainController.ChestType.STAR);
@@ -84,9 +76,9 @@ public class ChestTests : GameTest
     public void OpeningByIndexOpensTheChestAtThatIndex()
     {
         BootScene boot = LogIn();
-        BuyChest(boot, "EnemyChest");
-        BuyChest(boot, "StarChest");
-        BuyChest(boot, "EnemyChest");
+        BuyChest("EnemyChest");
+        BuyChest("StarChest");
+        BuyChest("EnemyChest");
         boot.MainController.TransitionToChestScreen(MainController.ChestType.STAR);
         ChestScreenController screen = CreateChestScreen();
         OpenChest(screen);
@@ -112,7 +104,7 @@ public class ChestTests : GameTest
             EngineHost.RunFrames(2);
         }
         boot = Restart();
-        BuyChest(boot, "StarChest");
+        BuyChest("StarChest");
         boot.MainController.TransitionToChestScreen(MainController.ChestType.STAR);
         OpenChest(CreateChestScreen());
         InventoryItem<Ball> won = DataStore.LocalPlayerData.Inventory.Balls.Single();
@@ -139,7 +131,7 @@ public class ChestTests : GameTest
     public void AStarChestButtonWhoseTimeHasRunOutOpensTheChestScreen()
     {
         BootScene boot = LogIn();
-        BuyChest(boot, "StarChest");
+        BuyChest("StarChest");
         var star = CreateChestButton<StarChestButtonController>();
         EngineHost.RunFrames(2);
 
@@ -194,12 +186,7 @@ public class ChestTests : GameTest
     public void FinishingASlotsUnlockWithGemsDeductsThemOnlyWhenTheBackendAgrees()
     {
         BootScene boot = LogIn();
-        MainController.IsDailyChallengeAttempt = true;
-        boot.MainController.SetCourseInfo(0, 2, "Temple Steps", 5, 0, 0);
-        var stats = SceneBuilder.Create<GameStatsController>("GameStats");
-        stats.Strokes = 5;
-        CloudScriptFunctions.EndGame(stats, r => { }, () => { });
-        MainController.IsDailyChallengeAttempt = false;
+        EndRound(2, 5, dailyChallenge: true);
         bool reloaded = false;
         PlayFabManager.ReloadChestInventory(() => reloaded = true);
         Assert.True(EngineHost.RunUntil(() => reloaded, 10));

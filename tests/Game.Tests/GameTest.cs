@@ -53,6 +53,35 @@ public abstract class GameTest : IDisposable
         return menu;
     }
 
+    /// <summary>
+    /// Reports a round of the given strokes on the hole of resort 0 (its name and par from the
+    /// resort data) to the backend, as the end of a round does, and gives the backend's answer.
+    /// </summary>
+    protected static CloudScriptFunctions.EndGameResult EndRound(int holeId, int strokes, bool dailyChallenge = false)
+    {
+        TelreRex.Data.Hole hole = DataStore.ResortData.Resorts.Find(r => r.ID == 0).Holes.Find(h => h.ID == holeId);
+        UnityEngine.Object.FindObjectOfType<MainController>().SetCourseInfo(0, holeId, hole.Name, hole.Par, 0, 0);
+        MainController.IsDailyChallengeAttempt = dailyChallenge;
+        GameStatsController stats = SceneBuilder.Create<GameStatsController>("GameStats");
+        stats.Strokes = strokes;
+        CloudScriptFunctions.EndGameResult? answer = null;
+        CloudScriptFunctions.EndGame(stats, result => answer = result, null);
+        MainController.IsDailyChallengeAttempt = false;
+        Assert.True(EngineHost.RunUntil(() => answer != null, 10));
+        return answer.Value;
+    }
+
+    /// <summary>Buys a chest for gold through the store code and waits for it in the inventory.</summary>
+    protected static void BuyChest(string chestId, int count = 1)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            int held = DataStore.LocalPlayerData.Inventory.Chests.Count;
+            UnityEngine.Object.FindObjectOfType<PlayFabManager>().PurchaseChest(DataStore.ChestCatalog.Items[chestId]);
+            Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.Chests.Count == held + 1, 10));
+        }
+    }
+
     /// <summary>Starts the game again on the same device and waits for the loading screen.</summary>
     protected static BootScene Restart()
     {

@@ -71,31 +71,13 @@ public class GearTests : GameTest
         return Object.FindObjectsOfType<SkinController>().Single(card => card.Skin.ItemId == skinId);
     }
 
-    /// <summary>Buys star or enemy chests in the store.</summary>
-    private static void BuyChests(string chestId, int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            int held = Inventory.Chests.Count;
-            Object.FindObjectOfType<PlayFabManager>().PurchaseChest(DataStore.ChestCatalog.Items[chestId]);
-            Assert.True(EngineHost.RunUntil(() => Inventory.Chests.Count == held + 1, 10));
-        }
-    }
-
     /// <summary>
-    /// Ends a daily-challenge round on its par-5 hole: under par earns the chest with Dragon Driver
+    /// Wins a daily-challenge round on its par-5 hole: under par earns the chest with Dragon Driver
     /// shards, par the chest with Naginata shards. Logs in again so that the chest loads.
     /// </summary>
     private static void WinDailyChallengePrize(int strokes)
     {
-        Object.FindObjectOfType<MainController>().SetCourseInfo(0, 2, "Temple Steps", 5, 0, 0);
-        GameStatsController stats = SceneBuilder.Create<GameStatsController>("GameStats");
-        stats.Strokes = strokes;
-        bool ended = false;
-        MainController.IsDailyChallengeAttempt = true;
-        CloudScriptFunctions.EndGame(stats, result => ended = result.HasWon, () => { });
-        MainController.IsDailyChallengeAttempt = false;
-        Assert.True(EngineHost.RunUntil(() => ended, 10));
+        Assert.True(EndRound(2, strokes, dailyChallenge: true).HasWon);
         Restart();
     }
 
@@ -157,7 +139,7 @@ public class GearTests : GameTest
     public void AnUpgradeWithEnoughGoldAndShardsRaisesTheLevelAndSpendsThem()
     {
         LogIn();
-        BuyChests("StarChest", 1);
+        BuyChest("StarChest", 1);
         OpenChestsAndLogInAgain();
         int gold = PlayFabBackend.Balance("GC");
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
@@ -228,7 +210,7 @@ public class GearTests : GameTest
     public void UnlockingASkinWithItsShardsGrantsIt()
     {
         LogIn();
-        BuyChests("EnemyChest", 2);
+        BuyChest("EnemyChest", 2);
         OpenChestsAndLogInAgain();
         SkinController card = SkinCard("NinjaRed");
         Assert.True(card.Locked && card.ReadyForUpgrade);
@@ -247,7 +229,7 @@ public class GearTests : GameTest
     public void ASkinWithFewerShardsIsRefused()
     {
         LogIn();
-        BuyChests("EnemyChest", 1);
+        BuyChest("EnemyChest", 1);
         OpenChestsAndLogInAgain();
         SkinController card = SkinCard("NinjaRed");
         Assert.False(card.ReadyForUpgrade);

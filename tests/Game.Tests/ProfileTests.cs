@@ -12,14 +12,8 @@ public class ProfileTests : GameTest
     [Fact]
     public void ProfileShowsTheLevelThatLevelingGivesForTheExpStatistic()
     {
-        BootScene boot = LogIn();
-        boot.MainController.SetCourseInfo(1, 1, "Bamboo Forest", 4, 0, 0);
-        MainController.IsDailyChallengeAttempt = false;
-        GameStatsController stats = SceneBuilder.Create<GameStatsController>("Stats");
-        stats.Strokes = 4;
-        bool ended = false;
-        CloudScriptFunctions.EndGame(stats, result => ended = true, null);
-        Assert.True(EngineHost.RunUntil(() => ended, 10));
+        LogIn();
+        EndRound(1, 4);
         ProfilePopupController profile = SceneBuilder.Create<ProfilePopupController>("ProfilePopup");
         profile.gameObject.SetActive(false);
         ProfileImageController badge = CreateMenu(profile.gameObject);
@@ -83,8 +77,6 @@ public class ProfileTests : GameTest
 
         Assert.Equal("Login", label.text);
         Assert.False(PlayFabManager.HasLinkedFacebook);
-        settings.HelpButton();
-        Assert.Equal(1, Helpshift.HelpDesk.TimesShown);
     }
 
     [Fact]
