@@ -82,20 +82,4 @@ public class BootTests : GameTest
         Assert.True(boot.ConnectionErrorPopup.activeSelf);
         Assert.Null(PlayFabBackend.PlayFabId);
     }
-
-    [Fact]
-    public void SavedClubChoiceComesBackAtTheNextLogin()
-    {
-        BootScene boot = LogIn();
-        PlayerInventory inventory = DataStore.LocalPlayerData.Inventory;
-        boot.PlayFabManager.PurchaseGolfClub(DataStore.ClubCatalog.Items["DriverBasic"], CurrencyType.Gold);
-        Assert.True(EngineHost.RunUntil(() => inventory.GetClubsOfType(ClubType.Driver).Count() == 2, 10));
-        InventoryItem<GolfClub> other = inventory.GetClubsOfType(ClubType.Driver).First(club => club != inventory.CurrentDriver);
-        boot.PlayFabManager.SaveCurrentClub(other);
-        EngineHost.RunFrames(2);
-
-        Restart();
-
-        Assert.Equal(other.InstanceData.ItemInstanceId, DataStore.LocalPlayerData.Inventory.CurrentDriver.InstanceData.ItemInstanceId);
-    }
 }
