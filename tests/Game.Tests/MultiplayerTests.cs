@@ -22,61 +22,14 @@ public class MultiplayerTests : GameTest
         MatchmakingService.Reset();
     }
 
-    [Fact]
-    public void RedeemedTicketMakesTheLocalPlayerWhoMayCancelUntilTheGameModeArrives()
-    {
-        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
-
-        Assert.Contains("Matchmaking", SceneManager.LoadedSceneNames);
-        Assert.Equal(MatchmakingService.LobbyOf(PlayFabManager.PlayFabId), connection.LobbyId);
-        Assert.Same(player, NetworkPlayer.LocalNetworkPlayer);
-        Assert.True(connection.CanCancelMatchmakingSearch);
-
-        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 90f, 3f);
-
-        Assert.False(connection.CanCancelMatchmakingSearch);
-    }
-
-    [Fact]
-    public void FailedSearchOrRefusedTicketCancelsMatchmaking()
-    {
-        int cancels = 0;
-        EventManager.CancelMatchmaking onCancel = () => cancels++;
-        EventManager.OnCancelMatchmaking += onCancel;
-        try
-        {
-            // Nobody is logged in, so the matchmaking service finds no session.
-            CommandLineArgs.IsMultiplayer = true;
-            ClientConnection unseated = SceneBuilder.Create<ClientConnection>("ClientConnection");
-            EngineHost.RunFrames(3);
-            Assert.Equal(1, cancels);
-            Assert.Null(unseated.LobbyId);
-
-            LogIn();
-            CommandLineArgs.IsMultiplayer = true;
-            ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
-            Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
-            NetworkPlayer player = Spawn(true);
-            EngineHost.Frame();
-            player.RpcOnRedeemMatchmakingTicket(false);
-
-            Assert.Equal(2, cancels);
-            Assert.True(NetworkPlayer.LocalNetworkPlayer == null);
-            Assert.False(connection.CanCancelMatchmakingSearch);
-        }
-        finally
-        {
-            EventManager.OnCancelMatchmaking -= onCancel;
-        }
-    }
-
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void MatchmakingScreenShowsTheOpponentAndCancelsOnlyUntilTheGameModeArrives(bool gameModeArrived)
+    public void RedeemedTicketMakesTheLocalPlayerWhoseScreenShowsTheOpponentAndCancelsUntilTheGameModeArrives(bool gameModeArrived)
     {
         (ClientConnection connection, NetworkPlayer player) = JoinMatch();
         string lobby = connection.LobbyId;
+        Assert.Same(player, NetworkPlayer.LocalNetworkPlayer);
         MatchmakingController screen = OpenMatchmakingScreen();
         player.RpcSyncPlayerData(new NetworkPlayer.PlayerSyncData { PlayFabId = "rival-id", DisplayName = "Rival", NetID = new NetworkInstanceId(9000), PlayerNumber = 1 });
         EngineHost.Frame();
@@ -96,14 +49,37 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
-    public void RefusedTicketTakesThePlayerBackToTheMenu()
+    public void FailedSearchCancelsMatchmaking()
     {
-        (_, NetworkPlayer player) = Seat();
+        int cancels = 0;
+        EventManager.CancelMatchmaking onCancel = () => cancels++;
+        EventManager.OnCancelMatchmaking += onCancel;
+        try
+        {
+            // Nobody is logged in, so the matchmaking service finds no session.
+            CommandLineArgs.IsMultiplayer = true;
+            ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
+            EngineHost.RunFrames(3);
+            Assert.Equal(1, cancels);
+            Assert.Null(connection.LobbyId);
+        }
+        finally
+        {
+            EventManager.OnCancelMatchmaking -= onCancel;
+        }
+    }
+
+    [Fact]
+    public void RefusedTicketCancelsMatchmakingBackToTheMenu()
+    {
+        (ClientConnection connection, NetworkPlayer player) = Seat();
         OpenMatchmakingScreen();
 
         player.RpcOnRedeemMatchmakingTicket(false);
         EngineHost.Frame();
 
+        Assert.True(NetworkPlayer.LocalNetworkPlayer == null);
+        Assert.False(connection.CanCancelMatchmakingSearch);
         Assert.Contains("MainMenu", SceneManager.LoadedSceneNames);
         Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
         Assert.False(CommandLineArgs.IsMultiplayer);
