@@ -17,7 +17,7 @@ public class BoardsTests : GameTest
     private LeaderboardSelectCarrousel picks;
 
     [Fact]
-    public void CourseBoardListsTheSeededPlayersInScoreOrderWithTheOwnRowHighlighted()
+    public void CourseBoardListsTheSeededPlayersInScoreOrderAnswersFromItsCacheAndFlagsANewBest()
     {
         LogIn();
         EndRound(1, 4);
@@ -31,31 +31,21 @@ public class BoardsTests : GameTest
         Assert.Equal(new[] { "1 ShadowPutter 420", "2 KatanaCaddie 390", $"3 {me} 290", "4 IronLotus 250" }, Rows());
         Assert.Equal(new[] { false, false, true, false }, Entries().Select(e => Flag(e, "playerHighlight")));
         Assert.DoesNotContain(Entries(), e => Flag(e, "newHighScoreFlare"));
-    }
 
-    [Fact]
-    public void WithinTheCacheTimeTheBoardAnswersAtOnceAndAfterTheNextRoundFlagsANewBest()
-    {
-        LogIn();
-        EndRound(1, 4);
-        CreateRankScreen();
-        EngineHost.Frame();
-        picks.GetComponentsInChildren<LeaderboardSelection>()[0].OnSelectClicked();
-        Assert.True(EngineHost.RunUntil(() => !Scrim.activeSelf, 10));
+        // Within the cache time the board answers at once, without the next round's score.
         EndRound(1, 2);
         Button global = SceneBuilder.Get<Button[]>(rank, "leaderboardButtons")[1];
-
         rank.OnGlobalLeaderboardClicked(global);
         Assert.False(Scrim.activeSelf);
         EngineHost.Frame();
-        Assert.Equal($"3 {PlayFabManager.DisplayName} 290", Rows()[2]);
+        Assert.Equal($"3 {me} 290", Rows()[2]);
 
         // The next round's intro keeps the board as the snapshot to beat.
         FindLeaderboardData().ClearCache();
         rank.OnGlobalLeaderboardClicked(global);
         Assert.True(EngineHost.RunUntil(() => !Scrim.activeSelf, 10));
         EngineHost.Frame();
-        Assert.Equal($"1 {PlayFabManager.DisplayName} 490", Rows()[0]);
+        Assert.Equal($"1 {me} 490", Rows()[0]);
         Assert.True(Flag(Entries()[0], "newHighScoreFlare"));
     }
 
@@ -137,14 +127,9 @@ public class BoardsTests : GameTest
         Restart();
     }
 
-    private void CreateMenu()
-    {
-        menu = CreateMainMenu();
-    }
-
     private DailyChallengeCarrouselItem CreateChallengeItem()
     {
-        CreateMenu();
+        menu = CreateMainMenu();
         SceneBuilder.Get<GameObject>(menu, "buyGemsPopup").SetActive(false);
         DailyChallengeCarrouselItem item = SceneBuilder.Create<DailyChallengeCarrouselItem>("DailyChallenge");
         EngineHost.Frame();
@@ -154,7 +139,7 @@ public class BoardsTests : GameTest
     /// <summary>The menu with its hidden rank screen (a tab per hole of the first resort) and the resort picks.</summary>
     private void CreateRankScreen()
     {
-        CreateMenu();
+        menu = CreateMainMenu();
         rank = SceneBuilder.Create<RankPopupController>("RankScreen");
         LeaderboardEntry row = SceneBuilder.Create<LeaderboardEntry>("RowPrefab");
         SceneBuilder.Get<GameObject>(row, "playerHighlight").SetActive(false);
