@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A golf hole as the golf scene holds it, for the player already logged in: the game and sound
@@ -27,7 +28,7 @@ public class GolfHole
         Game = SceneBuilder.Create<GameController>("GameController");
         foreach (string text in new[] { "playerNameText", "playerStrokesText", "playerDistanceToHole", "currentPlayerNameDisplay" })
         {
-            SceneBuilder.Get<GameObject>(Game, text).AddComponent<UnityEngine.UI.Text>();
+            SceneBuilder.Get<GameObject>(Game, text).AddComponent<Text>();
         }
         Game.currentPlayerNameDisplay.AddComponent<Animator>();
         Sound = SceneBuilder.Create<GolfSoundController>("GolfSound");
