@@ -9,11 +9,6 @@ namespace Ads
     {
         private static int ready;
 
-        public static bool IsAvailable
-        {
-            get { return ready > 0; }
-        }
-
         public static void Show(Action<bool> onClosed)
         {
             bool rewarded = ready > 0;

@@ -9,7 +9,6 @@ namespace Billing
     /// <summary>A paid purchase; Credited once the game's backend has given its currency.</summary>
     public class StorePurchase
     {
-        public string OrderId;
         public string ProductId;
         public bool Credited;
     }
@@ -26,18 +25,13 @@ namespace Billing
             products.UnionWith(productIds);
         }
 
-        public static bool IsRegistered(string productId)
-        {
-            return products.Contains(productId);
-        }
-
         /// <summary>Buys a registered product; answers paid (true) only for a product set paid.</summary>
         public static void Purchase(string productId, Action<bool> onResult)
         {
             bool paid = products.Contains(productId) && paidProducts.Contains(productId);
             if (paid)
             {
-                purchases.Add(new StorePurchase { OrderId = "order-" + (purchases.Count + 1), ProductId = productId });
+                purchases.Add(new StorePurchase { ProductId = productId });
             }
             EngineHost.Post(() => onResult?.Invoke(paid));
         }

@@ -8,7 +8,6 @@ namespace Facebook.Unity
     /// <summary>The answer of a login.</summary>
     public interface ILoginResult
     {
-        bool Cancelled { get; }
         string Error { get; }
     }
 
@@ -17,7 +16,6 @@ namespace Facebook.Unity
     {
         private class LoginResult : ILoginResult
         {
-            public bool Cancelled { get { return true; } }
             public string Error { get { return null; } }
 
             public override string ToString()

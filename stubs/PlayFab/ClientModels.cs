@@ -5,13 +5,13 @@ using System.Collections.Generic;
 namespace PlayFab.ClientModels
 {
     /// <summary>Permission of user data written by the client.</summary>
-    public enum UserDataPermission { Private, Public }
+    public enum UserDataPermission { Private }
 
     /// <summary>Which CloudScript revision a call runs.</summary>
-    public enum CloudScriptRevisionOption { Live, Latest, Specific }
+    public enum CloudScriptRevisionOption { Specific }
 
     /// <summary>Server regions a build can be configured for.</summary>
-    public enum Region { USCentral, USEast, EUWest, Singapore, Japan, Brazil, Australia }
+    public enum Region { }
 
     /// <summary>One item a player owns.</summary>
     public class ItemInstance

@@ -8,19 +8,11 @@ namespace UnityEngine
 {
     /// <summary>
     /// The frame loop that the host runs. Each frame: posted work, Start, FixedUpdate (one fixed
-    /// step a frame), the pointer's messages, Update, Invoke, timers, coroutines, LateUpdate, then
+    /// step a frame), the pointer's messages, Update, timers, coroutines, LateUpdate, then
     /// the destroys queued during the frame.
     /// </summary>
     public static class EngineHost
     {
-        internal class Invocation
-        {
-            public MonoBehaviour Owner;
-            public string Method;
-            public float At;
-            public float Repeat;
-        }
-
         private static List<Action> posted = new List<Action>();
         private static readonly List<(float At, Action Action)> timers = new List<(float, Action)>();
         private static readonly List<Object> destroyQueue = new List<Object>();
@@ -28,10 +20,6 @@ namespace UnityEngine
 
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> Invokes = new List<Invocation>();
-
-        /// <summary>Frames run since the last Reset.</summary>
-        public static int FrameCount { get; private set; }
 
         /// <summary>Runs the action at the start of the next frame, never inside the call.</summary>
         public static void Post(Action action)
@@ -56,7 +44,6 @@ namespace UnityEngine
         /// <summary>Runs one frame.</summary>
         public static void Frame()
         {
-            FrameCount++;
             Time.Advance();
 
             List<Action> now = posted;
@@ -89,26 +76,6 @@ namespace UnityEngine
                 if (behaviour.isActiveAndEnabled)
                 {
                     behaviour.SendMessage("Update");
-                }
-            }
-
-            foreach (Invocation invocation in Invokes.Where(i => i.At <= Time.time).ToList())
-            {
-                if (!Invokes.Contains(invocation))
-                {
-                    continue;
-                }
-                if (invocation.Repeat > 0f)
-                {
-                    invocation.At += invocation.Repeat;
-                }
-                else
-                {
-                    Invokes.Remove(invocation);
-                }
-                if (invocation.Owner)
-                {
-                    invocation.Owner.SendMessage(invocation.Method);
                 }
             }
 
@@ -214,8 +181,6 @@ namespace UnityEngine
             mouseTarget = null;
             Behaviours.Clear();
             Coroutines.Clear();
-            Invokes.Clear();
-            FrameCount = 0;
             Time.Reset();
             SceneManagement.SceneManager.Reset();
         }

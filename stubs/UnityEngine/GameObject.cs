@@ -23,10 +23,6 @@ namespace UnityEngine
             get { return All.Where(g => !g.destroyed).ToList(); }
         }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components) : this(name, true)
         {
             foreach (Type type in components)
@@ -50,11 +46,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return (Transform)Components[0]; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public string tag { get; set; } = "Untagged";
@@ -286,16 +277,6 @@ namespace UnityEngine
         {
             return Live.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return Live.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Live.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        }
     }
 
     /// <summary>
@@ -330,11 +311,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()

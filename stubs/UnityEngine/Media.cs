@@ -26,9 +26,8 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool mute { get; set; }
 
-        /// <summary>The clips played, in order, one-shots included.</summary>
+        /// <summary>The clips played, in order.</summary>
         public readonly List<AudioClip> Played = new List<AudioClip>();
 
         /// <summary>Playing until stopped, or until a non-looping clip's length has passed.</summary>
@@ -44,17 +43,7 @@ namespace UnityEngine
             Played.Add(clip);
         }
 
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
-        {
-            Played.Add(oneShot);
-        }
-
         public void Stop()
-        {
-            playing = false;
-        }
-
-        public void Pause()
         {
             playing = false;
         }
@@ -65,22 +54,10 @@ namespace UnityEngine
     /// </summary>
     public struct AnimatorStateInfo
     {
-        internal int hash;
-        internal float elapsed;
-
-        public float normalizedTime
-        {
-            get { return elapsed; }
-        }
-
-        public bool IsName(string name)
-        {
-            return Animator.StringToHash(name) == hash;
-        }
     }
 
     /// <summary>
-    /// Drives animations: records parameters, triggers and the state asked for.
+    /// Drives animations: records parameters and triggers; it has no states to play.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -89,13 +66,6 @@ namespace UnityEngine
 
         /// <summary>Triggers set and not reset, in order.</summary>
         public readonly List<string> Triggers = new List<string>();
-
-        /// <summary>The state last played or cross-faded to.</summary>
-        public string CurrentState { get; private set; }
-        private int currentHash;
-        private float stateStarted;
-
-        public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name)
         {
@@ -112,73 +82,28 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { Triggers.Add(name); }
         public void SetTrigger(int id) { Triggers.Add(id.ToString()); }
-        public void ResetTrigger(string name) { Triggers.Remove(name); }
         public void SetBool(string name, bool value) { Parameters[name] = value; }
         public void SetBool(int id, bool value) { Parameters[id.ToString()] = value; }
         public bool GetBool(string name) { return Parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { Parameters[name] = value; }
-        public float GetFloat(string name) { return Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetInteger(string name, int value) { Parameters[name] = value; }
-        public int GetInteger(string name) { return Parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            EnterState(stateName, StringToHash(stateName));
-        }
 
         public void CrossFade(string stateName, float transitionDuration)
         {
-            EnterState(stateName, StringToHash(stateName));
-        }
-
-        public void CrossFade(int stateHashName, float transitionDuration)
-        {
-            EnterState(null, stateHashName);
-        }
-
-        private void EnterState(string stateName, int hash)
-        {
-            CurrentState = stateName;
-            currentHash = hash;
-            stateStarted = Time.time;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo { hash = currentHash, elapsed = Time.time - stateStarted };
         }
     }
 
     /// <summary>
-    /// An effect: records whether it was told to play.
+    /// An effect; nothing is drawn.
     /// </summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         /// <summary>Playback position in seconds; nothing advances it.</summary>
         public float time { get; set; }
 
         public void Play()
         {
-            isPlaying = true;
         }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-    }
-
-    /// <summary>
-    /// A texture asset.
-    /// </summary>
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
     }
 
     /// <summary>
@@ -200,20 +125,7 @@ namespace UnityEngine
     /// </summary>
     public class Material : Object
     {
-        public Material()
-        {
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            mainTextureOffset = source.mainTextureOffset;
-        }
-
-        public Color color { get; set; } = Color.white;
         public Vector2 mainTextureOffset { get; set; }
-        public Texture mainTexture { get; set; }
     }
 
     /// <summary>
@@ -223,19 +135,9 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; } = new Material();
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
-        public Material[] materials { get; set; } = new Material[0];
     }
 
     public class MeshRenderer : Renderer
-    {
-    }
-
-    public class SkinnedMeshRenderer : Renderer
     {
     }
 
@@ -282,27 +184,10 @@ namespace UnityEngine
 namespace UnityEngine.Playables
 {
     /// <summary>
-    /// Plays a timeline: records that it was told to.
+    /// A timeline; nothing plays it.
     /// </summary>
     public class PlayableDirector : Behaviour
     {
         public double time { get; set; }
-        public double duration { get; set; }
-        public bool IsPlaying { get; private set; }
-
-        public void Play()
-        {
-            IsPlaying = true;
-        }
-
-        public void Stop()
-        {
-            IsPlaying = false;
-        }
-
-        public void Pause()
-        {
-            IsPlaying = false;
-        }
     }
 }

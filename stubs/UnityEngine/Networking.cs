@@ -19,11 +19,6 @@ namespace UnityEngine.Networking
 
         public static readonly NetworkInstanceId Invalid = new NetworkInstanceId(uint.MaxValue);
 
-        public uint Value
-        {
-            get { return value; }
-        }
-
         public bool Equals(NetworkInstanceId other) { return value == other.value; }
         public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.value == b.value; }
         public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.value != b.value; }
@@ -42,7 +37,6 @@ namespace UnityEngine.Networking
 
         public bool isLocalPlayer { get; set; }
         public bool isServer { get; set; }
-        public bool isClient { get; set; } = true;
         public NetworkInstanceId netId { get; set; } = new NetworkInstanceId(++nextId);
     }
 

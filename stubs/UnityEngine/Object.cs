@@ -25,11 +25,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return id;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().Name + ")";
@@ -81,26 +76,9 @@ namespace UnityEngine
             EngineHost.QueueDestroy(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj)
-            {
-                obj.DestroyNow();
-            }
-        }
-
         internal virtual void DestroyNow()
         {
             destroyed = true;
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.root.gameObject.scene = SceneManagement.SceneManager.DontDestroyOnLoadScene;
-            }
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -144,23 +122,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
         {
             return (T)Instantiate((Object)original, parent, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T copy = (T)Instantiate((Object)original, parent, true);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return copy;
         }
 
         public static Object Instantiate(Object original)

@@ -26,11 +26,6 @@ namespace UnityEngine
         }
         public static int frameCount { get; private set; }
 
-        public static float fixedDeltaTime
-        {
-            get { return FrameSeconds; }
-        }
-
         internal static void Advance()
         {
             frameCount++;
@@ -67,11 +62,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Log(string.Format(format, args));
@@ -82,48 +72,20 @@ namespace UnityEngine
             Log("Warning: " + message);
         }
 
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogErrorFormat(string format, params object[] args)
         {
             LogError(string.Format(format, args));
         }
-
-        public static void LogException(Exception exception)
-        {
-            LogError(exception);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
-        {
-        }
     }
 
     public enum NetworkReachability
     {
-        NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork
-    }
-
-    public enum RuntimePlatform
-    {
-        WindowsEditor, Android, IPhonePlayer, LinuxPlayer
+        NotReachable, ReachableViaLocalAreaNetwork
     }
 
     /// <summary>
@@ -138,31 +100,6 @@ namespace UnityEngine
 
         /// <summary>The app's own data folder, which exists as on a device; the host may set another.</summary>
         public static string persistentDataPath { get; set; } = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-data")).FullName;
-
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.LinuxPlayer; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static string version { get; set; } = "1.0";
-
-        /// <summary>Set when the game asks to quit; the host ends its loop.</summary>
-        public static bool QuitRequested { get; private set; }
-
-        public static void Quit()
-        {
-            QuitRequested = true;
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Open URL: " + url);
-        }
     }
 
     /// <summary>
@@ -179,8 +116,6 @@ namespace UnityEngine
         {
             get { return Environment.OSVersion.ToString(); }
         }
-
-        public static string deviceUniqueIdentifier { get; set; } = Environment.MachineName;
     }
 
     /// <summary>
@@ -192,12 +127,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static void SetString(string key, string value) { values[key] = value; }
-        public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }
     }
@@ -257,7 +186,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Reads and writes the public fields of objects as JSON.
+    /// Reads the public fields of objects from JSON.
     /// </summary>
     public static class JsonUtility
     {
@@ -269,11 +198,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             return JsonConvert.DeserializeObject<T>(json, settings);
-        }
-
-        public static string ToJson(object obj)
-        {
-            return JsonConvert.SerializeObject(obj, settings);
         }
     }
 
@@ -318,11 +242,6 @@ namespace UnityEngine
         {
             return Time.frameCount == pressFrame && releasedThisFrame.Contains(button);
         }
-
-        public static int touchCount
-        {
-            get { return 0; }
-        }
     }
 
     /// <summary>
@@ -363,8 +282,6 @@ namespace UnityEngine
     {
         private static readonly List<string> names = new List<string> { "Default" };
 
-        public int value;
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -382,16 +299,6 @@ namespace UnityEngine
                 names.Add(layerName);
             }
             return names.IndexOf(layerName);
-        }
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.value;
-        }
-
-        public static implicit operator LayerMask(int value)
-        {
-            return new LayerMask { value = value };
         }
     }
 
@@ -453,14 +360,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type)
-        {
-        }
     }
 }
 

@@ -51,7 +51,6 @@ namespace UnityEngine.SceneManagement
         public const string BootSceneName = "Boot";
 
         internal static readonly List<string> Loaded = new List<string> { BootSceneName };
-        internal static readonly Scene DontDestroyOnLoadScene = new Scene("DontDestroyOnLoad");
         private static readonly List<(AsyncOperation Operation, Action Finish)> pending = new List<(AsyncOperation, Action)>();
         private static Scene active = new Scene(BootSceneName);
 
@@ -70,11 +69,6 @@ namespace UnityEngine.SceneManagement
         public static int sceneCountInBuildSettings
         {
             get { return BuildScenePaths.Count; }
-        }
-
-        public static int sceneCount
-        {
-            get { return Loaded.Count; }
         }
 
         public static Scene GetActiveScene()
@@ -115,13 +109,6 @@ namespace UnityEngine.SceneManagement
                 active = scene;
             }
             sceneLoaded?.Invoke(scene, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            var operation = new AsyncOperation();
-            pending.Add((operation, () => LoadScene(sceneName, mode)));
-            return operation;
         }
 
         /// <summary>Unloads the scene and destroys its objects by the end of the frame.</summary>

@@ -40,34 +40,12 @@ namespace UnityEngine.Events
         private readonly List<Action> listeners = new List<Action>();
 
         public void AddListener(Action call) { listeners.Add(call); }
-        public void RemoveListener(Action call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
             foreach (Action listener in listeners.ToArray())
             {
                 listener();
-            }
-        }
-    }
-
-    /// <summary>
-    /// A list of listeners taking one argument.
-    /// </summary>
-    public class UnityEvent<T>
-    {
-        private readonly List<Action<T>> listeners = new List<Action<T>>();
-
-        public void AddListener(Action<T> call) { listeners.Add(call); }
-        public void RemoveListener(Action<T> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        public void Invoke(T arg)
-        {
-            foreach (Action<T> listener in listeners.ToArray())
-            {
-                listener(arg);
             }
         }
     }
@@ -81,12 +59,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); }
-        }
     }
 
     /// <summary>
@@ -95,12 +67,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; }
-    }
-
-    public enum ImageType
-    {
-        Simple, Sliced, Tiled, Filled
     }
 
     /// <summary>
@@ -120,11 +86,10 @@ namespace UnityEngine.UI
         public Color normalColor { get; set; }
         public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
-        public Color disabledColor { get; set; }
 
         public static ColorBlock defaultColorBlock
         {
-            get { return new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; }
+            get { return new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f) }; }
         }
     }
 
@@ -177,26 +142,11 @@ namespace UnityEngine.UI
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
         public bool wholeNumbers { get; set; }
-        public Events.UnityEvent<float> onValueChanged { get; } = new Events.UnityEvent<float>();
 
         public float value
         {
             get { return current; }
-            set
-            {
-                float clamped = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
-                if (clamped != current)
-                {
-                    current = clamped;
-                    onValueChanged.Invoke(current);
-                }
-            }
-        }
-
-        public float normalizedValue
-        {
-            get { return maxValue == minValue ? 0f : (current - minValue) / (maxValue - minValue); }
-            set { this.value = minValue + value * (maxValue - minValue); }
+            set { current = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue); }
         }
     }
 
@@ -206,7 +156,6 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text { get; set; } = "";
-        public int characterLimit { get; set; }
     }
 
     /// <summary>
@@ -214,9 +163,6 @@ namespace UnityEngine.UI
     /// </summary>
     public class ScrollRect : Behaviour
     {
-        public RectTransform content { get; set; }
-        public float verticalNormalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
     }
 
     /// <summary>
@@ -226,8 +172,6 @@ namespace UnityEngine.UI
     {
         public int left { get; set; }
         public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
     }
 
     /// <summary>
@@ -244,8 +188,6 @@ namespace UnityEngine.UI
     /// </summary>
     public class GridLayoutGroup : Behaviour
     {
-        public Vector2 cellSize { get; set; }
-        public Vector2 spacing { get; set; }
     }
 }
 
@@ -257,18 +199,9 @@ namespace TMPro
     public class TMP_Text : UnityEngine.UI.Graphic
     {
         public string text { get; set; } = "";
-
-        public void SetText(string value)
-        {
-            text = value;
-        }
     }
 
     public class TextMeshProUGUI : TMP_Text
-    {
-    }
-
-    public class TextMeshPro : TMP_Text
     {
     }
 }
