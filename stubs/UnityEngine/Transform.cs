@@ -87,7 +87,8 @@ namespace UnityEngine
             }
             else if (newParent.gameObject.activeInHierarchy && !gameObject.activeInHierarchy && gameObject.activeSelf)
             {
-                newParent.gameObject.Register();
+                gameObject.Register();
+                return;
             }
             gameObject.Refresh(before);
         }
