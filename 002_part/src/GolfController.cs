@@ -116,7 +116,17 @@ public class GolfController : MonoBehaviour
                 }
                 else if (!isTutorial)
                 {
-                    mainController.OpenPopupLeaderboardIntro();
+                    // A hole from the developer level select is no resort's hole and has no
+                    // board to show, so its clock starts at once.
+                    MainController.CourseInformation course = MainController.CourseInfo;
+                    if (DataStore.ResortData.Resorts.Exists(r => r.ID == course.resortID && r.Holes.Exists(h => h.ID == course.holeID)))
+                    {
+                        mainController.OpenPopupLeaderboardIntro();
+                    }
+                    else
+                    {
+                        IsTimerStarted = true;
+                    }
                 }
             }
         }

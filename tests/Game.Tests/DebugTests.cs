@@ -108,7 +108,7 @@ public class DebugTests : GameTest
     }
 
     [Fact]
-    public void DeveloperLevelSelectListsTheBuildsHolesAndAButtonLoadsItsHole()
+    public void DeveloperLevelSelectListsTheBuildsHolesAndAButtonStartsItsHoleWithTheClockRunning()
     {
         BootScene boot = LogIn();
         boot.LoadingUI.OnPlayfabButtonClicked();
@@ -141,5 +141,10 @@ public class DebugTests : GameTest
         Assert.Contains(MainController.GolfGameSceneName, SceneManager.LoadedSceneNames);
         Assert.DoesNotContain("MainMenu", SceneManager.LoadedSceneNames);
         Assert.Equal(0, boot.MainController.gameWinnings);
+
+        // The hole is no resort's: it has no board to show, and its clock starts at once.
+        var hole = new GolfHole(GolfHole.Cup + new Vector3(0f, 0.5f, -12f));
+        EngineHost.RunFrames(2);
+        Assert.True(hole.Golf.IsTimerStarted);
     }
 }

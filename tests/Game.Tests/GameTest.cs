@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using PlayFab;
 using UnityEngine;
 using Xunit;
@@ -16,7 +17,6 @@ public abstract class GameTest : IDisposable
         PlayFabBackend.Reset();
         Billing.Store.Reset();
         Ads.RewardedVideo.Reset();
-        Helpshift.HelpDesk.Reset();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         PlayFabSettings.DeviceUniqueIdentifier = "device-" + Guid.NewGuid().ToString("N");
         PlayFabManager.IsNewPlayer = false;
@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
         CommandLineArgs.IsMultiplayer = false;
         DebugLoader.FORCED_SCENE_LOAD_NAME = null;
         MainController.IsDailyChallengeAttempt = false;
+        typeof(MainController).GetField("_courseInfo", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(MainController.CourseInformation));
         DataStore.Reset();
         Debug.Verbose = false;
     }
