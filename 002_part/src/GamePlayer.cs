@@ -50,7 +50,11 @@ public class GamePlayer : MonoBehaviour
     /// </summary>
     public RunningController RunningController
     {
-        get { return GetComponentInChildren<RunningController>(true) ?? FindObjectOfType<RunningController>(); }
+        get
+        {
+            RunningController own = GetComponentInChildren<RunningController>(true);
+            return own != null ? own : FindObjectOfType<RunningController>();
+        }
     }
 
     void Awake()

@@ -9,7 +9,7 @@ public static class IronSourceHelper
     /// <summary>
     /// How many ad rewards the player may still claim, as the backend last said.
     /// </summary>
-    public static int AdRewardsAvailable { get; set; }
+    public static int AdRewardsAvailable { private get; set; }
 
     /// <summary>
     /// Shows a rewarded ad; once it was watched, the backend gives credits gems and counts the

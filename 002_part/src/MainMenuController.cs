@@ -58,7 +58,6 @@ public class MainMenuController : MonoBehaviour
         // Looks up MainController once at start-up; this stays null if the scene has none.
         mainController = FindObjectOfType(typeof(MainController)) as MainController;
         UpdateCurrency();
-        FindObjectOfType<MusicController>().PlayMainMenuTrack();
         FindObjectOfType<PlayFabManager>().GetExperience(OnExperience);
     }
 

@@ -4,7 +4,7 @@ using TelreRex.Data;
 
 /// <summary>
 /// What the local player owns and has chosen. The current club of each type is kept in one store,
-/// CurrentClubs, which the per-type properties read and write.
+/// CurrentClubs, which the per-type properties write.
 /// </summary>
 public class PlayerInventory
 {
@@ -25,44 +25,32 @@ public class PlayerInventory
 
     public InventoryItem<GolfClub> CurrentDriver
     {
-        get { return GetCurrentClub(ClubType.Driver); }
         set { CurrentClubs[ClubType.Driver] = value; }
     }
 
     public InventoryItem<GolfClub> CurrentWood
     {
-        get { return GetCurrentClub(ClubType.Wood); }
         set { CurrentClubs[ClubType.Wood] = value; }
     }
 
     public InventoryItem<GolfClub> CurrentIron
     {
-        get { return GetCurrentClub(ClubType.Iron); }
         set { CurrentClubs[ClubType.Iron] = value; }
     }
 
     public InventoryItem<GolfClub> CurrentNinjaIron
     {
-        get { return GetCurrentClub(ClubType.NinjaIron); }
         set { CurrentClubs[ClubType.NinjaIron] = value; }
     }
 
     public InventoryItem<GolfClub> CurrentWedge
     {
-        get { return GetCurrentClub(ClubType.Wedge); }
         set { CurrentClubs[ClubType.Wedge] = value; }
     }
 
     public InventoryItem<GolfClub> CurrentPutter
     {
-        get { return GetCurrentClub(ClubType.Putter); }
         set { CurrentClubs[ClubType.Putter] = value; }
-    }
-
-    private InventoryItem<GolfClub> GetCurrentClub(ClubType clubType)
-    {
-        InventoryItem<GolfClub> club;
-        return CurrentClubs.TryGetValue(clubType, out club) ? club : null;
     }
 
     public IEnumerable<InventoryItem<GolfClub>> GetClubsOfType(ClubType clubType)

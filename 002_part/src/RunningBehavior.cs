@@ -53,11 +53,6 @@ public class RunningBehavior : MonoBehaviour
     /// </summary>
     public bool HasKilled { get; private set; }
 
-    public int Health
-    {
-        get { return health; }
-    }
-
     private readonly List<GameObject> aggroEnemies = new List<GameObject>();
     private GamePlayer gamePlayer;
     private PowerupController powerups;

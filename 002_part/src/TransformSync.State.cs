@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The last position sent and the samples received of a remote player.
+/// </summary>
 public partial class TransformSync
 {
     /// <summary>

@@ -1,19 +1,11 @@
-// Stand-in for the Helpshift support service: showing the help screen is recorded, nothing is shown.
+// Stand-in for the Helpshift support service: showing the help screen shows nothing.
 namespace Helpshift
 {
-    /// <summary>The support screen; counts how often it was asked for.</summary>
+    /// <summary>The support screen.</summary>
     public static class HelpDesk
     {
-        public static int TimesShown { get; private set; }
-
         public static void ShowHelp()
         {
-            TimesShown++;
-        }
-
-        public static void Reset()
-        {
-            TimesShown = 0;
         }
     }
 }

@@ -146,7 +146,8 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
+        /// <summary>The vertical field of view, in degrees.</summary>
+        private const float fieldOfView = 60f;
 
         /// <summary>Projects a world point to pixels, with the distance from the camera as z.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)

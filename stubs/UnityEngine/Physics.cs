@@ -11,7 +11,6 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
 
         /// <summary>Distance along the ray to the first hit, with the surface normal.</summary>
         internal abstract bool Intersect(Ray ray, out float distance, out Vector3 normal);
@@ -140,7 +139,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             foreach (Collider collider in Object.FindObjectsOfType<Collider>())
             {
-                if (collider.enabled && !collider.isTrigger && (layerMask & (1 << collider.gameObject.layer)) != 0
+                if (collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0
                     && collider.Intersect(ray, out float distance, out Vector3 normal) && distance <= maxDistance)
                 {
                     hits.Add(new RaycastHit { collider = collider, distance = distance, normal = normal, point = ray.GetPoint(distance) });

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup
@@ -29,9 +28,8 @@ namespace UnityEngine
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = FrameSeconds;
             deltaTime = FrameSeconds * timeScale;
-            unscaledTime += unscaledDeltaTime;
+            unscaledTime += FrameSeconds;
             time += deltaTime;
         }
 
@@ -39,7 +37,6 @@ namespace UnityEngine
         {
             timeScale = 1f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             time = 0f;
             unscaledTime = 0f;
             frameCount = 0;

@@ -55,7 +55,6 @@ namespace UnityEngine.SceneManagement
         private static Scene active = new Scene(BootSceneName);
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         /// <summary>The names of the loaded scenes, in load order.</summary>
         public static IReadOnlyList<string> LoadedSceneNames
@@ -139,7 +138,6 @@ namespace UnityEngine.SceneManagement
             {
                 active = Loaded.Count > 0 ? new Scene(Loaded[0]) : default(Scene);
             }
-            sceneUnloaded?.Invoke(scene);
         }
 
         internal static void FinishOperations()

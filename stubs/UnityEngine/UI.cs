@@ -133,20 +133,16 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// A slider holding a value between its limits.
+    /// A slider holding a value between 0 and 1.
     /// </summary>
     public class Slider : Selectable
     {
         private float current;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
-
         public float value
         {
             get { return current; }
-            set { current = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue); }
+            set { current = Mathf.Clamp01(value); }
         }
     }
 

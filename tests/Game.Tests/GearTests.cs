@@ -109,10 +109,10 @@ public class GearTests : GameTest
 
         Assert.True(other.selectedBanner.activeSelf);
         Assert.Single(drivers, tile => tile.selectedBanner.activeSelf);
-        string chosen = Inventory.CurrentDriver.InstanceData.ItemInstanceId;
+        string chosen = Inventory.CurrentClubs[ClubType.Driver].InstanceData.ItemInstanceId;
         Assert.Equal(chosen, PlayFabBackend.UserData()["CurrentDriver"]);
         Restart();
-        Assert.Equal(chosen, Inventory.CurrentDriver.InstanceData.ItemInstanceId);
+        Assert.Equal(chosen, Inventory.CurrentClubs[ClubType.Driver].InstanceData.ItemInstanceId);
     }
 
     [Fact]

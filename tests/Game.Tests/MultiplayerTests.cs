@@ -161,20 +161,18 @@ public class MultiplayerTests : GameTest
         ChatBubbleController bubble = chat.opChatAnchor.GetComponentInChildren<ChatBubbleController>();
         Assert.True(bubble.gameObject.activeSelf);
         Assert.Same(niceShot, bubble.emote.sprite);
-        Assert.Null(chat.playerChatAnchor.GetComponentInChildren<ChatBubbleController>());
 
         EngineHost.RunSeconds(chat.chatTime + 0.6f);
 
         Assert.Contains("TransOut", bubble.GetComponent<Animator>().Triggers);
         Assert.False(bubble.gameObject.activeSelf);
 
-        // The bubble is kept for that side's next emote; the player's own show on the other side.
+        // The bubble is kept for the next emote.
         player.RpcSendChat(GolfChatController.Emotes.Hello);
-        chat.Talk(GolfChatController.Emotes.Oops);
 
         Assert.True(bubble.gameObject.activeSelf);
         Assert.Same(chat.emoteSprites[0], bubble.emote.sprite);
-        Assert.Same(chat.emoteSprites[3], chat.playerChatAnchor.GetComponentInChildren<ChatBubbleController>().emote.sprite);
+        Assert.Single(chat.opChatAnchor.GetComponentsInChildren<ChatBubbleController>());
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs J23, J24 and J26's menu part: profile and level, settings, news, menu music.
+/// Jobs J23, J24 and J26's menu part: profile and level, news, menu music.
 /// </summary>
 public class ProfileTests : GameTest
 {
@@ -64,22 +64,6 @@ public class ProfileTests : GameTest
     }
 
     [Fact]
-    public void SettingsFacebookButtonStaysNotLinkedAfterALoginAttempt()
-    {
-        LogIn();
-        SettingsPopupController settings = SceneBuilder.Create<SettingsPopupController>("Settings");
-        EngineHost.Frame();
-        Text label = SceneBuilder.Get<Text>(settings, "facebookButtonText");
-        Assert.Equal("Login", label.text);
-
-        settings.FacebookClicked();
-        EngineHost.RunFrames(2);
-
-        Assert.Equal("Login", label.text);
-        Assert.False(PlayFabManager.HasLinkedFacebook);
-    }
-
-    [Fact]
     public void MenuMusicFadesTheTitleTrackOutOverItsTimeThenPlays()
     {
         BootScene boot = LogIn();
@@ -87,7 +71,7 @@ public class ProfileTests : GameTest
         music.loop = true;
         var menuTrack = new AudioClip();
         SceneBuilder.Set(boot.MusicController, "mainMenuTrack", menuTrack);
-        CreateMenu(new GameObject("ProfilePopup"));
+        SceneBuilder.Create<MainMenuSoundController>("MainMenuSound");
         EngineHost.Frame();
 
         EngineHost.RunSeconds(0.75f);

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,11 @@ public class RunningTests : GameTest
     private RunningBehavior runner;
     private RunningController level;
     private RunningHUDController hud;
+
+    private int RunnerHealth
+    {
+        get { return (int)typeof(RunningBehavior).GetField("health", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(runner); }
+    }
 
     /// <summary>
     /// The logged-in player's round: the player with its golf side put away while running, the
@@ -88,7 +94,7 @@ public class RunningTests : GameTest
 
         Assert.True(enemy.IsDead());
         Assert.Equal(1, player.GameStats.NinjasKilled);
-        Assert.Equal(runner.maxHealth, runner.Health);
+        Assert.Equal(runner.maxHealth, RunnerHealth);
         Assert.Equal(0, runner.aggroCount);
         EngineHost.RunSeconds(1f);
         Assert.False(enemy.gameObject.activeSelf);
@@ -102,11 +108,11 @@ public class RunningTests : GameTest
         EnemyNinjaBehavior enemy = AddEnemy(EnemyNinjaBehavior.EnemyType.Default, new Vector3(0f, 0f, 9f));
         EventManager.SendSwitchToRunning();
 
-        Assert.True(EngineHost.RunUntil(() => runner.Health < runner.maxHealth, 60));
+        Assert.True(EngineHost.RunUntil(() => RunnerHealth < runner.maxHealth, 60));
         Assert.False(runner.IsDead());
         Assert.Equal(1, runner.aggroCount);
         Assert.True(EngineHost.RunUntil(runner.IsDead, 60 * 30));
-        Assert.Equal(0, runner.Health);
+        Assert.Equal(0, RunnerHealth);
         Assert.False(enemy.IsDead());
 
         hud.Attack();
@@ -128,15 +134,15 @@ public class RunningTests : GameTest
         Assert.True(pickup.pickedUp);
         Assert.NotNull(pickup.transform.Find("PowerupFx(Clone)"));
         runner.TakeDamage(1, Vector3.zero);
-        Assert.Equal(runner.maxHealth - 1, runner.Health);
+        Assert.Equal(runner.maxHealth - 1, RunnerHealth);
 
         button.UsePowerup();
         runner.TakeDamage(1, Vector3.zero);
-        Assert.Equal(runner.maxHealth - 1, runner.Health);
+        Assert.Equal(runner.maxHealth - 1, RunnerHealth);
 
         EngineHost.RunSeconds(player.PowerupController.powerTime + 0.1f);
         runner.TakeDamage(1, Vector3.zero);
-        Assert.Equal(runner.maxHealth - 2, runner.Health);
+        Assert.Equal(runner.maxHealth - 2, RunnerHealth);
     }
 
     [Fact]
@@ -194,8 +200,8 @@ public class RunningTests : GameTest
         Assert.True(boss.IsSpawned());
         runner.transform.position = new Vector3(0f, 0f, -150f);
 
-        Assert.True(EngineHost.RunUntil(() => runner.Health < runner.maxHealth, 150));
-        Assert.Equal(runner.maxHealth - 1, runner.Health);
+        Assert.True(EngineHost.RunUntil(() => RunnerHealth < runner.maxHealth, 150));
+        Assert.Equal(runner.maxHealth - 1, RunnerHealth);
         EngineHost.RunFrames(2);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<StandardWaveController>());
     }

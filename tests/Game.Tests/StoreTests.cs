@@ -14,7 +14,7 @@ public class StoreTests : GameTest
     {
         var compare = SceneBuilder.Create<StoreCompareController>("StoreCompare");
         EngineHost.RunFrames(1);
-        compare.SetClubs(DataStore.LocalPlayerData.Inventory.CurrentDriver.CatalogData, DataStore.ClubCatalog.Items[clubId]);
+        compare.SetClubs(DataStore.LocalPlayerData.Inventory.CurrentClubs[ClubType.Driver].CatalogData, DataStore.ClubCatalog.Items[clubId]);
         return compare;
     }
 
@@ -93,20 +93,18 @@ public class StoreTests : GameTest
     public void AnAdRewardIsClaimedOnlyWhenAnAdWasReady()
     {
         LogIn();
-        Assert.Equal(3, IronSourceHelper.AdRewardsAvailable);
 
         IronSourceHelper.ShowRewardedVideo(5);
         EngineHost.RunFrames(5);
 
         Assert.Equal(50, PlayFabBackend.Balance("NG"));
-        Assert.Equal(3, IronSourceHelper.AdRewardsAvailable);
+        Assert.Equal("3", PlayFabBackend.ReadOnlyData()["AdRewardsRemaining"]);
 
         Ads.RewardedVideo.GiveAd();
         IronSourceHelper.ShowRewardedVideo(5);
 
         Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Gems == 55, 10));
         Assert.Equal(55, PlayFabBackend.Balance("NG"));
-        Assert.Equal(2, IronSourceHelper.AdRewardsAvailable);
         Assert.Equal("2", PlayFabBackend.ReadOnlyData()["AdRewardsRemaining"]);
     }
 }

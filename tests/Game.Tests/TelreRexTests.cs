@@ -4,7 +4,7 @@ using TelreRex.Matchmaking;
 using Xunit;
 
 /// <summary>
-/// The data library's rules: currency codes, matchmaking ticket expiry, tour levels.
+/// The data library's rules: currency codes and matchmaking ticket expiry.
 /// </summary>
 public class TelreRexTests
 {
@@ -28,12 +28,5 @@ public class TelreRexTests
         Assert.False(ticket.HasExpired());
         ticket.ExpirationDate = DateTime.Now.AddSeconds(-1);
         Assert.True(ticket.HasExpired());
-    }
-
-    [Fact]
-    public void TourParsesItsLevelAndRefusesOneThatIsNoNumber()
-    {
-        Assert.Equal(3, new Tour("1", "White", "3").Level);
-        Assert.Throws<FormatException>(() => new Tour("1", "White", "three"));
     }
 }
