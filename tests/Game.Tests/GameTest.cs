@@ -1,6 +1,7 @@
 using System;
 using PlayFab;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -51,6 +52,29 @@ public abstract class GameTest : IDisposable
         SceneBuilder.Set(menu, "profileImage", badge);
         SceneBuilder.Set(badge, "mainMenuController", menu);
         return menu;
+    }
+
+    /// <summary>
+    /// The main menu scene's controller and tour carousel, its belt and daily challenge prefabs
+    /// held inactive.
+    /// </summary>
+    protected static CarrouselController CreateCarrousel()
+    {
+        var prefabs = new GameObject("CarrouselPrefabs");
+        prefabs.SetActive(false);
+        TourBeltController belt = SceneBuilder.Create<TourBeltController>("TourBelt", typeof(RectTransform), typeof(Button));
+        DailyChallengeCarrouselItem daily = SceneBuilder.Create<DailyChallengeCarrouselItem>("DailyChallenge", typeof(RectTransform), typeof(Button));
+        belt.transform.SetParent(prefabs.transform, false);
+        daily.transform.SetParent(prefabs.transform, false);
+        ((RectTransform)belt.transform).sizeDelta = new Vector2(300, 400);
+
+        CreateMainMenu();
+        var scroll = SceneBuilder.Create("Scroll", typeof(RectTransform), typeof(ScrollRect));
+        CarrouselController carrousel = SceneBuilder.Create<CarrouselController>("Carrousel", typeof(RectTransform), typeof(HorizontalLayoutGroup));
+        carrousel.transform.SetParent(scroll.transform, false);
+        carrousel.tourBeltPrefab = belt.gameObject;
+        SceneBuilder.Set(carrousel, "dailyChallengeItem", daily);
+        return carrousel;
     }
 
     /// <summary>

@@ -117,21 +117,10 @@ public class MenuTests : GameTest
 
         var prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        TourBeltController belt = SceneBuilder.Create<TourBeltController>("TourBelt", typeof(RectTransform), typeof(Button));
-        DailyChallengeCarrouselItem daily = SceneBuilder.Create<DailyChallengeCarrouselItem>("DailyChallenge", typeof(RectTransform), typeof(Button));
         BallButtonController ballButton = SceneBuilder.Create<BallButtonController>("BallButton");
-        foreach (Component prefab in new Component[] { belt, daily, ballButton })
-        {
-            prefab.transform.SetParent(prefabs.transform, false);
-        }
-        ((RectTransform)belt.transform).sizeDelta = new Vector2(300, 400);
+        ballButton.transform.SetParent(prefabs.transform, false);
 
-        CreateMainMenu();
-        var scroll = SceneBuilder.Create("Scroll", typeof(RectTransform), typeof(ScrollRect));
-        carrousel = SceneBuilder.Create<CarrouselController>("Carrousel", typeof(RectTransform), typeof(HorizontalLayoutGroup));
-        carrousel.transform.SetParent(scroll.transform, false);
-        carrousel.tourBeltPrefab = belt.gameObject;
-        SceneBuilder.Set(carrousel, "dailyChallengeItem", daily);
+        carrousel = CreateCarrousel();
         levelSelect = SceneBuilder.Create<LevelSelectLayoutController>("LevelSelect");
         SceneBuilder.Set(levelSelect, "ballButtonPrefab", ballButton.gameObject);
         EngineHost.RunFrames(1);
