@@ -178,6 +178,7 @@ public class CarrouselController : MonoBehaviour
 
     public void StartMultiplayer()
     {
+        CommandLineArgs.IsMultiplayer = true;
         mainMenuController.GoToMatchmaking(whitePrice);
     }
 

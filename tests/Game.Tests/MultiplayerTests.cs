@@ -240,14 +240,17 @@ public class MultiplayerTests : GameTest
     }
 
     /// <summary>
-    /// The player's side up to the ticket's redemption: the matchmaking scene's connection gets a
-    /// seat and the player's network object asks the match server to redeem the ticket.
+    /// The player's side up to the ticket's redemption: the player presses the main menu's
+    /// multiplayer button, the matchmaking scene's connection gets a seat from the matchmaking
+    /// service and the player's network object asks the match server to redeem the ticket.
     /// </summary>
     private static (ClientConnection, NetworkPlayer) Seat()
     {
-        BootScene boot = LogIn();
-        CommandLineArgs.IsMultiplayer = true;
-        boot.MainController.TransitionToMatchmaking(100);
+        LogIn().LoadingUI.OnPlayfabButtonClicked();
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName("MainMenu"));
+        CarrouselController carrousel = CreateCarrousel();
+        EngineHost.Frame();
+        carrousel.StartMultiplayer();
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("Matchmaking"));
         ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
         Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
