@@ -285,6 +285,8 @@ public class NetworkPlayer : NetworkBehaviour
             // Once a game mode is set the match is starting, so the search can no longer be
             // cancelled.
             Connection.CanCancelMatchmakingSearch = false;
+            // The local player's GamePlayer enters the mode, as a single-player round requests it.
+            EventManager.SendRequestEnterGameMode(this.GetGamePlayer(), gameMode);
             // Tells the server this client received the game mode.
             CmdSendAck();
         }

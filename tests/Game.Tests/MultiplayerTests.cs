@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Matchmaking;
 using Newtonsoft.Json;
 using TelreRex.Matchmaking;
@@ -96,6 +97,22 @@ public class MultiplayerTests : GameTest
         Assert.Equal(45f, MainController.WindDirection);
         Assert.Equal(2f, MainController.WindStrength);
         Assert.Contains("Got an Ack from client netId: " + player.netId, log);
+    }
+
+    [Fact]
+    public void ServersGolfModePutsTheLocalPlayerInGolfAndItsGolfersMovesAreSent()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
+        GolfNinjaBehavior golfNinja = player.GetComponentInChildren<GolfNinjaBehavior>();
+        golfNinja.transform.position = new Vector3(2f, 0f, 1f);
+
+        EngineHost.RunSeconds(0.3f);
+
+        Assert.Equal(NinjaGameMode.Golf, player.GetComponent<GamePlayer>().GameMode);
+        // The command's body is the match server's, so the sent position is read where TransformSync keeps it.
+        FieldInfo sent = typeof(TransformSync).GetField("lastPosition", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal(golfNinja.transform.position, sent.GetValue(player.GetComponent<TransformSync>()));
     }
 
     [Fact]
