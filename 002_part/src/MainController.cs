@@ -256,14 +256,18 @@ public class MainController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Disconnects the local network player and sets CommandLineArgs.IsMultiplayer to false
+    /// Disconnects the local network player (before a redeemed ticket there is none, and the
+    /// search's connection gives the seat back) and sets CommandLineArgs.IsMultiplayer to false
     /// </summary>
     public void EndMultiplayer()
     {
         if (CommandLineArgs.IsMultiplayer)
         {
+            ClientConnection connection = FindObjectOfType<ClientConnection>();
             if (NetworkPlayer.LocalNetworkPlayer != null)
                 NetworkPlayer.LocalNetworkPlayer.Disconnect();
+            else if (connection != null)
+                connection.Disconnect();
         }
 
         CommandLineArgs.IsMultiplayer = false;

@@ -71,7 +71,7 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
-    public void RefusedTicketCancelsMatchmakingBackToTheMenu()
+    public void RefusedTicketCancelsMatchmakingBackToTheMenuAndGivesTheSeatBack()
     {
         (ClientConnection connection, NetworkPlayer player) = Seat();
         OpenMatchmakingScreen();
@@ -84,6 +84,7 @@ public class MultiplayerTests : GameTest
         Assert.Contains("MainMenu", SceneManager.LoadedSceneNames);
         Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
         Assert.False(CommandLineArgs.IsMultiplayer);
+        Assert.Null(MatchmakingService.LobbyOf(PlayFabManager.PlayFabId));
     }
 
     [Fact]
