@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Matchmaking;
 using Newtonsoft.Json;
 using TelreRex.Matchmaking;
@@ -70,7 +71,7 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
-    public void RefusedTicketCancelsMatchmakingBackToTheMenu()
+    public void RefusedTicketCancelsMatchmakingBackToTheMenuAndGivesTheSeatBack()
     {
         (ClientConnection connection, NetworkPlayer player) = Seat();
         OpenMatchmakingScreen();
@@ -83,6 +84,7 @@ public class MultiplayerTests : GameTest
         Assert.Contains("MainMenu", SceneManager.LoadedSceneNames);
         Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
         Assert.False(CommandLineArgs.IsMultiplayer);
+        Assert.Null(MatchmakingService.LobbyOf(PlayFabManager.PlayFabId));
     }
 
     [Fact]
@@ -96,6 +98,22 @@ public class MultiplayerTests : GameTest
         Assert.Equal(45f, MainController.WindDirection);
         Assert.Equal(2f, MainController.WindStrength);
         Assert.Contains("Got an Ack from client netId: " + player.netId, log);
+    }
+
+    [Fact]
+    public void ServersGolfModePutsTheLocalPlayerInGolfAndItsGolfersMovesAreSent()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
+        GolfNinjaBehavior golfNinja = player.GetComponentInChildren<GolfNinjaBehavior>();
+        golfNinja.transform.position = new Vector3(2f, 0f, 1f);
+
+        EngineHost.RunSeconds(0.3f);
+
+        Assert.Equal(NinjaGameMode.Golf, player.GetComponent<GamePlayer>().GameMode);
+        // The command's body is the match server's, so the sent position is read where TransformSync keeps it.
+        FieldInfo sent = typeof(TransformSync).GetField("lastPosition", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal(golfNinja.transform.position, sent.GetValue(player.GetComponent<TransformSync>()));
     }
 
     [Fact]
@@ -238,14 +256,17 @@ public class MultiplayerTests : GameTest
     }
 
     /// <summary>
-    /// The player's side up to the ticket's redemption: the matchmaking scene's connection gets a
-    /// seat and the player's network object asks the match server to redeem the ticket.
+    /// The player's side up to the ticket's redemption: the player presses the main menu's
+    /// multiplayer button, the matchmaking scene's connection gets a seat from the matchmaking
+    /// service and the player's network object asks the match server to redeem the ticket.
     /// </summary>
     private static (ClientConnection, NetworkPlayer) Seat()
     {
-        BootScene boot = LogIn();
-        CommandLineArgs.IsMultiplayer = true;
-        boot.MainController.TransitionToMatchmaking(100);
+        LogIn().LoadingUI.OnPlayfabButtonClicked();
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName("MainMenu"));
+        CarrouselController carrousel = CreateCarrousel();
+        EngineHost.Frame();
+        carrousel.StartMultiplayer();
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("Matchmaking"));
         ClientConnection connection = SceneBuilder.Create<ClientConnection>("ClientConnection");
         Assert.True(EngineHost.RunUntil(() => connection.LobbyId != null, 10));
