@@ -60,6 +60,23 @@ public class GolfController : MonoBehaviour
 
     public AerialCameraPositionController aerialCamera;
 
+    /// <summary>
+    /// Degrees the aim turns per pixel of a sideways drag.
+    /// </summary>
+    [Header("Touch")]
+    public float aimSpeed = 0.2f;
+
+    /// <summary>
+    /// Pixels a pull down must reach to take a shot.
+    /// </summary>
+    public float minPull = 30f;
+
+    /// <summary>
+    /// Pixels of pull down for a full-power shot; let go as far sideways, the shot curves with a
+    /// hook/slice of 1.
+    /// </summary>
+    public float fullPull = 300f;
+
     private GamePlayer player;
     private BallBehaviour ball;
     private GameController gameController;
@@ -74,6 +91,10 @@ public class GolfController : MonoBehaviour
     private Vector3 aimDirection;
     private bool holedOut;
     private NinjaGameMode lastGameMode;
+    private bool pointerHeld;
+    private bool pulling;
+    private Vector3 pressPosition;
+    private float lastPointerX;
 
     void OnEnable()
     {
@@ -123,7 +144,8 @@ public class GolfController : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps the ball, drops it in the hole when it reaches it, and handles its coming to rest.
+    /// Reads the local player's touch on its turn, steps the ball, drops it in the hole when it
+    /// reaches it, and handles its coming to rest.
     /// </summary>
     void Update()
     {
@@ -137,6 +159,7 @@ public class GolfController : MonoBehaviour
             return;
         }
 
+        ReadPointer();
         ball.UpdateGolfPhysics();
 
         if ((ball.InFlight() || ball.InPut()) && IsBallAtHole())
@@ -206,6 +229,47 @@ public class GolfController : MonoBehaviour
         golfSound.PlayClubSound(club, golfClub, hookSlice);
         PlaySwingEffect(golfClub.ClubType);
         ShowResult().SetShotResults(ShotGrade(hookSlice));
+    }
+
+    /// <summary>
+    /// The local player's turn in golf with the ball at rest, by touch: a sideways drag turns the
+    /// aim; a pull down, let go at least minPull below the press, takes the shot, its power from
+    /// the pull's length (full at fullPull) and its hook/slice from how far sideways it is let go.
+    /// </summary>
+    private void ReadPointer()
+    {
+        if (!player.IsLocalPlayer() || player.GameMode != NinjaGameMode.Golf || ball.InFlight() || ball.InPut())
+        {
+            pointerHeld = false;
+            return;
+        }
+
+        Vector3 pointer = Input.mousePosition;
+        if (Input.GetMouseButtonDown(0))
+        {
+            pointerHeld = true;
+            pulling = false;
+            pressPosition = pointer;
+        }
+        else if (pointerHeld && Input.GetMouseButton(0))
+        {
+            Vector3 drag = pointer - pressPosition;
+            pulling = pulling || -drag.y > Mathf.Abs(drag.x);
+            if (!pulling && pointer.x != lastPointerX)
+            {
+                RotateAim((pointer.x - lastPointerX) * aimSpeed);
+            }
+        }
+        else if (pointerHeld && Input.GetMouseButtonUp(0))
+        {
+            pointerHeld = false;
+            float pull = pressPosition.y - pointer.y;
+            if (pulling && pull >= minPull)
+            {
+                StartShot(Mathf.Min(pull / fullPull, 1f), (pointer.x - pressPosition.x) / fullPull);
+            }
+        }
+        lastPointerX = pointer.x;
     }
 
     /// <summary>

@@ -82,6 +82,21 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>Presses the pointer at from, moves it to to over four frames and lets go there.</summary>
+    protected static void Drag(Vector3 from, Vector3 to)
+    {
+        Input.mousePosition = from;
+        Input.SetMouseButton(0, true);
+        EngineHost.Frame();
+        for (int i = 1; i <= 4; i++)
+        {
+            Input.mousePosition = Vector3.Lerp(from, to, i / 4f);
+            EngineHost.Frame();
+        }
+        Input.SetMouseButton(0, false);
+        EngineHost.Frame();
+    }
+
     /// <summary>Starts the game again on the same device and waits for the loading screen.</summary>
     protected static BootScene Restart()
     {

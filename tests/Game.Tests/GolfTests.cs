@@ -48,6 +48,12 @@ public class GolfTests : GameTest
         return new GolfClub(type + " Test", type, power, accuracy, 0.3f, 0.2f, 0.5f, 0, 0f);
     }
 
+    /// <summary>Pulls the pointer down by pull pixels, letting go sideways pixels to the right.</summary>
+    private static void Pull(float pull, float sideways = 0f)
+    {
+        Drag(new Vector3(960f, 800f, 0f), new Vector3(960f + sideways, 800f - pull, 0f));
+    }
+
     private static void RunUntilRunning(GolfHole hole)
     {
         Assert.True(EngineHost.RunUntil(() => hole.Player.GameMode == NinjaGameMode.Running, 60 * 60));
@@ -60,7 +66,8 @@ public class GolfTests : GameTest
         EngineHost.RunFrames(2);
         Assert.Equal(NinjaGameMode.Golf, hole.Player.GameMode);
 
-        hole.Golf.StartShot(1f, 0.1f);
+        // A pull past full power, let go a tenth of it to the side.
+        Pull(hole.Golf.fullPull * 1.5f, hole.Golf.fullPull * 0.1f);
         float highest = 0f;
         Assert.True(EngineHost.RunUntil(() =>
         {
@@ -83,6 +90,48 @@ public class GolfTests : GameTest
         EventManager.SendSwitchToGolf();
         Assert.Equal(NinjaGameMode.Golf, hole.Player.GameMode);
         Assert.True(hole.Golf.golfHUD.activeSelf);
+    }
+
+    [Fact]
+    public void SwipeTurnsTheAimAndTheShotFliesAlongIt()
+    {
+        GolfHole hole = BuildHole(Tee);
+        EngineHost.RunFrames(2);
+
+        Drag(new Vector3(800f, 500f, 0f), new Vector3(900f, 500f, 0f));
+        Pull(hole.Golf.fullPull);
+        RunUntilRunning(hole);
+
+        Vector3 rest = hole.Ball.transform.position;
+        Assert.Equal(hole.Golf.aimSpeed * 100f, Mathf.Atan2(rest.x, rest.z) * Mathf.Rad2Deg, 1);
+        Assert.Equal(1, hole.Player.GameStats.Strokes);
+    }
+
+    [Fact]
+    public void LongerPullCarriesFartherAndATooShortPullTakesNoStroke()
+    {
+        float half = DriveByPull(0.5f);
+        float full = DriveByPull(1f);
+        Assert.True(full > half + 20f);
+
+        EngineHost.Reset();
+        GolfHole hole = BuildHole(Tee);
+        EngineHost.RunFrames(2);
+        Pull(hole.Golf.minPull - 1f);
+        EngineHost.RunFrames(10);
+        Assert.Equal(0, hole.Player.GameStats.Strokes);
+        Assert.Equal(Tee, hole.Ball.transform.position);
+    }
+
+    /// <summary>Pulls this share of a full pull on a new hole's tee; gives how far the ball rests.</summary>
+    private float DriveByPull(float share)
+    {
+        EngineHost.Reset();
+        GolfHole hole = BuildHole(Tee);
+        EngineHost.RunFrames(2);
+        Pull(hole.Golf.fullPull * share);
+        RunUntilRunning(hole);
+        return hole.Ball.transform.position.z;
     }
 
     [Fact]
