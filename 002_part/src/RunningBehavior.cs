@@ -33,6 +33,10 @@ public class RunningBehavior : MonoBehaviour
     [Tooltip("Seconds an attack can hit")]
     public float attackTime = 0.4f;
 
+    [Header("Look")]
+    [Tooltip("Degrees the view turns per pixel dragged on the right half of the screen")]
+    public float lookSpeed = 0.3f;
+
     /// <summary>
     /// The player's golf side; the running HUD reads its tutorial state.
     /// </summary>
@@ -77,6 +81,8 @@ public class RunningBehavior : MonoBehaviour
     private float groundY;
     private float attackTimer;
     private float damage;
+    private bool looking;
+    private float lastLookX;
 
     void Awake()
     {
@@ -163,6 +169,7 @@ public class RunningBehavior : MonoBehaviour
             return;
         }
 
+        Look();
         if (isDead)
         {
             reviveTimer -= Time.deltaTime;
@@ -212,6 +219,30 @@ public class RunningBehavior : MonoBehaviour
         {
             golfController.tutorialController.Running();
         }
+    }
+
+    /// <summary>
+    /// A drag begun on the right half of the screen turns the view, and with it the stick's
+    /// directions, about the vertical; the left half is the stick's.
+    /// </summary>
+    private void Look()
+    {
+        Vector3 pointer = Input.mousePosition;
+        if (Input.GetMouseButtonDown(0))
+        {
+            looking = pointer.x >= Screen.width / 2f;
+        }
+        else if (looking && Input.GetMouseButton(0) && pointer.x != lastLookX)
+        {
+            Transform view = Camera.main.transform;
+            view.rotation = Quaternion.Euler(0f, (pointer.x - lastLookX) * lookSpeed, 0f) * view.rotation;
+            // The tutorial's look step is done once the view turns.
+            if (golfController.isTutorial)
+            {
+                golfController.tutorialController.RotatingRunning();
+            }
+        }
+        lastLookX = pointer.x;
     }
 
     /// <summary>

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// On-screen joystick that appears where the touch begins, after a short hold.
+/// On-screen joystick that appears where a touch on the left half of the screen begins, after a
+/// short hold.
 /// </summary>
 public class VStickController : MonoBehaviour {
 
@@ -27,7 +28,7 @@ public class VStickController : MonoBehaviour {
 	void Update () {
 
         #region Controls
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(0) && Input.mousePosition.x < Screen.width / 2f)
 		{
 			startTimer = true;
 			// The stick stays hidden here; it is shown only once the 0.35 second hold timer runs

@@ -76,6 +76,31 @@ public class RunningTests : GameTest
         Assert.Equal(stopped, runner.transform.position);
     }
 
+    /// <summary>Presses the pointer at from, moves it to to, holds it there half a second and lets go.</summary>
+    private static void Hold(Vector3 from, Vector3 to)
+    {
+        Input.mousePosition = from;
+        Input.SetMouseButton(0, true);
+        EngineHost.Frame();
+        Input.mousePosition = to;
+        EngineHost.RunSeconds(0.5f);
+        Input.SetMouseButton(0, false);
+        EngineHost.Frame();
+    }
+
+    [Fact]
+    public void DragOnTheRightHalfTurnsTheViewAndTheStickRunsAlongIt()
+    {
+        BuildRound();
+        EventManager.SendSwitchToRunning();
+        Hold(new Vector3(1400f, 500f, 0f), new Vector3(1400f + 90f / runner.lookSpeed, 500f, 0f));
+        Assert.Equal(Vector3.zero, runner.transform.position);
+
+        Hold(new Vector3(500f, 500f, 0f), new Vector3(500f, 600f, 0f));
+        Assert.True(runner.transform.position.x > 5f);
+        Assert.Equal(0f, runner.transform.position.z, 1);
+    }
+
     [Fact]
     public void RunnersAttackKillsAnEnemyInRangeAndTheKillCounts()
     {
