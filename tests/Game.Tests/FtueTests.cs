@@ -192,17 +192,15 @@ public class FtueTests : GameTest
         popup.ContinueButton();
         Assert.True(golf.golfHUD.activeSelf);
         Assert.True(tutorial.tutorialAnimator.GetBool("LeftRight"));
-        Step(tutorial, () => golf.RotateAim(15f), "LeftRight", "SwitchToAerial", "Tap here to go to your aerial view.");
+        Step(tutorial, () => Drag(new Vector3(800f, 500f, 0f), new Vector3(900f, 500f, 0f)), "LeftRight", "SwitchToAerial", "Tap here to go to your aerial view.");
         Step(tutorial, () => golf.SetAerialView(true), "SwitchToAerial", "LeftRight", "Swipe left and right to rotate your shot again.");
-        Step(tutorial, () => golf.RotateAim(-15f), "LeftRight", "SwitchToAerial", "Tap here once again");
+        Step(tutorial, () => Drag(new Vector3(900f, 500f, 0f), new Vector3(800f, 500f, 0f)), "LeftRight", "SwitchToAerial", "Tap here once again");
         Step(tutorial, () => golf.SetAerialView(false), "SwitchToAerial", "TakeShot", "Pull down here to take your shot.");
-        Step(tutorial, () => golf.StartShot(1f, 0f), "TakeShot", "Jump", "Now you are ready to learn how to run and fight");
+        Step(tutorial, () => Drag(new Vector3(960f, 800f, 0f), new Vector3(960f, 400f, 0f)), "TakeShot", "Jump", "Now you are ready to learn how to run and fight");
         Assert.Equal(NinjaGameMode.Running, player.GameMode);
         Step(tutorial, hud.Jump, "Jump", "Attack", "To attack tap here.");
         Step(tutorial, hud.Attack, "Attack", "RotateCamera", "Use the right half of your device to look around.");
-        // The running camera's look control is not in the code: its handler is called as that
-        // control would call it.
-        Step(tutorial, tutorial.RotatingRunning, "RotateCamera", "RunForward", "Use the left half of your device to run.");
+        Step(tutorial, () => Drag(new Vector3(1400f, 500f, 0f), new Vector3(1500f, 500f, 0f)), "RotateCamera", "RunForward", "Use the left half of your device to run.");
 
         Input.mousePosition = new Vector3(500f, 500f, 0f);
         Input.SetMouseButton(0, true);
