@@ -91,6 +91,7 @@ public class GolfController : MonoBehaviour
     private Vector3 aimDirection;
     private bool holedOut;
     private NinjaGameMode lastGameMode;
+    private Vector3 shotStart;
     private bool pointerHeld;
     private bool pulling;
     private Vector3 pressPosition;
@@ -194,6 +195,7 @@ public class GolfController : MonoBehaviour
         proto.topSpinModifier = spinWeight;
         proto.backSpinModifier = spinWeight;
         ball.currentClubProto = proto;
+        shotStart = ball.transform.position;
 
         if (player.IsLocalPlayer() && CommandLineArgs.IsMultiplayer)
         {
@@ -454,8 +456,8 @@ public class GolfController : MonoBehaviour
     }
 
     /// <summary>
-    /// The local player's ball at rest: far from the hole the player runs to it, near it the
-    /// next shot is aimed at the hole.
+    /// The local player's ball at rest: the shot's distance adds to the round's, and far from the
+    /// hole the player runs to it, near it the next shot is aimed at the hole.
     /// </summary>
     private void OnShotEnded()
     {
@@ -464,6 +466,7 @@ public class GolfController : MonoBehaviour
             return;
         }
 
+        player.GameStats.BallDistanceTraveled += Vector3.Distance(shotStart, ball.transform.position);
         float distance = FlatDistanceToHole();
         if (gameController)
         {
@@ -498,6 +501,7 @@ public class GolfController : MonoBehaviour
         golfHUD.SetActive(false);
 
         GameStatsController stats = player.GameStats;
+        stats.BallDistanceTraveled += Vector3.Distance(shotStart, ball.transform.position);
         int overPar = stats.Strokes - MainController.CourseInfo.par;
         ShowResult().SetGameResults(HoleResult(stats.Strokes, overPar), overPar);
         golfSound.PlayScoreSound(ScoreCall(stats.Strokes, overPar));

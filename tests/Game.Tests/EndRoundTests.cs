@@ -105,6 +105,22 @@ public class EndRoundTests : GameTest
     }
 
     [Fact]
+    public void BallDistanceOfTheRoundsShotsIsReportedToTheBackend()
+    {
+        BuildHole();
+        EngineHost.RunFrames(2);
+        golf.SelectClub(ClubType.Putter);
+        golf.StartShot(0.5f, 0f);
+        Assert.True(EngineHost.RunUntil(() => !player.Ball.InPut(), 600));
+        EngineHost.RunFrames(2);
+        golf.StartShot(1f, 0f);
+        Assert.True(EngineHost.RunUntil(() => recap.isActiveAndEnabled && Recap("s4TotalScore") != "", 600));
+
+        Assert.Equal(2, PlayFabBackend.Statistics()["Strokes"]);
+        Assert.InRange(PlayFabBackend.Statistics()["BallDistanceTraveled"], 11, 12);
+    }
+
+    [Fact]
     public void DailyChallengeRoundStartsItsClockAfterItsInfoAndShowsItsPrize()
     {
         MainController.IsDailyChallengeAttempt = true;
