@@ -1,11 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using TelreRex.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The main menu: its screens and popups, the currency display, and the ways out of the menu into
-/// matchmaking or the daily challenge.
+/// The main menu: its screens and popups, the currency display, the held chests' slots, and the
+/// ways out of the menu into matchmaking or the daily challenge.
 /// </summary>
 public class MainMenuController : MonoBehaviour
 {
@@ -49,8 +51,20 @@ public class MainMenuController : MonoBehaviour
     private InventoryItem<GolfClub> selectedClub;
     private InventoryItem<GolfClub> replacedClub;
 
+    /// <summary>
+    /// The slots of the held chests, other than the star and enemy chests (they have their own
+    /// buttons); a slot's button calls OnChestSlotClicked with its index.
+    /// </summary>
+    [SerializeField] private ChestSlotController[] chestSlots;
+
+    /// <summary>
+    /// The server's time, as last fetched and then moved on by the frames' time.
+    /// </summary>
+    private DateTime serverNow = PlayFabManager.ServerTime;
+
     private void Awake()
     {
+        PlayFabManager.GetServerTime(time => serverNow = time, () => { });
     }
 
     void Start ()
@@ -97,7 +111,8 @@ public class MainMenuController : MonoBehaviour
 
     void Update ()
     {
-        
+        serverNow = serverNow.AddSeconds(Time.deltaTime);
+        ShowChestSlots();
     }
 
     private void OnVirtualCurrenciesUpdated(object sender, EventArgs args)
@@ -139,6 +154,99 @@ public class MainMenuController : MonoBehaviour
             onComplete();
             mainController.StartGame(0, challenge.Name);
         }, onComplete);
+    }
+
+    /// <summary>
+    /// The held chests in the slots: a chest set to a slot in it, the others in the free slots in
+    /// turn.
+    /// </summary>
+    private InventoryItem<Chest>[] SlotChests()
+    {
+        var shown = new InventoryItem<Chest>[chestSlots.Length];
+        var unset = new Queue<InventoryItem<Chest>>();
+        foreach (var chest in DataStore.LocalPlayerData.Inventory.Chests.Where(c => c.InstanceData.ItemId != "StarChest" && c.InstanceData.ItemId != "EnemyChest"))
+        {
+            string slot = null;
+            if (chest.InstanceData.CustomData != null && chest.InstanceData.CustomData.TryGetValue("Slot", out slot))
+            {
+                shown[int.Parse(slot)] = chest;
+            }
+            else
+            {
+                unset.Enqueue(chest);
+            }
+        }
+        for (int i = 0; i < shown.Length && unset.Count > 0; i++)
+        {
+            shown[i] = shown[i] ?? unset.Dequeue();
+        }
+        return shown;
+    }
+
+    private TimeSpan TimeLeft(Chest chest)
+    {
+        return chest.UnlockedTime.AddMinutes(chest.MinutesToOpen) - serverNow;
+    }
+
+    /// <summary>
+    /// Shows each slot's chest: locked with the time its unlock takes, unlocking with its time left
+    /// and gem price, or unlocked once its time has passed or it was finished for gems.
+    /// </summary>
+    private void ShowChestSlots()
+    {
+        InventoryItem<Chest>[] chests = SlotChests();
+        for (int i = 0; i < chestSlots.Length; i++)
+        {
+            if (chests[i] == null)
+            {
+                chestSlots[i].SetEmpty();
+                continue;
+            }
+            chestSlots[i].SetChestType(chests[i].CatalogData.DisplayName);
+            if (!chests[i].CatalogData.Unlocking)
+            {
+                chestSlots[i].SetLocked();
+                chestSlots[i].SetTimeToUnlock(chests[i].CatalogData.MinutesToOpen);
+            }
+            else if (TimeLeft(chests[i].CatalogData) > TimeSpan.Zero)
+            {
+                chestSlots[i].SetUnlocking();
+                chestSlots[i].SetTimeRemaining(TimeLeft(chests[i].CatalogData));
+            }
+            else
+            {
+                chestSlots[i].SetUnlocked();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A chest slot's tap: a locked chest is set to this slot and starts unlocking; an unlocking
+    /// one is finished for the gems its time left costs, which the backend refuses when the gems
+    /// are short; an unlocked one is opened on the chest screen.
+    /// </summary>
+    public void OnChestSlotClicked(int slot)
+    {
+        InventoryItem<Chest> chest = SlotChests()[slot];
+        int index = DataStore.LocalPlayerData.Inventory.Chests.IndexOf(chest);
+        var playFabManager = FindObjectOfType<PlayFabManager>();
+        if (!chest.CatalogData.Unlocking)
+        {
+            playFabManager.SetChestSlot(chest.InstanceData, slot);
+            playFabManager.StartChestOpen(chest.InstanceData);
+            (chest.InstanceData.CustomData ??= new Dictionary<string, string>())["Slot"] = slot.ToString();
+            chest.CatalogData.Unlocking = true;
+            chest.CatalogData.UnlockedTime = serverNow;
+        }
+        else if (TimeLeft(chest.CatalogData) > TimeSpan.Zero)
+        {
+            int gemCost = Economy.GetGemValueOfTimeSeconds((float)TimeLeft(chest.CatalogData).TotalSeconds);
+            playFabManager.FinishUnlockChest(gemCost, index, finished => chest.CatalogData.UnlockedTime = DateTime.MinValue);
+        }
+        else
+        {
+            mainController.TransitionToChestScreen(index);
+        }
     }
 
     public void GoToHomeScreen()

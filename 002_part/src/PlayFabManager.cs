@@ -678,8 +678,17 @@ public class PlayFabManager : MonoBehaviour
         DataStore.LocalPlayerData.Inventory.Tours.Add(inventoryItem);
     }
 
-    void AddChestToInventory(Chest chest, ItemInstance playerItem)
+    /// <summary>
+    /// Each held chest gets its own copy of the catalog chest with the unlock its instance holds on
+    /// the backend: unlocking since its UnlockStartTime, and one finished for gems counted as
+    /// started long ago, so its time has passed.
+    /// </summary>
+    static void AddChestToInventory(Chest chest, ItemInstance playerItem)
     {
+        var data = playerItem.CustomData ?? new Dictionary<string, string>();
+        chest = JsonConvert.DeserializeObject<Chest>(JsonConvert.SerializeObject(chest));
+        chest.Unlocking = data.ContainsKey("UnlockStartTime");
+        chest.UnlockedTime = data.ContainsKey("Unlocked") ? DateTime.MinValue : TimeUtil.ConvertEpoch(chest.Unlocking ? long.Parse(data["UnlockStartTime"]) : 0);
         InventoryItem<Chest> inventoryItem = new InventoryItem<Chest>(chest, playerItem);
         DataStore.LocalPlayerData.Inventory.Chests.Add(inventoryItem);
     }
@@ -736,8 +745,7 @@ public class PlayFabManager : MonoBehaviour
                 if (playerItem.ItemClass != "Chest" || !DataStore.ChestCatalog.TryGetItemById(playerItem.ItemId, out catalogItem))
                     continue;
 
-                InventoryItem<Chest> chest = new InventoryItem<Chest>(catalogItem, playerItem);
-                DataStore.LocalPlayerData.Inventory.Chests.Add(chest);
+                AddChestToInventory(catalogItem, playerItem);
             }
 
             onSuccess();

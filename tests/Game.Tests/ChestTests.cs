@@ -182,36 +182,75 @@ public class ChestTests : GameTest
         Assert.True(SceneBuilder.Get<Slider>(enemy, "chestSlider").gameObject.activeSelf);
     }
 
-    [Fact]
-    public void FinishingASlotsUnlockWithGemsDeductsThemOnlyWhenTheBackendAgrees()
+    /// <summary>What each chest slot of the menu shows.</summary>
+    private static string[] SlotStates(MainMenuController menu)
     {
-        BootScene boot = LogIn();
+        return SceneBuilder.Get<ChestSlotController[]>(menu, "chestSlots").Select(s => new[] { s.empty, s.locked, s.unlocking, s.unlocked }.Single(g => g.activeSelf).name).ToArray();
+    }
+
+    private static string[] BackendChests()
+    {
+        return PlayFabBackend.Inventory().Where(i => i.ItemClass == "Chest").Select(i => i.ItemId).ToArray();
+    }
+
+    [Fact]
+    public void AHeldChestUnlocksInItsSlotForGemsOnlyWhenTheyCoverItOpensAndTheSlotsKeepTheirChestsOverARestart()
+    {
+        LogIn();
         EndRound(2, 5, dailyChallenge: true);
-        bool reloaded = false;
-        PlayFabManager.ReloadChestInventory(() => reloaded = true);
-        Assert.True(EngineHost.RunUntil(() => reloaded, 10));
-        InventoryItem<Chest> chest = DataStore.LocalPlayerData.Inventory.Chests.Single();
-        boot.PlayFabManager.StartChestOpen(chest.InstanceData);
-        boot.PlayFabManager.SetChestSlot(chest.InstanceData, 0);
-        var slot = SceneBuilder.Create<ChestSlotController>("ChestSlot", typeof(Button));
-        slot.SetUnlocking();
-        slot.SetTimeRemaining(TimeSpan.FromMinutes(chest.CatalogData.MinutesToOpen) - TimeSpan.FromSeconds(1));
-        int gemCost = int.Parse(slot.unlockingGemsText.text);
-        int finished = -1;
-
-        boot.PlayFabManager.FinishUnlockChest(gemCost - 1, 0, index => finished = index);
+        EndRound(2, 5, dailyChallenge: true);
+        EndRound(2, 4, dailyChallenge: true);
+        Restart();
+        MainMenuController menu = CreateMainMenu();
+        ChestSlotController[] slots = SceneBuilder.Get<ChestSlotController[]>(menu, "chestSlots");
         EngineHost.RunFrames(2);
-        Assert.Equal(-1, finished);
-        Assert.Equal(50, DataStore.LocalPlayerData.Gems);
+        Assert.Equal(new[] { "locked", "locked", "locked", "empty" }, SlotStates(menu));
+        Assert.Equal("30M", slots[0].lockedTimeToUnlockText.text);
+
+        menu.OnChestSlotClicked(2);
+        EngineHost.RunFrames(2);
+        Assert.Equal("59", slots[2].unlockingGemsText.text);
+        menu.OnChestSlotClicked(2);
+        menu.OnChestSlotClicked(0);
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { "unlocking", "locked", "unlocking", "empty" }, SlotStates(menu));
         Assert.Equal(50, PlayFabBackend.Balance("NG"));
-
-        boot.PlayFabManager.FinishUnlockChest(gemCost, 0, index => finished = index);
+        menu.OnChestSlotClicked(0);
         EngineHost.RunFrames(2);
-        Assert.Equal(0, finished);
-        Assert.Equal(50 - gemCost, DataStore.LocalPlayerData.Gems);
-        Assert.Equal(50 - gemCost, PlayFabBackend.Balance("NG"));
-        ItemInstance backendChest = PlayFabBackend.Inventory().Single(i => i.ItemId == "Tier2Chest");
-        Assert.Equal("0", backendChest.CustomData["Slot"]);
-        Assert.Equal("true", backendChest.CustomData["Unlocked"]);
+        Assert.Equal(new[] { "unlocked", "locked", "unlocking", "empty" }, SlotStates(menu));
+        Assert.Equal(21, DataStore.LocalPlayerData.Gems);
+        Assert.Equal(21, PlayFabBackend.Balance("NG"));
+
+        menu.OnChestSlotClicked(0);
+        OpenChest(CreateChestScreen());
+        Assert.Equal(new[] { "Tier2Chest", "Tier1Chest" }, BackendChests());
+        Restart();
+        menu = CreateMainMenu();
+        EngineHost.RunFrames(2);
+        Assert.Equal(new[] { "locked", "empty", "unlocking", "empty" }, SlotStates(menu));
+        Assert.StartsWith("59M", SceneBuilder.Get<ChestSlotController[]>(menu, "chestSlots")[2].unlockingTimeText.text);
+    }
+
+    [Fact]
+    public void AnUnlockingChestIsUnlockedOnceItsTimeHasPassedAndATapOpensIt()
+    {
+        LogIn();
+        EndRound(2, 4, dailyChallenge: true);
+        EndRound(2, 5, dailyChallenge: true);
+        Restart();
+        MainMenuController menu = CreateMainMenu();
+        EngineHost.RunFrames(2);
+        menu.OnChestSlotClicked(1);
+        EngineHost.RunFrames(2);
+
+        Time.timeScale = 60f;
+        EngineHost.RunSeconds(29 * 60);
+        Assert.Equal(new[] { "locked", "unlocking", "empty", "empty" }, SlotStates(menu));
+        EngineHost.RunSeconds(60);
+        Assert.Equal(new[] { "locked", "unlocked", "empty", "empty" }, SlotStates(menu));
+        menu.OnChestSlotClicked(1);
+        OpenChest(CreateChestScreen());
+
+        Assert.Equal(new[] { "Tier1Chest" }, BackendChests());
     }
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using PlayFab;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -43,13 +45,14 @@ public abstract class GameTest : IDisposable
         return Restart();
     }
 
-    /// <summary>The main menu's controller with its profile badge.</summary>
+    /// <summary>The main menu's controller with its profile badge and four chest slots.</summary>
     protected static MainMenuController CreateMainMenu()
     {
         ProfileImageController badge = SceneBuilder.Create<ProfileImageController>("ProfileImage", typeof(Animator));
         MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
         SceneBuilder.Set(menu, "profileImage", badge);
         SceneBuilder.Set(badge, "mainMenuController", menu);
+        SceneBuilder.Set(menu, "chestSlots", Enumerable.Range(0, 4).Select(i => SceneBuilder.Create<ChestSlotController>("ChestSlot" + i, typeof(Button))).ToArray());
         return menu;
     }
 
