@@ -139,13 +139,15 @@ public class MainMenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Asks the backend to start the current daily challenge; once it agrees, the challenge's hole
-    /// and the wind it gave are set and the round starts. onComplete runs either way.
+    /// Asks the backend to start the current daily challenge; once it agrees, the tickets it has
+    /// left are read back, the challenge's hole and the wind it gave are set and the round starts.
+    /// onComplete runs either way.
     /// </summary>
     public void StartDailyChallenge(Action onComplete)
     {
         CloudScriptFunctions.StartDailyChallenge((CloudScriptFunctions.StartDailyChallengeResult result) =>
         {
+            PlayFabManager.ReloadUserReadOnlyData(null);
             TelreRex.DailyChallenge.DailyChallenge challenge = DataStore.LocalPlayerData.DailyChallenge;
             Hole hole = DataStore.ResortData.Resorts.Find(r => r.ID == challenge.ResortID).Holes.Find(h => h.ID == challenge.HoleID);
             MainController.IsDailyChallengeAttempt = true;

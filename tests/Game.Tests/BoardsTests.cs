@@ -80,6 +80,20 @@ public class BoardsTests : GameTest
     }
 
     [Fact]
+    public void ASecondTryInTheSameSessionPaysGems()
+    {
+        LogIn();
+        DailyChallengeCarrouselItem item = CreateChallengeItem();
+        item.ButtonClick();
+        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.DailyChallengeTicketCount == 0, 10));
+
+        item.ButtonClick();
+
+        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Gems == 25, 10));
+        Assert.Equal(25, PlayFabBackend.Balance("NG"));
+    }
+
+    [Fact]
     public void TooFewGemsOpenTheGemShopAndTheButtonStillWorksAfter()
     {
         LogIn();
