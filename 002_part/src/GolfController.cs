@@ -443,13 +443,14 @@ public class GolfController : MonoBehaviour
     }
 
     /// <summary>
-    /// A daily challenge's result is shown in its own popup.
+    /// A daily challenge's result is shown in its own popup, once the held chests, with the prize
+    /// chest the backend granted, are loaded again.
     /// </summary>
     private void OnEndGame(CloudScriptFunctions.EndGameResult result)
     {
         if (MainController.IsDailyChallengeAttempt)
         {
-            mainController.ShowDailyChallengeResult(result);
+            PlayFabManager.ReloadChestInventory(() => mainController.ShowDailyChallengeResult(result));
         }
     }
 

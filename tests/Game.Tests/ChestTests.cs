@@ -15,7 +15,7 @@ using Xunit;
 public class ChestTests : GameTest
 {
     /// <summary>The chest-opening scene's objects: the screen, the chest with its animation events, a card prefab.</summary>
-    private static ChestScreenController CreateChestScreen()
+    internal static ChestScreenController CreateChestScreen()
     {
         ChestCardController card = SceneBuilder.Create<ChestCardController>("CardPrefab", typeof(Animator));
         var screen = SceneBuilder.Create<ChestScreenController>("ChestScreen");
@@ -29,7 +29,7 @@ public class ChestTests : GameTest
     }
 
     /// <summary>Taps the chest once the rewards are in and plays its animation events.</summary>
-    private static ChestCardController[] OpenChest(ChestScreenController screen)
+    internal static ChestCardController[] OpenChest(ChestScreenController screen)
     {
         Assert.True(EngineHost.RunUntil(() => screen.chest.Triggers.Contains("Open"), 10));
         ChestController chest = screen.chest.GetComponent<ChestController>();

@@ -105,7 +105,7 @@ public class EndRoundTests : GameTest
     }
 
     [Fact]
-    public void DailyChallengeRoundStartsItsClockAfterItsInfoAndShowsItsPrize()
+    public void DailyChallengeRoundStartsItsClockAfterItsInfoAndShowsItsPrizeWhichOpensFromThePopup()
     {
         MainController.IsDailyChallengeAttempt = true;
         BuildHole(2, 5);
@@ -124,6 +124,12 @@ public class EndRoundTests : GameTest
         EngineHost.RunFrames(2);
         Assert.Equal("Challenge complete!", SceneBuilder.Get<Text>(result, "resultText").text);
         Assert.Equal("Tier1Chest", SceneBuilder.Get<Text>(result, "rewardText").text);
+
+        result.ButtonClick();
+        Assert.False(result.gameObject.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => !SceneManager.LoadedSceneNames.Contains("GolfGame"), 10));
+        ChestTests.OpenChest(ChestTests.CreateChestScreen());
+        Assert.DoesNotContain(PlayFabBackend.Inventory(), i => i.ItemClass == "Chest");
     }
 
     [Theory]
