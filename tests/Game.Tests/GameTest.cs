@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using PlayFab;
 using UnityEngine;
@@ -45,13 +46,14 @@ public abstract class GameTest : IDisposable
         return Restart();
     }
 
-    /// <summary>The main menu's controller with its profile badge.</summary>
+    /// <summary>The main menu's controller with its profile badge and four chest slots.</summary>
     protected static MainMenuController CreateMainMenu()
     {
         ProfileImageController badge = SceneBuilder.Create<ProfileImageController>("ProfileImage", typeof(Animator));
         MainMenuController menu = SceneBuilder.Create<MainMenuController>("MainMenu");
         SceneBuilder.Set(menu, "profileImage", badge);
         SceneBuilder.Set(badge, "mainMenuController", menu);
+        SceneBuilder.Set(menu, "chestSlots", Enumerable.Range(0, 4).Select(i => SceneBuilder.Create<ChestSlotController>("ChestSlot" + i, typeof(Button))).ToArray());
         return menu;
     }
 
