@@ -147,7 +147,7 @@ public class RunningBehavior : MonoBehaviour
         }
 
         InventoryItem<Weapon> weapon = DataStore.LocalPlayerData.Inventory.CurrentWeapon;
-        damage = weapon != null ? LevelInfo.GetWeaponLeveledStats(weapon, false).damage : 0f;
+        damage = weapon != null ? LevelInfo.GetWeaponLeveledStats(weapon, true).damage : 0f;
 
         RunningController runningController = player.RunningController;
         if (runningController)
