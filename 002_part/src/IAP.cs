@@ -19,7 +19,7 @@ public class IAP : MonoBehaviour
     /// <summary>
     /// Buys the title's pack of amount of the currency from the store. Nothing is credited while
     /// the store answers unpaid; a paid purchase is credited by the backend's check of the store's
-    /// purchases, and what it credited is added to the local balance.
+    /// purchases, and the balance is then fetched from the backend.
     /// </summary>
     public void PurchaseCurrency(CurrencyType currencyType, int amount)
     {
@@ -39,14 +39,7 @@ public class IAP : MonoBehaviour
                 return;
             }
 
-            CloudScriptFunctions.CheckStorePurchases((CloudScriptFunctions.CheckPurchasesResult[] results) =>
-            {
-                PlayFabManager playFabManager = FindObjectOfType<PlayFabManager>();
-                foreach (CloudScriptFunctions.CheckPurchasesResult result in results)
-                {
-                    playFabManager.AddVirtualCurrency(CurrencyTypeConverter.FromString(result.CurrencyType), result.CurrencyAmount);
-                }
-            }, () => { });
+            CloudScriptFunctions.CheckStorePurchases(results => FindObjectOfType<PlayFabManager>().UpdateVirtualCurrencyBalance(), () => { });
         });
     }
 }

@@ -1172,6 +1172,7 @@ public class PlayFabManager : MonoBehaviour
 
                 Debug.LogFormat("Successfully purchased {0} for {1} {2}", playerItem.DisplayName, playerItem.UnitPrice, playerItem.UnitCurrency);
             }
+            UpdateVirtualCurrencyBalance();
         }, (PlayFabError error) =>
         {
             Debug.LogErrorFormat("Error purchasing {0}: {1}", club.DisplayName, error.GenerateErrorReport());
@@ -1184,6 +1185,7 @@ public class PlayFabManager : MonoBehaviour
         // items invokes the callbacks several times. An empty item list invokes neither.
         PlayFabClientAPI.PurchaseItem(purchaseRequest, (PurchaseItemResult purchaseResult) =>
         {
+            UpdateVirtualCurrencyBalance();
             foreach (var playerItem in purchaseResult.Items)
             {
                 PlayFabClientAPI.ConsumeItem(new ConsumeItemRequest()
@@ -1293,6 +1295,7 @@ public class PlayFabManager : MonoBehaviour
 
                 Debug.LogFormat("Successfully purchased {0} for {1} {2}", playerItem.DisplayName, playerItem.UnitPrice, playerItem.UnitCurrency);
             }
+            UpdateVirtualCurrencyBalance();
         }, (PlayFabError error) =>
         {
             Debug.LogErrorFormat("Error purchasing {0}: {1}", chest.DisplayName, error.GenerateErrorReport());

@@ -96,14 +96,14 @@ public abstract class GameTest : IDisposable
         return answer.Value;
     }
 
-    /// <summary>Buys a chest for gold through the store code and waits for it in the inventory.</summary>
+    /// <summary>Buys a chest for gold through the store code and waits for it in the inventory and for the balance fetched after it.</summary>
     protected static void BuyChest(string chestId, int count = 1)
     {
         for (int i = 0; i < count; i++)
         {
             int held = DataStore.LocalPlayerData.Inventory.Chests.Count;
             UnityEngine.Object.FindObjectOfType<PlayFabManager>().PurchaseChest(DataStore.ChestCatalog.Items[chestId]);
-            Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.Chests.Count == held + 1, 10));
+            Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.Chests.Count == held + 1 && DataStore.LocalPlayerData.Gold == PlayFabBackend.Balance("GC"), 10));
         }
     }
 
