@@ -40,7 +40,11 @@ public class DailyDealClubController : MonoBehaviour
         storeScreenController = store;
     }
 
+    /// <summary>
+    /// Opens the store's compare popup for this tile's club.
+    /// </summary>
     public void OnTap()
     {
+        storeScreenController.OpenPopupCompare(club);
     }
 }

@@ -45,6 +45,16 @@ public abstract class GameTest : IDisposable
         return Restart();
     }
 
+    /// <summary>A prefab: the script's object, kept under an inactive holder so that only its copies run.</summary>
+    protected static T Prefab<T>(params Type[] components) where T : MonoBehaviour
+    {
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        T prefab = SceneBuilder.Create<T>(typeof(T).Name, components);
+        prefab.transform.SetParent(holder.transform, false);
+        return prefab;
+    }
+
     /// <summary>The main menu's controller with its profile badge.</summary>
     protected static MainMenuController CreateMainMenu()
     {

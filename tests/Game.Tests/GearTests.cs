@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using PlayFab;
@@ -21,16 +20,6 @@ public class GearTests : GameTest
     private static int Owned(string itemId)
     {
         return PlayFabBackend.Inventory().Where(item => item.ItemId == itemId).Sum(item => item.RemainingUses ?? 1);
-    }
-
-    /// <summary>A prefab: the script's object, kept under an inactive holder so that only its copies run.</summary>
-    private static T Prefab<T>(params Type[] components) where T : MonoBehaviour
-    {
-        var holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        T prefab = SceneBuilder.Create<T>(typeof(T).Name, components);
-        prefab.transform.SetParent(holder.transform, false);
-        return prefab;
     }
 
     /// <summary>The main menu with its ninja model and its club and weapon compare popups.</summary>

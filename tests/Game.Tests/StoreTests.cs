@@ -4,18 +4,25 @@ using TelreRex.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Jobs J15 and J16: the store's club, tour and currency purchases, and ad rewards.
 /// </summary>
 public class StoreTests : GameTest
 {
-    private static StoreCompareController ComparePopup(string clubId)
+    /// <summary>The store screen with its tiles and hidden compare popup; taps the club's tile and gives the popup.</summary>
+    private static StoreCompareController ComparePopup(string clubName)
     {
-        var compare = SceneBuilder.Create<StoreCompareController>("StoreCompare");
+        StoreScreenController store = SceneBuilder.Create<StoreScreenController>("Store");
+        store.dailyDealPrefab = Prefab<DailyDealClubController>().gameObject;
+        GameObject popup = SceneBuilder.Get<GameObject>(store, "comparePopup");
+        SceneBuilder.Wire(popup.AddComponent<StoreCompareController>());
+        popup.SetActive(false);
         EngineHost.RunFrames(1);
-        compare.SetClubs(DataStore.LocalPlayerData.Inventory.CurrentClubs[ClubType.Driver].CatalogData, DataStore.ClubCatalog.Items[clubId]);
-        return compare;
+        Object.FindObjectsOfType<DailyDealClubController>().Single(tile => tile.clubNameText.text == clubName).OnTap();
+        Assert.True(popup.activeSelf);
+        return popup.GetComponent<StoreCompareController>();
     }
 
     private static int Owned(string itemId)
@@ -24,14 +31,16 @@ public class StoreTests : GameTest
     }
 
     [Fact]
-    public void BuyingAClubWithEnoughGoldAddsItAndChargesTheBackend()
+    public void AStoreTileBuysItsClubAndTheShownBalanceFallsByItsPrice()
     {
         LogIn();
-        StoreCompareController compare = ComparePopup("DriverBasic");
+        MainMenuController menu = CreateMainMenu();
+        StoreCompareController compare = ComparePopup("Bamboo Driver");
 
         compare.BuyWithGold();
 
-        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.GetClubsOfType(ClubType.Driver).Count() == 2, 10));
+        Assert.True(EngineHost.RunUntil(() => SceneBuilder.Get<Text>(menu, "goldText").text == (1000 - 400).ToString(), 10));
+        Assert.Equal(2, DataStore.LocalPlayerData.Inventory.GetClubsOfType(ClubType.Driver).Count());
         Assert.Equal("400 Gold", SceneBuilder.Get<Text>(compare, "goldPriceText").text);
         Assert.Equal(2, Owned("DriverBasic"));
         Assert.Equal(1000 - 400, PlayFabBackend.Balance("GC"));
@@ -41,7 +50,8 @@ public class StoreTests : GameTest
     public void AClubDearerThanTheBalanceIsNotBoughtInEitherCurrency()
     {
         LogIn();
-        StoreCompareController compare = ComparePopup("DriverDragon");
+        StoreCompareController compare = ComparePopup("Dragon Driver");
+        Assert.Equal("Bamboo Driver", compare.currName.text);
 
         compare.BuyWithGold();
         compare.BuyWithGems();
