@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One belt of the tour carousel: shows a resort and the gold price of its tour, and goes to
-/// matchmaking at that price when tapped.
+/// One belt of the tour carousel: shows a resort and the gold price of its tour, and when tapped
+/// pays that price and goes to matchmaking.
 /// </summary>
 public class TourBeltController : MonoBehaviour
 {
@@ -32,12 +32,16 @@ public class TourBeltController : MonoBehaviour
     }
 
     /// <summary>
-    /// Goes to matchmaking for a round in this resort; the tour is named as MainController.Tours
-    /// names it ("WhiteBelt").
+    /// Pays the tour's entry fee, then goes to matchmaking for a round in this resort; the tour is
+    /// named as MainController.Tours names it ("WhiteBelt"). When the backend refuses the fee, the
+    /// player stays on the menu.
     /// </summary>
     public void StartTour()
     {
-        MainMenuController.SelectedResortID = _resort.ID;
-        FindObjectOfType<MainMenuController>().GoToMatchmaking(_price, _tour.Colour + "Belt");
+        FindObjectOfType<PlayFabManager>().PurchaseGolfTour(_tour, () =>
+        {
+            MainMenuController.SelectedResortID = _resort.ID;
+            FindObjectOfType<MainMenuController>().GoToMatchmaking(_price, _tour.Colour + "Belt");
+        }, () => { });
     }
 }

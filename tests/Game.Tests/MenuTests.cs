@@ -32,6 +32,7 @@ public class MenuTests : GameTest
 
         Matchmake(belts[1]);
 
+        Assert.Equal(1000 - 100, PlayFabBackend.Balance("GC"));
         Assert.Equal(uses - 1, PlayFabBackend.Inventory().Single(i => i.ItemInstanceId == ball.InstanceData.ItemInstanceId).RemainingUses);
         Assert.Equal(uses - 1, ball.InstanceData.RemainingUses);
         Assert.Equal(400, boot.MainController.gameWinnings);
@@ -126,11 +127,11 @@ public class MenuTests : GameTest
         EngineHost.RunFrames(1);
     }
 
-    /// <summary>Taps the belt, builds the matchmaking scene and runs it until the round has started.</summary>
+    /// <summary>Taps the belt, which pays the tour, builds the matchmaking scene and runs it until the round has started.</summary>
     private void Matchmake(TourBeltController belt)
     {
         belt.GetComponent<Button>().Click();
-        Assert.Contains("Matchmaking", SceneManager.LoadedSceneNames);
+        Assert.True(EngineHost.RunUntil(() => SceneManager.LoadedSceneNames.Contains("Matchmaking"), 10));
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("Matchmaking"));
         MatchmakingController matchmaking = SceneBuilder.Create<MatchmakingController>("Matchmaking");
         MatchmakingChestController chest = SceneBuilder.Create<MatchmakingChestController>("Chest");

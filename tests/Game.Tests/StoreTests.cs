@@ -1,7 +1,9 @@
 using System.Linq;
 using PlayFab;
+using PlayFab.ClientModels;
 using TelreRex.Data;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -75,6 +77,25 @@ public class StoreTests : GameTest
         Assert.True(bought);
         Assert.Equal(0, Owned("Tour-White"));
         Assert.Equal(1000 - 50, PlayFabBackend.Balance("GC"));
+    }
+
+    [Fact]
+    public void ATourDearerThanTheBalanceStartsNoRound()
+    {
+        LogIn();
+        CreateMainMenu();
+        for (int i = 0; i < 2; i++)
+        {
+            PlayFabClientAPI.PurchaseItem(new PurchaseItemRequest { CatalogVersion = "Main", ItemId = "Katana", VirtualCurrency = "GC", Price = 500 }, null, null);
+        }
+        TourBeltController belt = SceneBuilder.Create<TourBeltController>("TourBelt", typeof(Button));
+        belt.SetupResort(DataStore.ResortData.Resorts[0]);
+
+        belt.GetComponent<Button>().Click();
+        EngineHost.RunFrames(5);
+
+        Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
+        Assert.Equal(0, PlayFabBackend.Balance("GC"));
     }
 
     [Fact]
