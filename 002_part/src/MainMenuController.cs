@@ -35,6 +35,7 @@ public class MainMenuController : MonoBehaviour
     [SerializeField] private GameObject clubComparePopup;
     [SerializeField] private GameObject clubUpgradePopup;
     [SerializeField] private GameObject weaponComparePopup;
+    [SerializeField] private GameObject weaponUpgradePopup;
 
     [Header("Header")]
     [SerializeField] private ProfileImageController profileImage;
@@ -218,6 +219,15 @@ public class MainMenuController : MonoBehaviour
     {
         selectedClub = club;
         clubUpgradePopup.SetActive(true);
+    }
+
+    /// <summary>
+    /// Shows an owned weapon's upgrade popup.
+    /// </summary>
+    public void OpenWeaponUpgradePopup(InventoryItem<Weapon> weapon)
+    {
+        weaponUpgradePopup.SetActive(true);
+        weaponUpgradePopup.GetComponent<WeaponUpgradePopup>().SetWeapon(weapon);
     }
 
     /// <summary>

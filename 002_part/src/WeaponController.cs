@@ -4,7 +4,8 @@ using TelreRex.Data;
 
 /// <summary>
 /// One melee-weapon card showing shard progress toward unlocking or upgrading, level, and whether
-/// it is equipped; the counterpart of RangedWeaponButtonController.
+/// it is equipped; tapped, it unlocks or opens the upgrade popup. The counterpart of
+/// RangedWeaponButtonController.
 /// </summary>
 public class WeaponController : MonoBehaviour
 {
@@ -20,6 +21,7 @@ public class WeaponController : MonoBehaviour
     private InventoryItem<Weapon> _selectedWeapon;
     private int _shardsNeeded;
     private bool _readyForUpgrade;
+    private bool _locked;
 
     public InventoryItem<Weapon> SelectedWeapon => _selectedWeapon;
 
@@ -30,6 +32,7 @@ public class WeaponController : MonoBehaviour
     public void SetWeapon(InventoryItem<Weapon> weapon, bool locked = false)
     {
         _selectedWeapon = weapon;
+        _locked = locked;
         weaponNameText.text = weapon.CatalogData.DisplayName;
 
         SetImage(weapon.CatalogData.ItemId);
@@ -89,6 +92,23 @@ public class WeaponController : MonoBehaviour
     public void SetWeapon(Weapon weapon, bool locked)
     {
         SetWeapon(new InventoryItem<Weapon>(weapon, new PlayFab.ClientModels.ItemInstance()), locked);
+    }
+
+    /// <summary>
+    /// The card's tap: a locked weapon, tappable only with enough shards, is unlocked with them
+    /// and the weapon screen rebuilt; an owned weapon opens the upgrade popup.
+    /// </summary>
+    public void WeaponSelected()
+    {
+        if (_locked)
+        {
+            WeaponScreenController screen = FindObjectOfType<WeaponScreenController>();
+            CloudScriptFunctions.UnlockWeaponWithShards(DataStore.LocalPlayerData.Inventory.GetShardItem(_selectedWeapon.CatalogData), screen.RefreshSelection, screen.RefreshSelection);
+        }
+        else
+        {
+            FindObjectOfType<MainMenuController>().OpenWeaponUpgradePopup(_selectedWeapon);
+        }
     }
 
     private void SetImage(string id)

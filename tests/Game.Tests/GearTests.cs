@@ -22,7 +22,7 @@ public class GearTests : GameTest
         return PlayFabBackend.Inventory().Where(item => item.ItemId == itemId).Sum(item => item.RemainingUses ?? 1);
     }
 
-    /// <summary>The main menu with its ninja model and its club and weapon compare popups.</summary>
+    /// <summary>The main menu with its ninja model, its club and weapon compare popups and its weapon upgrade popup.</summary>
     private static MainMenuController Menu()
     {
         MainMenuController menu = CreateMainMenu();
@@ -31,6 +31,7 @@ public class GearTests : GameTest
         GameObject weaponCompare = SceneBuilder.Get<GameObject>(menu, "weaponComparePopup");
         weaponCompare.AddComponent<PopupController>();
         SceneBuilder.Wire(weaponCompare.AddComponent<WeaponCompareController>());
+        SceneBuilder.Wire(SceneBuilder.Get<GameObject>(menu, "weaponUpgradePopup").AddComponent<WeaponUpgradePopup>());
         return menu;
     }
 
@@ -44,13 +45,17 @@ public class GearTests : GameTest
 
     private static WeaponUpgradePopup WeaponScreenAndUpgradePopup()
     {
-        Menu();
+        MainMenuController menu = Menu();
         WeaponScreenController screen = SceneBuilder.Create<WeaponScreenController>("WeaponScreen");
         screen.weaponPrefab = Prefab<WeaponController>(typeof(Button)).gameObject;
         SceneBuilder.Set(screen, "rangedWeaponPrefab", Prefab<RangedWeaponButtonController>(typeof(Button)).gameObject);
-        WeaponUpgradePopup popup = SceneBuilder.Create<WeaponUpgradePopup>("WeaponUpgradePopup");
         EngineHost.RunFrames(2);
-        return popup;
+        return SceneBuilder.Get<GameObject>(menu, "weaponUpgradePopup").GetComponent<WeaponUpgradePopup>();
+    }
+
+    private static WeaponController WeaponCard(string weaponId)
+    {
+        return Object.FindObjectsOfType<WeaponController>().Single(card => card.SelectedWeapon.CatalogData.ItemId == weaponId);
     }
 
     private static SkinController SkinCard(string skinId)
@@ -133,7 +138,7 @@ public class GearTests : GameTest
         int gold = PlayFabBackend.Balance("GC");
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
         InventoryItem<Weapon> katana = Inventory.CurrentWeapon;
-        popup.SetWeapon(katana);
+        WeaponCard("Katana").WeaponSelected();
         Assert.True(SceneBuilder.Get<Button>(popup, "upgradeButton").interactable);
 
         popup.UpgradeWeapon();
@@ -168,18 +173,18 @@ public class GearTests : GameTest
     }
 
     [Fact]
-    public void EquippingAWeaponMakesItCurrentAndSavesIt()
+    public void AWeaponCardUnlocksItsWeaponAndEquippingItMakesItCurrentAndSavesIt()
     {
         LogIn();
         WinDailyChallengePrize(5);
         OpenChestsAndLogInAgain();
-        bool unlocked = false;
-        CloudScriptFunctions.UnlockWeaponWithShards(Inventory.GetShardItem(DataStore.WeaponCatalog.Items["Naginata"]), () => unlocked = true, () => { });
-        Assert.True(EngineHost.RunUntil(() => unlocked, 10));
-        Assert.Equal(0, Inventory.ShardsForItem("Naginata"));
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
+        WeaponCard("Naginata").WeaponSelected();
+        Assert.True(EngineHost.RunUntil(() => Inventory.Weapons.Any(weapon => weapon.CatalogData.ItemId == "Naginata"), 10));
+        EngineHost.RunFrames(1);
+        Assert.Equal(0, Inventory.ShardsForItem("Naginata"));
         InventoryItem<Weapon> naginata = Inventory.Weapons.Single(weapon => weapon.CatalogData.ItemId == "Naginata");
-        popup.SetWeapon(naginata);
+        WeaponCard("Naginata").WeaponSelected();
 
         popup.EquipWeapon();
         Object.FindObjectOfType<WeaponCompareController>().ClickAccept();
