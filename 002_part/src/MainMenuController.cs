@@ -215,10 +215,14 @@ public class MainMenuController : MonoBehaviour
         clubComparePopup.GetComponent<StoreCompareController>().SetClubs((replacedClub ?? selectedClub).CatalogData, selectedClub.CatalogData);
     }
 
+    /// <summary>
+    /// Shows the club's upgrade popup.
+    /// </summary>
     public void OpenClubUpgradePopup(InventoryItem<GolfClub> club)
     {
         selectedClub = club;
         clubUpgradePopup.SetActive(true);
+        clubUpgradePopup.GetComponent<ClubUpgradePopup>().SetClub(club);
     }
 
     /// <summary>

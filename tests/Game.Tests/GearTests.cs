@@ -22,7 +22,7 @@ public class GearTests : GameTest
         return PlayFabBackend.Inventory().Where(item => item.ItemId == itemId).Sum(item => item.RemainingUses ?? 1);
     }
 
-    /// <summary>The main menu with its ninja model, its club and weapon compare popups and its weapon upgrade popup.</summary>
+    /// <summary>The main menu with its ninja model and its club and weapon compare and upgrade popups.</summary>
     private static MainMenuController Menu()
     {
         MainMenuController menu = CreateMainMenu();
@@ -32,6 +32,7 @@ public class GearTests : GameTest
         weaponCompare.AddComponent<PopupController>();
         SceneBuilder.Wire(weaponCompare.AddComponent<WeaponCompareController>());
         SceneBuilder.Wire(SceneBuilder.Get<GameObject>(menu, "weaponUpgradePopup").AddComponent<WeaponUpgradePopup>());
+        SceneBuilder.Wire(SceneBuilder.Get<GameObject>(menu, "clubUpgradePopup").AddComponent<ClubUpgradePopup>());
         return menu;
     }
 
@@ -127,6 +128,28 @@ public class GearTests : GameTest
         Assert.Equal(1, Owned("DriverDragon"));
         Assert.Equal(0, Owned("Shard-DriverDragon"));
         Assert.Equal(0, Inventory.ShardsForItem("DriverDragon"));
+    }
+
+    [Fact]
+    public void AClubUpgradesThroughItsPopup()
+    {
+        LogIn();
+        BuyChest("EnemyChest");
+        OpenChestsAndLogInAgain();
+        int gold = PlayFabBackend.Balance("GC");
+        MainMenuController menu = Menu();
+        GearTab();
+        Object.FindObjectsOfType<ClubController>().Single(tile => tile.clubNameText.text == "Bamboo Driver").ClubSelected();
+        ClubUpgradePopup popup = SceneBuilder.Get<GameObject>(menu, "clubUpgradePopup").GetComponent<ClubUpgradePopup>();
+        Assert.Equal(new[] { "1", "5/5", gold + "/100" }, new[] { "currLevelText", "shardCost", "goldCost" }.Select(field => SceneBuilder.Get<Text>(popup, field).text));
+
+        popup.UpgradeClub();
+
+        Assert.True(EngineHost.RunUntil(() => PlayFabBackend.Inventory().Single(item => item.ItemId == "DriverBasic").CustomData["Level"] == "2", 10));
+        EngineHost.RunFrames(2);
+        Assert.Equal(gold - 100, PlayFabBackend.Balance("GC"));
+        Assert.Equal(0, Owned("Shard-DriverBasic"));
+        Assert.Equal("Level 2", Object.FindObjectsOfType<ClubController>().Single(tile => tile.clubNameText.text == "Bamboo Driver").levelText.text);
     }
 
     [Fact]
