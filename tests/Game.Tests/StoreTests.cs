@@ -83,15 +83,14 @@ public class StoreTests : GameTest
     public void ATourDearerThanTheBalanceStartsNoRound()
     {
         LogIn();
-        CreateMainMenu();
+        CarrouselController carrousel = CreateCarrousel();
         for (int i = 0; i < 2; i++)
         {
             PlayFabClientAPI.PurchaseItem(new PurchaseItemRequest { CatalogVersion = "Main", ItemId = "Katana", VirtualCurrency = "GC", Price = 500 }, null, null);
         }
-        TourBeltController belt = SceneBuilder.Create<TourBeltController>("TourBelt", typeof(Button));
-        belt.SetupResort(DataStore.ResortData.Resorts[0]);
+        EngineHost.RunFrames(1);
 
-        belt.GetComponent<Button>().Click();
+        carrousel.GetComponentInChildren<TourBeltController>().GetComponent<Button>().Click();
         EngineHost.RunFrames(5);
 
         Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
