@@ -37,6 +37,7 @@ public class MainMenuController : MonoBehaviour
     [SerializeField] private GameObject clubComparePopup;
     [SerializeField] private GameObject clubUpgradePopup;
     [SerializeField] private GameObject weaponComparePopup;
+    [SerializeField] private GameObject weaponUpgradePopup;
 
     [Header("Header")]
     [SerializeField] private ProfileImageController profileImage;
@@ -324,10 +325,23 @@ public class MainMenuController : MonoBehaviour
         clubComparePopup.GetComponent<StoreCompareController>().SetClubs((replacedClub ?? selectedClub).CatalogData, selectedClub.CatalogData);
     }
 
+    /// <summary>
+    /// Shows the club's upgrade popup.
+    /// </summary>
     public void OpenClubUpgradePopup(InventoryItem<GolfClub> club)
     {
         selectedClub = club;
         clubUpgradePopup.SetActive(true);
+        clubUpgradePopup.GetComponent<ClubUpgradePopup>().SetClub(club);
+    }
+
+    /// <summary>
+    /// Shows an owned weapon's upgrade popup.
+    /// </summary>
+    public void OpenWeaponUpgradePopup(InventoryItem<Weapon> weapon)
+    {
+        weaponUpgradePopup.SetActive(true);
+        weaponUpgradePopup.GetComponent<WeaponUpgradePopup>().SetWeapon(weapon);
     }
 
     /// <summary>

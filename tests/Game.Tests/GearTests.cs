@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using PlayFab;
@@ -23,17 +22,7 @@ public class GearTests : GameTest
         return PlayFabBackend.Inventory().Where(item => item.ItemId == itemId).Sum(item => item.RemainingUses ?? 1);
     }
 
-    /// <summary>A prefab: the script's object, kept under an inactive holder so that only its copies run.</summary>
-    private static T Prefab<T>(params Type[] components) where T : MonoBehaviour
-    {
-        var holder = new GameObject("Prefabs");
-        holder.SetActive(false);
-        T prefab = SceneBuilder.Create<T>(typeof(T).Name, components);
-        prefab.transform.SetParent(holder.transform, false);
-        return prefab;
-    }
-
-    /// <summary>The main menu with its ninja model and its club and weapon compare popups.</summary>
+    /// <summary>The main menu with its ninja model and its club and weapon compare and upgrade popups.</summary>
     private static MainMenuController Menu()
     {
         MainMenuController menu = CreateMainMenu();
@@ -42,6 +31,8 @@ public class GearTests : GameTest
         GameObject weaponCompare = SceneBuilder.Get<GameObject>(menu, "weaponComparePopup");
         weaponCompare.AddComponent<PopupController>();
         SceneBuilder.Wire(weaponCompare.AddComponent<WeaponCompareController>());
+        SceneBuilder.Wire(SceneBuilder.Get<GameObject>(menu, "weaponUpgradePopup").AddComponent<WeaponUpgradePopup>());
+        SceneBuilder.Wire(SceneBuilder.Get<GameObject>(menu, "clubUpgradePopup").AddComponent<ClubUpgradePopup>());
         return menu;
     }
 
@@ -55,13 +46,17 @@ public class GearTests : GameTest
 
     private static WeaponUpgradePopup WeaponScreenAndUpgradePopup()
     {
-        Menu();
+        MainMenuController menu = Menu();
         WeaponScreenController screen = SceneBuilder.Create<WeaponScreenController>("WeaponScreen");
         screen.weaponPrefab = Prefab<WeaponController>(typeof(Button)).gameObject;
         SceneBuilder.Set(screen, "rangedWeaponPrefab", Prefab<RangedWeaponButtonController>(typeof(Button)).gameObject);
-        WeaponUpgradePopup popup = SceneBuilder.Create<WeaponUpgradePopup>("WeaponUpgradePopup");
         EngineHost.RunFrames(2);
-        return popup;
+        return SceneBuilder.Get<GameObject>(menu, "weaponUpgradePopup").GetComponent<WeaponUpgradePopup>();
+    }
+
+    private static WeaponController WeaponCard(string weaponId)
+    {
+        return Object.FindObjectsOfType<WeaponController>().Single(card => card.SelectedWeapon.CatalogData.ItemId == weaponId);
     }
 
     private static SkinController SkinCard(string skinId)
@@ -136,6 +131,28 @@ public class GearTests : GameTest
     }
 
     [Fact]
+    public void AClubUpgradesThroughItsPopup()
+    {
+        LogIn();
+        BuyChest("EnemyChest");
+        OpenChestsAndLogInAgain();
+        int gold = PlayFabBackend.Balance("GC");
+        MainMenuController menu = Menu();
+        GearTab();
+        Object.FindObjectsOfType<ClubController>().Single(tile => tile.clubNameText.text == "Bamboo Driver").ClubSelected();
+        ClubUpgradePopup popup = SceneBuilder.Get<GameObject>(menu, "clubUpgradePopup").GetComponent<ClubUpgradePopup>();
+        Assert.Equal(new[] { "1", "5/5", gold + "/100" }, new[] { "currLevelText", "shardCost", "goldCost" }.Select(field => SceneBuilder.Get<Text>(popup, field).text));
+
+        popup.UpgradeClub();
+
+        Assert.True(EngineHost.RunUntil(() => PlayFabBackend.Inventory().Single(item => item.ItemId == "DriverBasic").CustomData["Level"] == "2", 10));
+        EngineHost.RunFrames(2);
+        Assert.Equal(gold - 100, PlayFabBackend.Balance("GC"));
+        Assert.Equal(0, Owned("Shard-DriverBasic"));
+        Assert.Equal("Level 2", Object.FindObjectsOfType<ClubController>().Single(tile => tile.clubNameText.text == "Bamboo Driver").levelText.text);
+    }
+
+    [Fact]
     public void AnUpgradeWithEnoughGoldAndShardsRaisesTheLevelAndSpendsThem()
     {
         LogIn();
@@ -144,7 +161,7 @@ public class GearTests : GameTest
         int gold = PlayFabBackend.Balance("GC");
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
         InventoryItem<Weapon> katana = Inventory.CurrentWeapon;
-        popup.SetWeapon(katana);
+        WeaponCard("Katana").WeaponSelected();
         Assert.True(SceneBuilder.Get<Button>(popup, "upgradeButton").interactable);
 
         popup.UpgradeWeapon();
@@ -179,18 +196,18 @@ public class GearTests : GameTest
     }
 
     [Fact]
-    public void EquippingAWeaponMakesItCurrentAndSavesIt()
+    public void AWeaponCardUnlocksItsWeaponAndEquippingItMakesItCurrentAndSavesIt()
     {
         LogIn();
         WinDailyChallengePrize(5);
         OpenChestsAndLogInAgain();
-        bool unlocked = false;
-        CloudScriptFunctions.UnlockWeaponWithShards(Inventory.GetShardItem(DataStore.WeaponCatalog.Items["Naginata"]), () => unlocked = true, () => { });
-        Assert.True(EngineHost.RunUntil(() => unlocked, 10));
-        Assert.Equal(0, Inventory.ShardsForItem("Naginata"));
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
+        WeaponCard("Naginata").WeaponSelected();
+        Assert.True(EngineHost.RunUntil(() => Inventory.Weapons.Any(weapon => weapon.CatalogData.ItemId == "Naginata"), 10));
+        EngineHost.RunFrames(1);
+        Assert.Equal(0, Inventory.ShardsForItem("Naginata"));
         InventoryItem<Weapon> naginata = Inventory.Weapons.Single(weapon => weapon.CatalogData.ItemId == "Naginata");
-        popup.SetWeapon(naginata);
+        WeaponCard("Naginata").WeaponSelected();
 
         popup.EquipWeapon();
         Object.FindObjectOfType<WeaponCompareController>().ClickAccept();

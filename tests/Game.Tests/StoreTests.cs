@@ -1,21 +1,30 @@
 using System.Linq;
 using PlayFab;
+using PlayFab.ClientModels;
 using TelreRex.Data;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Jobs J15 and J16: the store's club, tour and currency purchases, and ad rewards.
 /// </summary>
 public class StoreTests : GameTest
 {
-    private static StoreCompareController ComparePopup(string clubId)
+    /// <summary>The store screen with its tiles and hidden compare popup; taps the club's tile and gives the popup.</summary>
+    private static StoreCompareController ComparePopup(string clubName)
     {
-        var compare = SceneBuilder.Create<StoreCompareController>("StoreCompare");
+        StoreScreenController store = SceneBuilder.Create<StoreScreenController>("Store");
+        store.dailyDealPrefab = Prefab<DailyDealClubController>().gameObject;
+        GameObject popup = SceneBuilder.Get<GameObject>(store, "comparePopup");
+        SceneBuilder.Wire(popup.AddComponent<StoreCompareController>());
+        popup.SetActive(false);
         EngineHost.RunFrames(1);
-        compare.SetClubs(DataStore.LocalPlayerData.Inventory.CurrentClubs[ClubType.Driver].CatalogData, DataStore.ClubCatalog.Items[clubId]);
-        return compare;
+        Object.FindObjectsOfType<DailyDealClubController>().Single(tile => tile.clubNameText.text == clubName).OnTap();
+        Assert.True(popup.activeSelf);
+        return popup.GetComponent<StoreCompareController>();
     }
 
     private static int Owned(string itemId)
@@ -24,14 +33,16 @@ public class StoreTests : GameTest
     }
 
     [Fact]
-    public void BuyingAClubWithEnoughGoldAddsItAndChargesTheBackend()
+    public void AStoreTileBuysItsClubAndTheShownBalanceFallsByItsPrice()
     {
         LogIn();
-        StoreCompareController compare = ComparePopup("DriverBasic");
+        MainMenuController menu = CreateMainMenu();
+        StoreCompareController compare = ComparePopup("Bamboo Driver");
 
         compare.BuyWithGold();
 
-        Assert.True(EngineHost.RunUntil(() => DataStore.LocalPlayerData.Inventory.GetClubsOfType(ClubType.Driver).Count() == 2, 10));
+        Assert.True(EngineHost.RunUntil(() => SceneBuilder.Get<Text>(menu, "goldText").text == (1000 - 400).ToString(), 10));
+        Assert.Equal(2, DataStore.LocalPlayerData.Inventory.GetClubsOfType(ClubType.Driver).Count());
         Assert.Equal("400 Gold", SceneBuilder.Get<Text>(compare, "goldPriceText").text);
         Assert.Equal(2, Owned("DriverBasic"));
         Assert.Equal(1000 - 400, PlayFabBackend.Balance("GC"));
@@ -41,7 +52,8 @@ public class StoreTests : GameTest
     public void AClubDearerThanTheBalanceIsNotBoughtInEitherCurrency()
     {
         LogIn();
-        StoreCompareController compare = ComparePopup("DriverDragon");
+        StoreCompareController compare = ComparePopup("Dragon Driver");
+        Assert.Equal("Bamboo Driver", compare.currName.text);
 
         compare.BuyWithGold();
         compare.BuyWithGems();
@@ -65,6 +77,24 @@ public class StoreTests : GameTest
         Assert.True(bought);
         Assert.Equal(0, Owned("Tour-White"));
         Assert.Equal(1000 - 50, PlayFabBackend.Balance("GC"));
+    }
+
+    [Fact]
+    public void ATourDearerThanTheBalanceStartsNoRound()
+    {
+        LogIn();
+        CarrouselController carrousel = CreateCarrousel();
+        for (int i = 0; i < 2; i++)
+        {
+            PlayFabClientAPI.PurchaseItem(new PurchaseItemRequest { CatalogVersion = "Main", ItemId = "Katana", VirtualCurrency = "GC", Price = 500 }, null, null);
+        }
+        EngineHost.RunFrames(1);
+
+        carrousel.GetComponentInChildren<TourBeltController>().GetComponent<Button>().Click();
+        EngineHost.RunFrames(5);
+
+        Assert.DoesNotContain("Matchmaking", SceneManager.LoadedSceneNames);
+        Assert.Equal(0, PlayFabBackend.Balance("GC"));
     }
 
     [Fact]
