@@ -42,9 +42,9 @@ public class WeaponCompareController : MonoBehaviour {
 
 	    // Stats are shown at the weapon's current level rather than its base catalog values.
 	    WeaponStats stats = LevelInfo.GetWeaponLeveledStats(weap,true);
-		currDamage.text = stats.damage.ToString();
-		currHealth.text = stats.health.ToString();
-		currSpeed.text = stats.speed.ToString();
+		currDamage.text = stats.damage.ToString("0.##");
+		currHealth.text = stats.health.ToString("0.##");
+		currSpeed.text = stats.speed.ToString("0.##");
 		currIcon.sprite = Resources.Load<Sprite>( "WeaponIcons/" + weap.CatalogData.ItemId );
 
 	}
@@ -54,9 +54,9 @@ public class WeaponCompareController : MonoBehaviour {
 		selectName.text = selectWeaponItem.CatalogData.DisplayName;
 
 	    WeaponStats stats = LevelInfo.GetWeaponLeveledStats(weap,true);
-		selectDamage.text = stats.damage.ToString();
-		selectSpeed.text = stats.speed.ToString();
-		selectHealth.text = stats.health.ToString();
+		selectDamage.text = stats.damage.ToString("0.##");
+		selectSpeed.text = stats.speed.ToString("0.##");
+		selectHealth.text = stats.health.ToString("0.##");
 		selectIcon.sprite = Resources.Load<Sprite>("WeaponIcons/" + weap.CatalogData.ItemId);
 	}
 

@@ -136,9 +136,9 @@ public class WeaponScreenController : MonoBehaviour
         meleeNameText.text = weapon.CatalogData.DisplayName;
         // Stats come from the item's level, not the base catalog values.
         var stats = LevelInfo.GetWeaponLeveledStats(weapon, true);
-        meleeDamageText.text = stats.damage.ToString();
-        meleeHealthText.text = stats.health.ToString();
-        meleeSpeedText.text = stats.speed.ToString();
+        meleeDamageText.text = stats.damage.ToString("0.##");
+        meleeHealthText.text = stats.health.ToString("0.##");
+        meleeSpeedText.text = stats.speed.ToString("0.##");
         
         _ninjaModel.SetWeapon(weapon.CatalogData);
     }

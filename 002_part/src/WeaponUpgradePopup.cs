@@ -46,14 +46,14 @@ public class WeaponUpgradePopup : MonoBehaviour
         // upgradeStats holds the values for the next level, shown beside the current ones.
         WeaponStats weapStats = LevelInfo.GetWeaponLeveledStats( weapon, true );
 	    upgradeStats = LevelInfo.GetWeaponLevelUpStats( weapon, true );
-        damageStat.text = weapStats.damage.ToString();
-        damageStatNew.text = upgradeStats.damage.ToString();
+        damageStat.text = weapStats.damage.ToString("0.##");
+        damageStatNew.text = upgradeStats.damage.ToString("0.##");
 
-        healthStat.text = weapStats.health.ToString();
-        healthStatNew.text = upgradeStats.health.ToString();
+        healthStat.text = weapStats.health.ToString("0.##");
+        healthStatNew.text = upgradeStats.health.ToString("0.##");
 
-        speedStat.text = weapStats.speed.ToString();
-        speedStatNew.text = upgradeStats.speed.ToString();
+        speedStat.text = weapStats.speed.ToString("0.##");
+        speedStatNew.text = upgradeStats.speed.ToString("0.##");
 
         _shards.Owned = DataStore.LocalPlayerData.Inventory.ShardsForItem(weapon.CatalogData);
         _gold.Owned = DataStore.LocalPlayerData.Gold;
@@ -69,7 +69,8 @@ public class WeaponUpgradePopup : MonoBehaviour
         upgradeLevelText.text = (itemLevel + 1).ToString();
 
 
-        // Can we afford the upgrade?
+        // Can we afford the upgrade? The popup is reused, so the button is switched on again first.
+        upgradeButton.interactable = true;
         if( _shards.Owned >= _shards.Cost )
         {
             shardCost.color = Color.green;

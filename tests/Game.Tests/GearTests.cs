@@ -175,6 +175,9 @@ public class GearTests : GameTest
         Assert.Equal(0, Inventory.ShardsForItem("Katana"));
         WeaponController card = Object.FindObjectsOfType<WeaponController>().Single(c => c.SelectedWeapon == katana);
         Assert.Equal("Level 2", SceneBuilder.Get<Text>(card, "levelText").text);
+        card.WeaponSelected();
+        Assert.Equal("26", SceneBuilder.Get<Text>(popup, "damageStat").text);
+        Assert.Equal("27", SceneBuilder.Get<Text>(popup, "damageStatNew").text);
     }
 
     [Fact]
@@ -199,6 +202,7 @@ public class GearTests : GameTest
     public void AWeaponCardUnlocksItsWeaponAndEquippingItMakesItCurrentAndSavesIt()
     {
         LogIn();
+        BuyChest("StarChest");
         WinDailyChallengePrize(5);
         OpenChestsAndLogInAgain();
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
@@ -208,6 +212,8 @@ public class GearTests : GameTest
         Assert.Equal(0, Inventory.ShardsForItem("Naginata"));
         InventoryItem<Weapon> naginata = Inventory.Weapons.Single(weapon => weapon.CatalogData.ItemId == "Naginata");
         WeaponCard("Naginata").WeaponSelected();
+        Assert.False(SceneBuilder.Get<Button>(popup, "upgradeButton").interactable);
+        Assert.Equal("120", SceneBuilder.Get<Text>(popup, "healthStat").text);
 
         popup.EquipWeapon();
         Object.FindObjectOfType<WeaponCompareController>().ClickAccept();
@@ -219,6 +225,8 @@ public class GearTests : GameTest
         var model = Object.FindObjectOfType<NinjaModelController>();
         Assert.Equal(1, model.weaponSocket.childCount);
         Assert.Contains("Naginata", model.weaponSocket.GetChild(0).name);
+        WeaponCard("Katana").WeaponSelected();
+        Assert.True(SceneBuilder.Get<Button>(popup, "upgradeButton").interactable);
         Restart();
         Assert.Equal("Naginata", Inventory.CurrentWeapon.CatalogData.ItemId);
     }
