@@ -251,6 +251,7 @@ public class MainController : MonoBehaviour {
     public void StartGameDebug(string hole)
     {
         gameWinnings = 0;
+        _courseInfo = default(CourseInformation);
         LoadNewScene(GolfGameSceneName);
         TransitionToGolfLevel(hole);
     }

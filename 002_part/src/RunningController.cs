@@ -89,10 +89,10 @@ public class RunningController : MonoBehaviour
             // enemies are pushed apart on both passes in one frame.
             foreach (EnemyNinjaBehavior e in enemies)
             {
-                if (!e.IsSpawned()) continue;
+                if (!e.IsSpawned() || e.IsDead()) continue;
                 foreach (EnemyNinjaBehavior e1 in enemies)
                 {
-                    if (!e1.IsSpawned()) continue;
+                    if (!e1.IsSpawned() || e1.IsDead()) continue;
                     if (e == e1) continue;
                     dis = e1.transform.position - e.transform.position;
                     dis.y = 0;

@@ -108,7 +108,7 @@ public class DebugTests : GameTest
     }
 
     [Fact]
-    public void DeveloperLevelSelectListsTheBuildsHolesAndAButtonStartsItsHoleWithTheClockRunning()
+    public void DeveloperLevelSelectListsTheBuildsHolesAndAButtonStartsItsHoleWithNoCourseAndTheClockRunning()
     {
         BootScene boot = LogIn();
         boot.LoadingUI.OnPlayfabButtonClicked();
@@ -133,6 +133,8 @@ public class DebugTests : GameTest
         DevLevelSelectButton[] buttons = SceneBuilder.Get<GridLayoutGroup>(levelSelect, "levelSelectGroup").GetComponentsInChildren<DevLevelSelectButton>();
         Assert.Equal(new[] { "TestHole1", "TestHole5" }, buttons.Select(b => b.LevelName));
 
+        // The session's last round was a tour's hole.
+        boot.MainController.SetCourseInfo(0, 1, "Bamboo Forest", 4, 0, 0);
         buttons[1].Play();
         EngineHost.RunFrames(1);
 
@@ -146,5 +148,6 @@ public class DebugTests : GameTest
         var hole = new GolfHole(GolfHole.Cup + new Vector3(0f, 0.5f, -12f));
         EngineHost.RunFrames(2);
         Assert.True(hole.Golf.IsTimerStarted);
+        Assert.False(SceneBuilder.Get<GameObject>(boot.MainController, "leaderboardIntroPopup").activeSelf);
     }
 }

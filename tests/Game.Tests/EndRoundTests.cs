@@ -121,7 +121,7 @@ public class EndRoundTests : GameTest
     }
 
     [Fact]
-    public void DailyChallengeRoundStartsItsClockAfterItsInfoAndShowsItsPrizeWhichOpensFromThePopup()
+    public void DailyChallengeRoundStartsItsClockAfterItsInfoShowsItsPrizeThenEndsAsAnyRoundWithThePrizeInASlot()
     {
         MainController.IsDailyChallengeAttempt = true;
         BuildHole(2, 5);
@@ -132,20 +132,29 @@ public class EndRoundTests : GameTest
         Assert.False(info.activeSelf);
         Assert.True(golf.IsTimerStarted);
 
-        player.GameStats.Strokes = 3;
+        player.GameStats.Strokes = 4;
+        player.GameStats.NinjasKilled = 6;
         golf.SelectClub(ClubType.Putter);
         golf.StartShot(1f, 0f);
         DailyChallengeResultPopup result = boot.LoadingUI.GetDailyChallengeResultPopup();
         Assert.True(EngineHost.RunUntil(() => result.gameObject.activeSelf, 600));
         EngineHost.RunFrames(2);
         Assert.Equal("Challenge complete!", SceneBuilder.Get<Text>(result, "resultText").text);
-        Assert.Equal("Tier1Chest", SceneBuilder.Get<Text>(result, "rewardText").text);
+        Assert.Equal("Tier2Chest", SceneBuilder.Get<Text>(result, "rewardText").text);
 
         result.ButtonClick();
         Assert.False(result.gameObject.activeSelf);
-        Assert.True(EngineHost.RunUntil(() => !SceneManager.LoadedSceneNames.Contains("GolfGame"), 10));
-        ChestTests.OpenChest(ChestTests.CreateChestScreen());
-        Assert.DoesNotContain(PlayFabBackend.Inventory(), i => i.ItemClass == "Chest");
+        recap.ExitGame();
+        Assert.True(EngineHost.RunUntil(() => SceneManager.LoadedSceneNames.Contains("EndGame"), 60));
+        ResultsScene().ExitRewardScreen();
+        Assert.True(EngineHost.RunUntil(() => SceneManager.LoadedSceneNames.Contains("MainMenu"), 60));
+        Assert.Equal("6", PlayFabBackend.ReadOnlyData()["KillCount"]);
+        Assert.Equal("1", PlayFabBackend.ReadOnlyData()["StarCount"]);
+        MainMenuController menu = CreateMainMenu();
+        EngineHost.RunFrames(2);
+        ChestSlotController slot = SceneBuilder.Get<ChestSlotController[]>(menu, "chestSlots")[0];
+        Assert.True(slot.locked.activeSelf);
+        Assert.Equal("Silver Challenge Chest", slot.lockedChestTypeText.text);
     }
 
     [Theory]

@@ -127,6 +127,25 @@ public class RunningTests : GameTest
     }
 
     [Fact]
+    public void RunnerReachesTheNextEnemyPastAFallenOne()
+    {
+        BuildRound();
+        EnemyNinjaBehavior fallen = AddEnemy(EnemyNinjaBehavior.EnemyType.Default, new Vector3(0f, 0f, 9f));
+        EnemyNinjaBehavior next = AddEnemy(EnemyNinjaBehavior.EnemyType.Default, new Vector3(0f, 0f, 80f));
+        EventManager.SendSwitchToRunning();
+        hud.Attack();
+        EngineHost.RunFrames(5);
+        Assert.True(fallen.IsDead());
+
+        Input.mousePosition = new Vector3(500f, 500f, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Frame();
+        Input.mousePosition = new Vector3(500f, 600f, 0f);
+
+        Assert.True(EngineHost.RunUntil(() => Vector3.Distance(runner.transform.position, next.transform.position) < 10f, 300));
+    }
+
+    [Fact]
     public void EnemyAttacksHurtTheRunnerWhoDiesAtNoHealthAndGetsUpLater()
     {
         BuildRound();
