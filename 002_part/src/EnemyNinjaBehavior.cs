@@ -854,6 +854,10 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
             {
                 gameStats.IncNinjasKilled();
             }
+            if (gameController)
+            {
+                gameController.IncPlayerNinjasKilled();
+            }
         }
         // The camera shakes on every call, whether or not the enemy was already dead.
         StartCoroutine(Camera.main.GetComponent<GolfCameraBehaviour>().Shake(0.15f, 2f, true));

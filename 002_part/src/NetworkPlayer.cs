@@ -125,6 +125,12 @@ public class NetworkPlayer : NetworkBehaviour
         player.GameStats.Strokes = strokes;
         player.GameStats.NinjasKilled = ninjasKilled;
         player.GameStats.CoinsCollected = coinsCollected;
+        // The match HUD counts the opponent's kills as its stats arrive.
+        GameController gameController = FindObjectOfType<GameController>();
+        while (gameController && netId != id && gameController.GetOpNinjas() < ninjasKilled)
+        {
+            gameController.IncOpNinjasKilled();
+        }
         GameStatusBarController gameStatusBarController = FindObjectOfType<GameStatusBarController>();
         if ((bool)gameStatusBarController)
         {

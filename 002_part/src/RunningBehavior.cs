@@ -104,8 +104,6 @@ public class RunningBehavior : MonoBehaviour
         animator = GetComponentInChildren<Animator>();
         soundController = GetComponentInChildren<NinjaSoundController>();
         effects = GetComponentInChildren<RunNinjaEffectController>();
-        pointerController = FindObjectOfType<PointerController>();
-        stick = FindObjectOfType<VStickController>();
     }
 
     private void OnEnterGameMode(GamePlayer player)
@@ -140,6 +138,10 @@ public class RunningBehavior : MonoBehaviour
         attackTimer = 0f;
         HasKilled = false;
         velocity = Vector3.zero;
+        // A network player's runner is made before the round's scene, so its stick and pointers
+        // are looked up as each run begins.
+        pointerController = FindObjectOfType<PointerController>();
+        stick = FindObjectOfType<VStickController>();
         powerups = player.PowerupController;
         if (!golfController)
         {

@@ -30,9 +30,14 @@ public class RunningController : MonoBehaviour
         gameController = FindObjectOfType<GameController>();
     }
 
+    /// <summary>
+    /// A networked round's runner comes with the player's network object, not the scene, so the
+    /// running player's runner is the one the enemies and pickups measure from.
+    /// </summary>
     public void SetRunNinja(RunningBehavior b)
     {
         runNinja = b;
+        ninjaRef = b.gameObject;
     }
 
     void Update()

@@ -22,11 +22,12 @@ public class GolfHole
     public RunningController Running;
     public GolfTerrain Fairway;
 
-    public GolfHole(Vector3 ballAt)
+    /// <param name="player">A networked round's player, whose object came before the scene; otherwise the scene's own.</param>
+    public GolfHole(Vector3 ballAt, GamePlayer player = null)
     {
         SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
         Game = SceneBuilder.Create<GameController>("GameController");
-        foreach (string text in new[] { "playerNameText", "playerStrokesText", "playerDistanceToHole", "currentPlayerNameDisplay" })
+        foreach (string text in new[] { "playerNameText", "playerStrokesText", "playerDistanceToHole", "playerNinjasKilledText", "opNameText", "opStrokesText", "opNinjasKilledText", "currentPlayerNameDisplay" })
         {
             SceneBuilder.Get<GameObject>(Game, text).AddComponent<Text>();
         }
@@ -46,7 +47,7 @@ public class GolfHole
         var cup = new GameObject("Hole");
         cup.transform.position = Cup;
 
-        Player = new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController), typeof(GolfNinjaEffectController)).GetComponent<GamePlayer>();
+        Player = player ?? new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController), typeof(GolfNinjaEffectController)).GetComponent<GamePlayer>();
         var ball = new GameObject("Ball");
         ball.SetActive(false);
         ball.transform.SetParent(Player.transform, false);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Matchmaking;
 using Newtonsoft.Json;
+using TelreRex.Data;
 using TelreRex.Matchmaking;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -164,7 +165,7 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
-    public void OpponentsEmoteShowsItsChatBubbleForTheChatTimeOnItsSide()
+    public void EmotesShowInChatBubblesForTheChatTimeEachSideKeepingItsOwn()
     {
         (ClientConnection connection, NetworkPlayer player) = JoinMatch();
         ChatBubbleController prefab = SceneBuilder.Create<ChatBubbleController>("ChatBubble", typeof(Animator));
@@ -175,22 +176,30 @@ public class MultiplayerTests : GameTest
         chat.emoteSprites = new[] { new Sprite(), new Sprite(), niceShot, new Sprite(), new Sprite() };
 
         player.RpcSendChat(GolfChatController.Emotes.NiceShot);
+        chat.Talk(GolfChatController.Emotes.GoodLuck);
 
         ChatBubbleController bubble = chat.opChatAnchor.GetComponentInChildren<ChatBubbleController>();
         Assert.True(bubble.gameObject.activeSelf);
         Assert.Same(niceShot, bubble.emote.sprite);
+        ChatBubbleController mine = chat.playerChatAnchor.GetComponentInChildren<ChatBubbleController>();
+        Assert.Same(chat.emoteSprites[1], mine.emote.sprite);
 
         EngineHost.RunSeconds(chat.chatTime + 0.6f);
 
         Assert.Contains("TransOut", bubble.GetComponent<Animator>().Triggers);
         Assert.False(bubble.gameObject.activeSelf);
+        Assert.False(mine.gameObject.activeSelf);
 
-        // The bubble is kept for the next emote.
+        // Each side's bubble is kept for that side's next emote.
+        chat.Talk(GolfChatController.Emotes.GoodGame);
         player.RpcSendChat(GolfChatController.Emotes.Hello);
 
         Assert.True(bubble.gameObject.activeSelf);
         Assert.Same(chat.emoteSprites[0], bubble.emote.sprite);
         Assert.Single(chat.opChatAnchor.GetComponentsInChildren<ChatBubbleController>());
+        Assert.True(mine.gameObject.activeSelf);
+        Assert.Same(chat.emoteSprites[4], mine.emote.sprite);
+        Assert.Single(chat.playerChatAnchor.GetComponentsInChildren<ChatBubbleController>());
     }
 
     [Fact]
@@ -212,28 +221,74 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
-    public void WinnerHasFewerStrokesThenMoreKillsAndATieGoesToThePlayer()
+    public void NetworkedRoundFromTheMenusButtonRunsToTheBallByTheRoundsStickAndTakesTheSecondShot()
     {
-        Assert.True(PlayerWins(3, 4, 0, 5));
-        Assert.False(PlayerWins(5, 4, 9, 0));
-        Assert.True(PlayerWins(4, 4, 3, 2));
-        Assert.False(PlayerWins(4, 4, 1, 2));
-        Assert.True(PlayerWins(4, 4, 3, 3));
+        (NetworkPlayer player, GolfHole hole) = NetworkedRound();
+        GamePlayer gamePlayer = hole.Player;
+        hole.Golf.SelectClub(ClubType.Iron);
+        hole.Golf.StartShot(0.5f, 0f);
+        Assert.True(EngineHost.RunUntil(() => gamePlayer.GameMode == NinjaGameMode.Running, 600));
+
+        Input.mousePosition = new Vector3(500f, 500f, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Frame();
+        Input.mousePosition = new Vector3(500f, 600f, 0f);
+        string log = Logged(() => Assert.True(EngineHost.RunUntil(() => gamePlayer.GameMode == NinjaGameMode.Golf, 600)));
+        Input.SetMouseButton(0, false);
+        EngineHost.Frame();
+        Assert.Contains("Sending golf ACK", log);
+
+        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
+        hole.Golf.StartShot(0.5f, 0f);
+        Assert.Equal(2, gamePlayer.GameStats.Strokes);
+        Assert.Equal("Strokes: 2", hole.Game.playerStrokesText.GetComponent<Text>().text);
     }
 
-    private static bool PlayerWins(int playerStrokes, int opStrokes, int playerKills, int opKills)
+    [Theory]
+    [InlineData(2, 5, true)]
+    [InlineData(0, 0, false)]
+    [InlineData(1, 0, true)]
+    [InlineData(1, 2, false)]
+    [InlineData(1, 1, true)]
+    public void WinnerHasFewerStrokesThenMoreKillsCountedOnTheHudAndATieGoesToThePlayer(int opStrokes, int opKills, bool playerWins)
     {
-        GameController game = SceneBuilder.Create<GameController>("GameController");
-        foreach (GameObject label in new[] { game.playerStrokesText, game.opStrokesText, game.playerNinjasKilledText, game.opNinjasKilledText })
-        {
-            label.AddComponent<Text>();
-        }
-        for (int i = 0; i < playerStrokes; i++) game.IncPlayerStrokes();
+        (NetworkPlayer player, GolfHole hole) = NetworkedRound();
+        NetworkPlayer opponent = Spawn(false);
+        GameController game = hole.Game;
+        game.IncPlayerStrokes();
         for (int i = 0; i < opStrokes; i++) game.IncOpStrokes();
-        for (int i = 0; i < playerKills; i++) game.IncPlayerNinjasKilled();
-        for (int i = 0; i < opKills; i++) game.IncOpNinjasKilled();
+
+        // The player's runner kills an enemy; the opponent's kills arrive with its stats.
+        var enemy = new GameObject("Enemy", typeof(Animator)).AddComponent<EnemyNinjaBehavior>();
+        EngineHost.Frame();
+        EventManager.SendSwitchToRunning();
+        enemy.TakeDamage(Vector3.forward, 0f, true);
+        player.RpcSetPlayerStatsData(opponent.netId, opStrokes, opKills, 0);
         game.TransitionToVictory();
-        return game.IsPlayerWinner();
+
+        Assert.Equal("Ninjas Killed: 1", game.playerNinjasKilledText.GetComponent<Text>().text);
+        Assert.Equal(opKills > 0 ? "Ninjas Killed: " + opKills : "", game.opNinjasKilledText.GetComponent<Text>().text);
+        Assert.Equal(playerWins, game.IsPlayerWinner());
+    }
+
+    /// <summary>
+    /// A networked round from the menu's multiplayer button: the player's network object is made on
+    /// the matchmaking screen, then the golf scene comes with its hole, stick and HUD, and the match
+    /// server puts the player in golf.
+    /// </summary>
+    private static (NetworkPlayer, GolfHole) NetworkedRound()
+    {
+        (ClientConnection connection, NetworkPlayer player) = JoinMatch();
+        player.gameObject.AddComponent<GolfNinjaEffectController>();
+        var hole = new GolfHole(new Vector3(0f, 0.5f, 0f), player.GetComponent<GamePlayer>());
+        SceneBuilder.Create<FloatingTextController>("FloatingText");
+        VStickController stick = SceneBuilder.Create<VStickController>("Stick");
+        stick.wholeStick.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
+        stick.wholeStick.SetActive(false);
+        EngineHost.Frame();
+        player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
+        EngineHost.Frame();
+        return (player, hole);
     }
 
     /// <summary>
@@ -285,8 +340,8 @@ public class MultiplayerTests : GameTest
     }
 
     /// <summary>
-    /// A player's network object as the engine spawns it: the player, its golf ninja under the
-    /// object that turns it, and its running ninja.
+    /// A player's network object as the engine spawns it: the player with its stats, its golf ninja
+    /// under the object that turns it, and its running ninja.
     /// </summary>
     private static NetworkPlayer Spawn(bool isLocalPlayer)
     {
@@ -295,6 +350,7 @@ public class MultiplayerTests : GameTest
         NetworkPlayer networkPlayer = root.AddComponent<NetworkPlayer>();
         networkPlayer.isLocalPlayer = isLocalPlayer;
         root.AddComponent<GamePlayer>();
+        root.AddComponent<GameStatsController>();
         root.AddComponent<TransformSync>();
         var turn = new GameObject("GolfNinjaTurn");
         turn.transform.SetParent(root.transform, false);
