@@ -151,9 +151,7 @@ public class FtueTests : GameTest
         runner.transform.SetParent(player.transform, false);
         runner.AddComponent<RunningBehavior>();
         SceneBuilder.Create<RunningHUDController>("RunningHUD");
-        VStickController stick = SceneBuilder.Create<VStickController>("Stick");
-        stick.wholeStick.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
-        stick.wholeStick.SetActive(false);
+        CreateStick();
 
         popup = SceneBuilder.Create<MasterPopupController>("MasterPopup", typeof(RectTransform));
         SceneBuilder.Create<CourseInformationController>("CourseInformation");
@@ -202,10 +200,7 @@ public class FtueTests : GameTest
         Step(tutorial, hud.Attack, "Attack", "RotateCamera", "Use the right half of your device to look around.");
         Step(tutorial, () => Drag(new Vector3(1400f, 500f, 0f), new Vector3(1500f, 500f, 0f)), "RotateCamera", "RunForward", "Use the left half of your device to run.");
 
-        Input.mousePosition = new Vector3(500f, 500f, 0f);
-        Input.SetMouseButton(0, true);
-        EngineHost.Frame();
-        Input.mousePosition = new Vector3(500f, 600f, 0f);
+        PushStickForward();
         Assert.True(EngineHost.RunUntil(() => PopupText.StartsWith("I have taught you everything"), 60 * 5));
         Input.SetMouseButton(0, false);
         Assert.False(tutorial.tutorialAnimator.GetBool("RunForward"));

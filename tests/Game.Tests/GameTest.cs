@@ -119,6 +119,23 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>The running HUD's on-screen stick, hidden until the left half of the screen is pressed.</summary>
+    protected static void CreateStick()
+    {
+        VStickController stick = SceneBuilder.Create<VStickController>("Stick");
+        stick.wholeStick.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
+        stick.wholeStick.SetActive(false);
+    }
+
+    /// <summary>Presses the stick's half of the screen and pushes it forward; it stays held until the button is let go.</summary>
+    protected static void PushStickForward()
+    {
+        Input.mousePosition = new Vector3(500f, 500f, 0f);
+        Input.SetMouseButton(0, true);
+        EngineHost.Frame();
+        Input.mousePosition = new Vector3(500f, 600f, 0f);
+    }
+
     /// <summary>Presses the pointer at from, moves it to to over four frames and lets go there.</summary>
     protected static void Drag(Vector3 from, Vector3 to)
     {

@@ -229,10 +229,7 @@ public class MultiplayerTests : GameTest
         hole.Golf.StartShot(0.5f, 0f);
         Assert.True(EngineHost.RunUntil(() => gamePlayer.GameMode == NinjaGameMode.Running, 600));
 
-        Input.mousePosition = new Vector3(500f, 500f, 0f);
-        Input.SetMouseButton(0, true);
-        EngineHost.Frame();
-        Input.mousePosition = new Vector3(500f, 600f, 0f);
+        PushStickForward();
         string log = Logged(() => Assert.True(EngineHost.RunUntil(() => gamePlayer.GameMode == NinjaGameMode.Golf, 600)));
         Input.SetMouseButton(0, false);
         EngineHost.Frame();
@@ -282,9 +279,7 @@ public class MultiplayerTests : GameTest
         player.gameObject.AddComponent<GolfNinjaEffectController>();
         var hole = new GolfHole(new Vector3(0f, 0.5f, 0f), player.GetComponent<GamePlayer>());
         SceneBuilder.Create<FloatingTextController>("FloatingText");
-        VStickController stick = SceneBuilder.Create<VStickController>("Stick");
-        stick.wholeStick.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
-        stick.wholeStick.SetActive(false);
+        CreateStick();
         EngineHost.Frame();
         player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
         EngineHost.Frame();

@@ -49,9 +49,7 @@ public class RunningTests : GameTest
         hud = SceneBuilder.Create<RunningHUDController>("RunningHUD");
         SceneBuilder.Create<FloatingTextController>("FloatingText");
         new GameObject("Popcorn");
-        VStickController stick = SceneBuilder.Create<VStickController>("Stick");
-        stick.wholeStick.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
-        stick.wholeStick.SetActive(false);
+        CreateStick();
     }
 
     [Fact]
@@ -65,10 +63,7 @@ public class RunningTests : GameTest
         ball.transform.position = new Vector3(0f, 0f, 150f);
 
         EventManager.SendSwitchToRunning();
-        Input.mousePosition = new Vector3(500f, 500f, 0f);
-        Input.SetMouseButton(0, true);
-        EngineHost.Frame();
-        Input.mousePosition = new Vector3(500f, 600f, 0f);
+        PushStickForward();
 
         Assert.True(EngineHost.RunUntil(() => coin.pickedUp, 300));
         Assert.Equal(1, player.GameStats.CoinsCollected);
@@ -137,10 +132,7 @@ public class RunningTests : GameTest
         EngineHost.RunFrames(5);
         Assert.True(fallen.IsDead());
 
-        Input.mousePosition = new Vector3(500f, 500f, 0f);
-        Input.SetMouseButton(0, true);
-        EngineHost.Frame();
-        Input.mousePosition = new Vector3(500f, 600f, 0f);
+        PushStickForward();
 
         Assert.True(EngineHost.RunUntil(() => Vector3.Distance(runner.transform.position, next.transform.position) < 10f, 300));
     }
