@@ -79,7 +79,7 @@ public class EndGameController : MonoBehaviour
             GoldEarned = GamePlayerManager.LocalPlayer.GameStats.CoinsCollected;
 
             // Stars for strokes against par: par gives 1, each stroke under adds one up to 4 at
-            // par minus 3; anything else gives 0. Example: par 4 with 2 strokes gives 3.
+            // par minus 3 or better; over par gives 0. Example: par 4 with 2 strokes gives 3.
             if (Strokes == Par)
             {
                 ParStars = 1;
@@ -92,7 +92,7 @@ public class EndGameController : MonoBehaviour
             {
                 ParStars = 3;
             }   
-            else if (Strokes == Par - 3) 
+            else if (Strokes <= Par - 3) 
             {
                 ParStars = 4;
             } 
@@ -130,7 +130,7 @@ public class EndGameController : MonoBehaviour
                 {
                     ParStars = 3;
                 }   
-                else if (Strokes == Par - 3) 
+                else if (Strokes <= Par - 3) 
                 {
                     ParStars = 4;
                 } 
@@ -246,7 +246,7 @@ public class EndGameController : MonoBehaviour
 
     /// <summary>
     /// The kill count update and the star grant run one after the other, and the results slide in
-    /// only after both succeed.
+    /// once the star grant has answered; a failed kill count update still goes on to the star grant.
     /// </summary>
     void SetupChests()
     {
@@ -264,7 +264,11 @@ public class EndGameController : MonoBehaviour
 
             CloudScriptFunctions.GiveStars(ParStars, StartSequence, FailedSequence);
 
-        }, () => { Debug.LogError("Failed to update kill chest count"); });
+        }, () =>
+        {
+            Debug.LogError("Failed to update kill chest count");
+            CloudScriptFunctions.GiveStars(ParStars, StartSequence, FailedSequence);
+        });
     }
 
     void StartSequence(CloudScriptFunctions.GiveStarsResult result)
@@ -278,6 +282,8 @@ public class EndGameController : MonoBehaviour
 
     void FailedSequence()
     {
-
+        // Without the server's star count the round's results still slide in, as they do
+        // after a granted one, so the end screen does not stall.
+        StartCoroutine(results.SlideIn());
     }
 }

@@ -248,6 +248,10 @@ public class RewardCanvasController : MonoBehaviour
 
     private void EndGame()
     {
-        _mainController.TransitionToVictory(); 
+        // Opened alone, with no main controller, the recap has no results scene to go on to.
+        if (_mainController)
+        {
+            _mainController.TransitionToVictory();
+        }
     }
 }

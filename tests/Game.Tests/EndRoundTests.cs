@@ -211,4 +211,21 @@ public class EndRoundTests : GameTest
         Assert.True(EngineHost.RunUntil(() => !chest.GetBool("In"), 300));
         Assert.Equal("2/10", slider.text);
     }
+
+    [Fact]
+    public void ResultsStillSlideInWhenTheBackendRefusesTheKillsAndTheStars()
+    {
+        boot = LogIn();
+        boot.MainController.SetCourseInfo(0, 1, "Test Hole", Par, 0, 0);
+        boot.MainController.SetRewardInfo(Par - 1, 2, 60f);
+        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
+        new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController));
+        // The backend loses the session, so updateKillChest and giveStars both answer an error.
+        PlayFabBackend.Reset();
+
+        EndGameController end = ResultsScene();
+        Assert.Equal("3", end.results.strokes.text);
+        Assert.Equal("2", end.results.enemies.text);
+        Assert.Equal(0, DataStore.LocalPlayerData.CurrentStars);
+    }
 }
