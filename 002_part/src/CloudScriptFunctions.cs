@@ -456,8 +456,9 @@ public static class CloudScriptFunctions
                     {
                         if (((Item)clubItem.CatalogData).ItemId == itemId)
                         {
-                            // An item with no "Level" entry is treated as level 1, the level every
-                            // unlock starts at.
+                            // An item with no custom data or no "Level" entry is treated as level
+                            // 1, the level every unlock starts at.
+                            clubItem.InstanceData.CustomData ??= new Dictionary<string, string>();
                             if (clubItem.InstanceData.CustomData.TryGetValue("Level", out string lvl))
                             {
                                 level = Convert.ToInt32(lvl);
@@ -483,6 +484,7 @@ public static class CloudScriptFunctions
                     {
                         if(((Item)weaponItem.CatalogData).ItemId == itemId)
                         {
+                            weaponItem.InstanceData.CustomData ??= new Dictionary<string, string>();
                             if (weaponItem.InstanceData.CustomData.TryGetValue("Level", out string lvl))
                             {
                                 level = Convert.ToInt32(lvl);
@@ -507,8 +509,7 @@ public static class CloudScriptFunctions
                     {
                         if (((Item)weaponItem.CatalogData).ItemId == itemId)
                         {
-                            // Only this case creates a missing CustomData dictionary, seeding it
-                            // at level 1.
+                            // A missing CustomData dictionary is seeded at level 1.
                             if(weaponItem.InstanceData.CustomData == null)
                             {
                                 weaponItem.InstanceData.CustomData = new Dictionary<string, string>() { { "Level", "1" } };

@@ -33,7 +33,7 @@ public class ClubController : MonoBehaviour
     private bool _locked;
 
     /// <summary>
-    /// Never reset to false, so a reused tile keeps the result of an earlier SetClub.
+    /// Set again by each SetClub, so a reused tile does not keep the result of an earlier club.
     /// </summary>
     private bool _readyForUpgrade;
     private void Start()
@@ -48,6 +48,7 @@ public class ClubController : MonoBehaviour
         clubNameText.text = club.CatalogData.DisplayName;
         SetImage(club.CatalogData.ItemId);
         _locked = locked;
+        _readyForUpgrade = false;
         int shards = DataStore.LocalPlayerData.Inventory.ShardsForItem(club.CatalogData);
         if (!locked)
         {

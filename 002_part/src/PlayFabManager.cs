@@ -240,6 +240,7 @@ public class PlayFabManager : MonoBehaviour
         PlayFabClientAPI.GetCatalogItems(request, OnGetCatalog, (PlayFabError error) =>
         {
             Debug.LogError("Error getting catalog items: " + error.GenerateErrorReport());
+            EventManager.SendConnectionFailure();
         });
     }
 
@@ -628,9 +629,9 @@ public class PlayFabManager : MonoBehaviour
             return;
         }
 
-        // Dictionary.Add throws if "CurrentSkin" is already queued and not yet flushed, for
-        // example when the skin changes twice within one frame or while a request is in flight.
-        updateUserData.Add("CurrentSkin", DataStore.LocalPlayerData.Inventory.CurrentSkin.InstanceData.ItemInstanceId);
+        // A "CurrentSkin" still queued, for example when the skin changes twice within one frame
+        // or while a request is in flight, is replaced by the newer choice.
+        updateUserData["CurrentSkin"] = DataStore.LocalPlayerData.Inventory.CurrentSkin.InstanceData.ItemInstanceId;
     }
 
     public void SaveCurrentWeapon(InventoryItem<Weapon> currentWeapon)
@@ -645,7 +646,7 @@ public class PlayFabManager : MonoBehaviour
             return;
         }
 
-        updateUserData.Add("CurrentWeapon", DataStore.LocalPlayerData.Inventory.CurrentWeapon.InstanceData.ItemInstanceId);
+        updateUserData["CurrentWeapon"] = DataStore.LocalPlayerData.Inventory.CurrentWeapon.InstanceData.ItemInstanceId;
     }
 
     public void SaveCurrentRangedWeapon(InventoryItem<RangedWeapon> currentWeapon)
@@ -663,7 +664,7 @@ public class PlayFabManager : MonoBehaviour
             return;
         }
 
-        updateUserData.Add("CurrentRangedWeapon", DataStore.LocalPlayerData.Inventory.CurrentRangedWeapon.InstanceData.ItemInstanceId);
+        updateUserData["CurrentRangedWeapon"] = DataStore.LocalPlayerData.Inventory.CurrentRangedWeapon.InstanceData.ItemInstanceId;
     }
 
     void AddGolfClubToInventory(GolfClub club, ItemInstance playerItem)
@@ -817,7 +818,7 @@ public class PlayFabManager : MonoBehaviour
 
         // Everything that turns stored epoch times into remaining spans (read-only data, the daily
         // challenge timer) depends on ServerTime, so this work waits for the server time before it
-        // runs. If GetTime fails, loading stops here and only an error is logged.
+        // runs. If GetTime fails, loading stops here and the connection failure is shown.
         GetServerTime((DateTime serverTime) =>
         {
             itemsLoaded++;
@@ -850,6 +851,7 @@ public class PlayFabManager : MonoBehaviour
         }, () =>
         {
             Debug.LogError("Failed to get server time!");
+            EventManager.SendConnectionFailure();
         });
     }
 

@@ -75,9 +75,9 @@ public class StarChestButtonController : MonoBehaviour
         if (timeRem <= 0)
         {
             var stars = DataStore.LocalPlayerData.CurrentStars;
-            // Enough stars with no cooldown left lets the button open even before a chest item is
-            // present.
-            if (stars >= DataStore.StarChestStarsRequired)
+            // Enough stars with no cooldown left opens the button only once the chest item is
+            // present; until then the slider shows the stars.
+            if (stars >= DataStore.StarChestStarsRequired && CheckChest())
             {
                 ShowUnlock();
                 return;

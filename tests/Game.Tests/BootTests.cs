@@ -82,4 +82,15 @@ public class BootTests : GameTest
         Assert.True(boot.ConnectionErrorPopup.activeSelf);
         Assert.Null(PlayFabBackend.PlayFabId);
     }
+
+    [Fact]
+    public void WhenTheCatalogFailsTheConnectionFailureShows()
+    {
+        BootScene boot = BootScene.Create();
+        SceneBuilder.Set(boot.PlayFabManager, "currentCatalogVersion", "Retired");
+
+        Assert.True(boot.RunUntilLoaded());
+        Assert.True(boot.ConnectionErrorPopup.activeSelf);
+        Assert.False(boot.LoginButton.gameObject.activeSelf);
+    }
 }

@@ -132,9 +132,11 @@ public class ChestTests : GameTest
     public void AStarChestButtonWhoseTimeHasRunOutOpensTheChestScreen()
     {
         BootScene boot = LogIn();
-        BuyChest("StarChest");
+        DataStore.LocalPlayerData.CurrentStars = DataStore.StarChestStarsRequired;
         var star = CreateChestButton<StarChestButtonController>();
         EngineHost.RunFrames(2);
+        Assert.False(SceneBuilder.Get<Button>(star, "starButton").interactable);
+        BuyChest("StarChest");
 
         Assert.True(SceneBuilder.Get<Button>(star, "starButton").interactable);
         Assert.Equal("Ready For Unlock", SceneBuilder.Get<TextMeshProUGUI>(star, "timeRemainingText").text);

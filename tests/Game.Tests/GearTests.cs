@@ -136,12 +136,16 @@ public class GearTests : GameTest
         LogIn();
         BuyChest("EnemyChest");
         OpenChestsAndLogInAgain();
+        Inventory.CurrentClubs[ClubType.Driver].InstanceData.CustomData = null;
         int gold = PlayFabBackend.Balance("GC");
         MainMenuController menu = Menu();
         GearTab();
-        Object.FindObjectsOfType<ClubController>().Single(tile => tile.clubNameText.text == "Bamboo Driver").ClubSelected();
+        ClubController bamboo = Object.FindObjectsOfType<ClubController>().Single(tile => tile.clubNameText.text == "Bamboo Driver");
+        bamboo.ClubSelected();
         ClubUpgradePopup popup = SceneBuilder.Get<GameObject>(menu, "clubUpgradePopup").GetComponent<ClubUpgradePopup>();
         Assert.Equal(new[] { "1", "5/5", gold + "/100" }, new[] { "currLevelText", "shardCost", "goldCost" }.Select(field => SceneBuilder.Get<Text>(popup, field).text));
+        bamboo.SetClub(DataStore.ClubCatalog.Items["DriverDragon"], true);
+        Assert.False(bamboo.GetComponent<Button>().interactable);
 
         popup.UpgradeClub();
 
@@ -161,6 +165,7 @@ public class GearTests : GameTest
         int gold = PlayFabBackend.Balance("GC");
         WeaponUpgradePopup popup = WeaponScreenAndUpgradePopup();
         InventoryItem<Weapon> katana = Inventory.CurrentWeapon;
+        katana.InstanceData.CustomData = null;
         WeaponCard("Katana").WeaponSelected();
         Assert.True(SceneBuilder.Get<Button>(popup, "upgradeButton").interactable);
 
@@ -227,6 +232,12 @@ public class GearTests : GameTest
         Assert.Contains("Naginata", model.weaponSocket.GetChild(0).name);
         WeaponCard("Katana").WeaponSelected();
         Assert.True(SceneBuilder.Get<Button>(popup, "upgradeButton").interactable);
+        popup.EquipWeapon();
+        Object.FindObjectOfType<WeaponCompareController>().ClickAccept();
+        popup.SetWeapon(naginata);
+        popup.EquipWeapon();
+        Object.FindObjectOfType<WeaponCompareController>().ClickAccept();
+        EngineHost.RunFrames(2);
         Restart();
         Assert.Equal("Naginata", Inventory.CurrentWeapon.CatalogData.ItemId);
     }
@@ -282,8 +293,11 @@ public class GearTests : GameTest
             new NinjaSkins.NinjaSkin { Name = "NinjaYellow", Mat = yellow }
         };
         SkinController card = SkinCard("NinjaYellow");
+        SkinController male = Object.FindObjectsOfType<SkinController>().Single(c => c.Skin.ItemId == "NinjaMale");
         Assert.NotSame(yellow, ninja.GetComponent<Renderer>().material);
 
+        card.SkinSelected();
+        male.SkinSelected();
         card.SkinSelected();
         EngineHost.RunFrames(2);
 
