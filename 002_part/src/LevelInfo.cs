@@ -235,11 +235,13 @@ public static class LevelInfo
     public static WeaponStats GetWeaponLevelUpStats(InventoryItem<Weapon> weapon, bool normalize)
     {
         int level = GetItemLevel(weapon.InstanceData);
-        // This preview passes 0 and 0f for the special property and value, so the catalog's
-        // special values are not carried over.
+        // Same as the levelled stats with the level in place of level - 1; the special property
+        // and value are the catalog's.
         WeaponStats stats = new WeaponStats(weapon.CatalogData.Damage + (WeaponLevelInc * level),
                                             weapon.CatalogData.Health,
-                                            weapon.CatalogData.Speed + (WeaponLevelInc * level), 0,0f);
+                                            weapon.CatalogData.Speed + (WeaponLevelInc * level),
+                                            weapon.CatalogData.SpecialProperty,
+                                            weapon.CatalogData.SpValue);
         if (normalize)
         {
             stats.damage *= 100;

@@ -61,7 +61,7 @@ public class SettingsPopupController : MonoBehaviour
         // Only one button at once
         if( waitingForButton ) return;
 
-        if( FB.IsLoggedIn )
+        if( FB.IsLoggedIn && PlayFabManager.HasLinkedFacebook )
         {
             // Logout is handled synchronously, so the label is refreshed at once.
             _facebookHelper.Logout();

@@ -76,10 +76,11 @@ public class StoreCompareController : MonoBehaviour {
 		gemPriceText.text = gemPrice + " Gems";
 	}
 	/// <summary>
-	/// Requires SetClubs to have run first. Equal stats leave the colour unchanged, so a colour set
-	/// by an earlier comparison stays.
+	/// Requires SetClubs to have run first. Equal stats take the current club's colour, so a colour
+	/// set by an earlier comparison does not stay.
 	/// </summary>
 	public void CompareStats() {
+		selectPower.color = selectAcc.color = selectTop.color = selectBack.color = selectFocus.color = currPower.color;
 		if (selectClubItem.Power > currClubItem.Power) {
 			selectPower.color = new Color32(0, 255, 0, 255); // GREEN
 		}
