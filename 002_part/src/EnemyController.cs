@@ -119,12 +119,14 @@ public abstract class EnemyController : MonoBehaviour
 	private void CheckExit()
 	{
 		if (!_shouldExit) return;
-		// runTimer is never reset, so after one exit a later exit request fires at once.
 		runTimer -= Time.deltaTime;
 		if (runTimer <= 0)
 		{
 			Exit();
 			_active = false;
+			// The next exit request waits out disappearDelay again.
+			_shouldExit = false;
+			runTimer = disappearDelay;
 		}
 	}
 
@@ -141,11 +143,11 @@ public abstract class EnemyController : MonoBehaviour
 
 	public void TakeDamage(Vector3 pos, float damage)
 	{
+		bool wasAlive = !IsDead;
 		_currentHp -= damage;
 
-		// Die only fires if the enemy was active; damage while inactive lowers HP without calling
-		// Die.
-		if (_currentHp <= 0 && _active)
+		// Die fires once, on the hit that takes HP to zero, whether or not the enemy is active.
+		if (_currentHp <= 0 && wasAlive)
 		{
 			_active = false;
 			Die();

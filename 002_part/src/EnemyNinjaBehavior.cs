@@ -248,13 +248,15 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
             return;
         }
 
-        // Any horizontal distance under 10 starts a swing and schedules ResetEnemy in 0.5 seconds,
-        // so a swing can repeat about every half second while the player stays close.
+        // Any horizontal distance under 10 starts a swing, unless one is under way, and schedules
+        // ResetEnemy in 0.5 seconds, which ends it with a half-second pause.
         if (dif.magnitude < 10f)
         {
-            Attack();
-            
-            SafeInvoke.Invoke(this, ResetEnemy, 0.5f);
+            if (animState != AnimState.ATTACK)
+            {
+                Attack();
+                SafeInvoke.Invoke(this, ResetEnemy, 0.5f);
+            }
 
             // The inner distance check of 12 is always true inside the outer check of 10; the
             // height check of 4 keeps a player jumping overhead from trading hits.
@@ -488,9 +490,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
         {
             if (runNinja.IsAttacking() && !runNinja.HasKilled)
             {
-                // The enemy's own position is passed as the direction, so the knockback points
-                // back towards the world origin, not away from the player.
-                TakeDamage(transform.position, runNinja.DealDamage());
+                TakeDamage(runNinja.transform.position - transform.position, runNinja.DealDamage());
             }
             else
             {
@@ -672,8 +672,8 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
         }
 
         // Aggro is dropped only at 100 units past aggroDistance, so an enemy near the edge does
-        // not flicker between states.
-        if (aggroed && dif.magnitude > aggroDistance + 100f)
+        // not flicker between states; an aggroDistance of 0 never drops it.
+        if (aggroed && aggroDistance != 0 && dif.magnitude > aggroDistance + 100f)
         {
             aggroed = false;
             runNinja.RemoveAggroEnemy(gameObject);    
@@ -956,7 +956,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
             }
         }
 
-        if (aggroed && dif.magnitude > aggroDistance + 75f)
+        if (aggroed && aggroDistance != 0 && dif.magnitude > aggroDistance + 75f)
         {
             aggroed = false;
             runNinja.RemoveAggroEnemy(gameObject);    

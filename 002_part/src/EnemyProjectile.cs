@@ -146,7 +146,7 @@ public partial class EnemyProjectile : MonoBehaviour
     public void OnParentDeath()
     {
 	    // Only a bomb with fuse time left explodes when its thrower dies.
-	    if (bombTimer > 0f)
+	    if (type == ProjectileType.BOMB && bombTimer > 0f)
 	    {
 		    ExplodeBomb();
 	    }
@@ -177,7 +177,7 @@ public partial class EnemyProjectile : MonoBehaviour
 		    
 	    }
 
-	    if (soundController)
+	    if (soundController && type == ProjectileType.BOMB)
 	    {
 		    ((BombSoundController) soundController).PlayFuse();
 	    }

@@ -120,8 +120,8 @@ public class GopherBombController : MonoBehaviour
 	{
 		var pTransform = _player.transform;
 		// Explodes early within half the blast range, so a close player is always inside the
-		// damage radius.
-		if (Vector3.Distance(pTransform.position, _transform.position) < range / 2f)
+		// damage radius; a bomb whose fuse ran out this frame has already exploded.
+		if (_fuse > 0 && Vector3.Distance(pTransform.position, _transform.position) < range / 2f)
 		{
 			Explode();
 		}

@@ -40,6 +40,7 @@ public class GopherEnemyController : EnemyController
 
 		moundEffect.SetActive(true);
 		gopherModel.SetActive(true);
+		gopherAnim.SetBool(EnterAnim, true);
 
 		soundController.PlayEnter();
 

@@ -75,17 +75,17 @@ public class NinjaSoundController : SoundController
     }
 
     /// <summary>
-    /// Picks from attackHit, the same list as PlayAttackHit.
+    /// The swing's sound, picked from attackMiss; PlayAttackHit has the sounds of a landed attack.
     /// </summary>
     public void PlayAttack()
     {
-        if (attackHit.Count == 0)
+        if (attackMiss.Count == 0)
         {
             return;
         }
 
-        int index = Random.Range(0, attackHit.Count);
-        AudioClip clip = attackHit[index];
+        int index = Random.Range(0, attackMiss.Count);
+        AudioClip clip = attackMiss[index];
         audioSource.clip = clip;
         audioSource.Play();
     }

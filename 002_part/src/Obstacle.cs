@@ -35,6 +35,11 @@ public class Obstacle : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
+		// Nothing to hit until the local player's runner is known.
+		if (!runNinja)
+		{
+			return;
+		}
 		
 		// Hit test uses the runner's pivot, with a fixed 2-unit width and depth/height from the
 		// fields.

@@ -149,9 +149,9 @@ public partial class PickupController : MonoBehaviour
 	    {
 		    PickupCoin();
 		    
-		    if (timer < pickupEffect.GetComponent<ParticleSystem>().time)
+		    if (timer < coinEffect.GetComponent<ParticleSystem>().main.duration)
 		    {
-			    timer = pickupEffect.GetComponent<ParticleSystem>().time;
+			    timer = coinEffect.GetComponent<ParticleSystem>().main.duration;
 		    }
 		    
 		    Instantiate(coinEffect, transform);
@@ -164,9 +164,9 @@ public partial class PickupController : MonoBehaviour
 		    {
 			    powerupController.SetPower(type);
 		    
-			    if (timer < pickupEffect.GetComponent<ParticleSystem>().time)
+			    if (timer < pickupEffect.GetComponent<ParticleSystem>().main.duration)
 			    {
-				    timer = pickupEffect.GetComponent<ParticleSystem>().time;
+				    timer = pickupEffect.GetComponent<ParticleSystem>().main.duration;
 			    }
 			    Instantiate(pickupEffect, transform);		    
 		    }

@@ -19,8 +19,7 @@ public class RunningHUDController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the local player's behaviour is kept; buttons do nothing useful before game mode is
-    /// entered.
+    /// Only the local player's behaviour is kept; buttons do nothing before game mode is entered.
     /// </summary>
     private void OnEnterGameMode(GamePlayer player)
     {
@@ -32,6 +31,10 @@ public class RunningHUDController : MonoBehaviour
 
     public void Attack()
     {
+        if (!runningBehavior)
+        {
+            return;
+        }
         runningBehavior.PlayAttack();
         // Tutorial steps advance only after the real action has run.
         if (runningBehavior.golfController.isTutorial)
@@ -42,6 +45,10 @@ public class RunningHUDController : MonoBehaviour
 
     public void Jump()
     {
+        if (!runningBehavior)
+        {
+            return;
+        }
         runningBehavior.Jump();
 
         if (runningBehavior.golfController.isTutorial)
@@ -52,6 +59,10 @@ public class RunningHUDController : MonoBehaviour
 
     public void Throw()
     {
+        if (!runningBehavior)
+        {
+            return;
+        }
         runningBehavior.Throw();
     }
 }

@@ -85,6 +85,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Parameters[name] = value; }
         public void SetBool(int id, bool value) { Parameters[id.ToString()] = value; }
         public bool GetBool(string name) { return Parameters.TryGetValue(name, out object v) && v is bool b && b; }
+        public bool GetBool(int id) { return GetBool(id.ToString()); }
         public void SetFloat(string name, float value) { Parameters[name] = value; }
         public void SetInteger(string name, int value) { Parameters[name] = value; }
 
@@ -98,11 +99,20 @@ namespace UnityEngine
     /// </summary>
     public class ParticleSystem : Component
     {
-        /// <summary>Playback position in seconds; nothing advances it.</summary>
-        public float time { get; set; }
+        /// <summary>The effect's main settings.</summary>
+        public MainModule main;
 
         public void Play()
         {
+        }
+
+        /// <summary>
+        /// The main settings of an effect.
+        /// </summary>
+        public struct MainModule
+        {
+            /// <summary>Seconds one cycle of the effect lasts.</summary>
+            public float duration { get; set; }
         }
     }
 

@@ -61,6 +61,8 @@ public class RunningTests : GameTest
         ball.SetActive(false);
         ball.AddComponent<BallBehaviour>();
         ball.transform.position = new Vector3(0f, 0f, 150f);
+        new GameObject("Wall").AddComponent<Obstacle>().transform.position = new Vector3(30f, 0f, 60f);
+        EngineHost.Frame();
 
         EventManager.SendSwitchToRunning();
         PushStickForward();
@@ -126,11 +128,12 @@ public class RunningTests : GameTest
     {
         BuildRound();
         EnemyNinjaBehavior fallen = AddEnemy(EnemyNinjaBehavior.EnemyType.Default, new Vector3(0f, 0f, 9f));
-        EnemyNinjaBehavior next = AddEnemy(EnemyNinjaBehavior.EnemyType.Default, new Vector3(0f, 0f, 80f));
+        EnemyNinjaBehavior next = AddEnemy(EnemyNinjaBehavior.EnemyType.Default, new Vector3(0f, 0f, 150f));
         EventManager.SendSwitchToRunning();
         hud.Attack();
         EngineHost.RunFrames(5);
         Assert.True(fallen.IsDead());
+        Assert.Equal(1, runner.aggroCount);
 
         PushStickForward();
 
@@ -162,7 +165,7 @@ public class RunningTests : GameTest
     {
         BuildRound();
         PickupController pickup = AddPickup(PickupController.PickupType.INVULNERABLE, new Vector3(0f, 0f, 5f));
-        Resources.Load<GameObject>("Effects/Pickups/PRT_Powerup_Pickup").GetComponent<ParticleSystem>().time = 1f;
+        Resources.Load<GameObject>("Effects/Pickups/PRT_Powerup_Pickup").GetComponent<ParticleSystem>().main.duration = 1f;
         PowerupButtonController button = SceneBuilder.Create<PowerupButtonController>("PowerupButton");
         EventManager.SendSwitchToRunning();
         EngineHost.RunFrames(2);
@@ -217,6 +220,47 @@ public class RunningTests : GameTest
         runner.transform.position = new Vector3(0f, 0f, -250f);
         EngineHost.RunFrames(2);
         Assert.True(far.IsSpawned());
+    }
+
+    [Fact]
+    public void GopherPopsOutNearTheRunnerAndGoesDownAfterItsDelay()
+    {
+        BuildRound();
+        GopherEnemyController gopher = SceneBuilder.Create<GopherEnemyController>("Gopher", typeof(GopherSoundController));
+        gopher.transform.position = new Vector3(0f, 0f, 20f);
+        GopherSoundController sound = gopher.GetComponent<GopherSoundController>();
+        AudioClip enter = new AudioClip(), exit = new AudioClip();
+        SceneBuilder.Set(sound, "enterSound", enter);
+        SceneBuilder.Set(sound, "exitSound", exit);
+        SceneBuilder.Set(gopher, "soundController", sound);
+        SceneBuilder.Set(gopher, "health", 1f);
+        SceneBuilder.Set(gopher, "attackRange", 60f);
+        SceneBuilder.Set(gopher, "disappearRange", 30f);
+        SceneBuilder.Set(gopher, "disappearDelay", 1f);
+        SceneBuilder.Set(gopher, "attackRate", 100f);
+        EventManager.SendSwitchToRunning();
+        EngineHost.RunFrames(2);
+
+        Assert.True(SceneBuilder.Get<Animator>(gopher, "gopherAnim").GetBool(Animator.StringToHash("Enter")));
+        Assert.Equal(1, runner.aggroCount);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(new[] { enter, exit, enter }, sound.audioSource.Played);
+    }
+
+    [Fact]
+    public void GophersRockHitsTheRunner()
+    {
+        BuildRound();
+        Resources.Add("Effects/Enemies/PRT_Gopher_Bomb_Explosion", Prefab("Boom", typeof(ParticleSystem)));
+        EnemyNinjaBehavior gopher = AddEnemy(EnemyNinjaBehavior.EnemyType.Gopher, new Vector3(0f, 0f, 150f));
+        gopher.projectileObject = Child(gopher.gameObject, "Rock");
+        gopher.projectileObject.AddComponent<SoundController>();
+        gopher.projectileObject.AddComponent<EnemyProjectile>().type = EnemyProjectile.ProjectileType.ROCK;
+        EventManager.SendSwitchToRunning();
+
+        Assert.True(EngineHost.RunUntil(() => RunnerHealth < runner.maxHealth, 180));
+        Assert.Equal(runner.maxHealth - 1, RunnerHealth);
+        Assert.False(gopher.projectileObject.activeSelf);
     }
 
     [Fact]
