@@ -70,9 +70,9 @@ public class EnemyChestButtonController : MonoBehaviour
         if (timeRem <= 0)
         {
             var enemies = DataStore.LocalPlayerData.CurrentEnemiesKilled;
-            // Reaching the required kills with no cooldown left makes the button openable even
-            // before a chest item exists in the inventory.
-            if (enemies >= DataStore.EnemyChestEnemiesRequired)
+            // Reaching the required kills with no cooldown left makes the button openable only
+            // once the chest item is present; until then the slider shows the kills.
+            if (enemies >= DataStore.EnemyChestEnemiesRequired && CheckChest())
             {
                 ShowUnlock();
                 return;
