@@ -91,9 +91,9 @@ public partial class AerialCameraPositionController : MonoBehaviour
         float yClamp = this.transform.position.y;
         float percent = 0.5f;
 
-        // This steps in 0.5-unit increments and only ends if the camera's forward vector points
-        // downward; a level or upward view never leaves the loop.
-        while (pos.y > yClamp)
+        // This steps in 0.5-unit increments along the camera's forward vector down to the camera's
+        // height; a level or upward view never gets there, so the target's own point is kept.
+        while (pos.y > yClamp && dir.y < 0)
         {
             pos = pos + percent * dir;
         }

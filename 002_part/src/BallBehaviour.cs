@@ -165,13 +165,13 @@ public partial class BallBehaviour : MonoBehaviour
 			int hitCount = Physics.RaycastNonAlloc(testRay, hits);
 			if (hitCount > 0)
 			{
-				int hitIndex = 1;
+				int hitIndex = 0;
 				int indexOfLowest = 0;
-				float minDist = hits[0].distance;
+				float minDist = Mathf.Infinity;
 				while (hitIndex < hitCount)
 				{
-					// The loop skips layer 9, but hit 0 is taken as the starting closest hit
-					// without that check, so the test below filters it out again.
+					// The loop skips layer 9; when every hit is on layer 9, hit 0 stays and the
+					// test below filters it out.
 					if (hits[hitIndex].distance < minDist && hits[hitIndex].transform.gameObject.layer != 9)
 					{
 						indexOfLowest = hitIndex;
@@ -232,11 +232,11 @@ public partial class BallBehaviour : MonoBehaviour
 						if(simulateRolling)
 						{
 							isRolling = true;
+                            if (BouncyBall) BouncyBall = false;
 						}
 						else
 						{
 							stepResult.shouldStop = true;
-                            if (BouncyBall) BouncyBall = false;
 						}
 					}
 				}
@@ -289,13 +289,15 @@ public partial class BallBehaviour : MonoBehaviour
 				MovingTerrainController movingTerrainController = hitInfo.collider.GetComponent<MovingTerrainController>();
 				if (movingTerrainController)
 				{
+					// A step is half its length of real time, so the steps of a frame carry the ball
+					// as far as the platform moves in that frame.
 					if (movingTerrainController.Forward)
 					{
-						pos += movingTerrainController.speed * movingTerrainController.direction * Time.deltaTime;
+						pos += movingTerrainController.speed * movingTerrainController.direction * (physicsStep / 2);
 					}
 					else
 					{
-						pos += movingTerrainController.speed * (movingTerrainController.direction * -1f) * Time.deltaTime;
+						pos += movingTerrainController.speed * (movingTerrainController.direction * -1f) * (physicsStep / 2);
 					}
 				}
 			}
@@ -526,6 +528,7 @@ public partial class BallBehaviour : MonoBehaviour
 		if(!inFlight)
 		{
 			inFlight = true;
+			onMovingPlatform = false;
 			velocity = CalculateStartingBallVelocity(power, direction);
 			// powerPercent only scales the loft, so a partial swing flies lower but keeps its
 			// forward speed.
@@ -587,6 +590,7 @@ public partial class BallBehaviour : MonoBehaviour
 		if(!inPut)
 		{
 			inPut = true;
+			onMovingPlatform = false;
 			isRolling = true;
 			// The putt skips flight and starts rolling right away, and the slice is added to it
 			// once instead of over time.

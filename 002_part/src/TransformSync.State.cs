@@ -6,9 +6,15 @@ using UnityEngine;
 public partial class TransformSync
 {
     /// <summary>
-    /// The position last sent; the local player sends again only once it is moveThreshold away.
+    /// The position last sent; the local player sends again once it is moveThreshold away or has
+    /// turned from lastRotation.
     /// </summary>
     Vector3 lastPosition;
+
+    /// <summary>
+    /// The rotation last sent, in Euler angles.
+    /// </summary>
+    Vector3 lastRotation;
 
     /// <summary>
     /// One received sample of a remote player.

@@ -80,12 +80,13 @@ public partial class TransformSync : MonoBehaviour
             
             
             
-            // Skips the send when the ninja moved less than moveThreshold, so a standing player
-            // sends nothing.
-            if (Vector3.Distance(pos, lastPosition) >= moveThreshold)
+            // Skips the send when the ninja moved less than moveThreshold and did not turn, so a
+            // still player sends nothing.
+            if (Vector3.Distance(pos, lastPosition) >= moveThreshold || rot != lastRotation)
             {
                 NetworkPlayer.LocalNetworkPlayer.CmdSyncTransform(pos, rot);
                 lastPosition = pos;
+                lastRotation = rot;
             }
         }
     }

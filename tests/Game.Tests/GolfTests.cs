@@ -199,6 +199,71 @@ public class GolfTests : GameTest
     }
 
     [Fact]
+    public void AerialViewResetsToATargetAboveItWhileTheCameraLooksLevel()
+    {
+        GolfHole hole = BuildHole(Tee);
+        AerialCameraPositionController aerial = SceneBuilder.Create<AerialCameraPositionController>("AerialCamera");
+        aerial.target = new GameObject("Target");
+        aerial.target.transform.position = new Vector3(0f, 20f, 100f);
+        hole.Golf.aerialCamera = aerial;
+        EngineHost.RunFrames(2);
+        hole.Golf.SetAerialView(true);
+
+        // The reset runs on a thread of its own, so a reset that never returns fails the test.
+        var reset = new System.Threading.Thread(aerial.ResetToTarget) { IsBackground = true };
+        reset.Start();
+        Assert.True(reset.Join(2000));
+        Assert.True(EngineHost.RunUntil(() => Vector3.Distance(aerial.transform.position, aerial.target.transform.position) < 5f, 60 * 5));
+    }
+
+    [Fact]
+    public void ShotLandsOnTheGroundUnderALayer9BoardAndAimingLeavesTheBallBouncyUntilItRolls()
+    {
+        GolfHole hole = BuildHole(Tee);
+        EngineHost.RunFrames(2);
+        hole.Ball.ActivateBouncyBall();
+        // A short aim's predicted landing is soft.
+        hole.Ball.PredictFirstBounce(0.1f, Vector3.forward);
+        Assert.True(hole.Ball.BouncyBall);
+        Vector3 landing = hole.Ball.PredictFirstBounce(0.6f, Vector3.forward);
+        // A thin layer-9 board lies over the landing spot.
+        var board = new GameObject("Board", typeof(BoxCollider)) { layer = 9 };
+        board.transform.position = new Vector3(landing.x, 0.005f, landing.z);
+        board.GetComponent<BoxCollider>().size = new Vector3(40f, 0.01f, 40f);
+
+        hole.Golf.StartShot(1f, 0f);
+        Assert.True(EngineHost.RunUntil(() => !hole.Ball.InFlight(), 60 * 60));
+
+        Assert.Equal(0.5f, hole.Ball.transform.position.y, 1);
+        Assert.False(hole.Ball.BouncyBall);
+    }
+
+    [Fact]
+    public void PuttsOnAMovingPlatformRollWithIt()
+    {
+        // A platform sliding sideways under the tee; the second putt starts from a ball riding it.
+        GolfHole hole = BuildHole(Tee + Vector3.up);
+        var platform = new GameObject("Platform", typeof(BoxCollider));
+        platform.transform.position = new Vector3(0f, 0.5f, 40f);
+        platform.GetComponent<BoxCollider>().size = new Vector3(60f, 1f, 100f);
+        MovingTerrainController moving = platform.AddComponent<MovingTerrainController>();
+        moving.direction = Vector3.right;
+        moving.speed = 5f;
+        moving.travelTime = 100f;
+        EngineHost.RunFrames(2);
+        hole.Golf.SelectClub(ClubType.Putter);
+
+        for (int putt = 0; putt < 2; putt++)
+        {
+            float offset = hole.Ball.transform.position.x - platform.transform.position.x;
+            hole.Golf.StartShot(1f, 0f);
+            Assert.True(EngineHost.RunUntil(() => !hole.Ball.InPut(), 60 * 10));
+            EngineHost.RunFrames(10);
+            Assert.InRange(hole.Ball.transform.position.x - platform.transform.position.x, offset - 0.3f, offset + 0.3f);
+        }
+    }
+
+    [Fact]
     public void WindCarriesTheFlightSidewaysAndAWindResistBallLess()
     {
         float still = DriveAcross(0f, null);

@@ -107,7 +107,7 @@ public class MultiplayerTests : GameTest
         (ClientConnection connection, NetworkPlayer player) = JoinMatch();
         player.RpcSetGameMode(NinjaGameMode.Golf, 0, 0f, 0f);
         GolfNinjaBehavior golfNinja = player.GetComponentInChildren<GolfNinjaBehavior>();
-        golfNinja.transform.position = new Vector3(2f, 0f, 1f);
+        golfNinja.parent.transform.position = new Vector3(2f, 0f, 1f);
 
         EngineHost.RunSeconds(0.3f);
 
@@ -115,6 +115,12 @@ public class MultiplayerTests : GameTest
         // The command's body is the match server's, so the sent position is read where TransformSync keeps it.
         FieldInfo sent = typeof(TransformSync).GetField("lastPosition", BindingFlags.Instance | BindingFlags.NonPublic);
         Assert.Equal(golfNinja.transform.position, sent.GetValue(player.GetComponent<TransformSync>()));
+
+        // Aiming turns the golfer in place, and the turn is sent too.
+        golfNinja.parent.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        EngineHost.RunSeconds(0.3f);
+        FieldInfo sentRotation = typeof(TransformSync).GetField("lastRotation", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal(golfNinja.parent.transform.rotation.eulerAngles, sentRotation.GetValue(player.GetComponent<TransformSync>()));
     }
 
     [Fact]
