@@ -26,12 +26,14 @@ public class HoleSoundController : SoundController
     }
 
     /// <summary>
-    /// Adds a new AudioSource every call, so calling it again leaves the earlier looping source
-    /// running.
+    /// Adds the looping source on the first call; later calls play the same source again.
     /// </summary>
     public void PlayHoleAmbiance()
     {
-        holeAmbianceSource = gameObject.AddComponent<AudioSource>();
+        if (!holeAmbianceSource)
+        {
+            holeAmbianceSource = gameObject.AddComponent<AudioSource>();
+        }
         holeAmbianceSource.loop = true;
         holeAmbianceSource.playOnAwake = false;
         holeAmbianceSource.clip = holeAmbiance;

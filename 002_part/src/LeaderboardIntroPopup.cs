@@ -63,11 +63,11 @@ public class LeaderboardIntroPopup : MonoBehaviour
 
                 RectTransform contentRT = leaderboardContentParent.GetComponent<RectTransform>();
                 Vector2 ctp = contentRT.anchoredPosition;
-                float halfViewportHeight = scrollTarget.sizeDelta.y;
+                float halfViewportHeight = scrollRect.GetComponent<RectTransform>().rect.height / 2;
 
                 // Content offset is the gap between content and target in the scroll view's space,
-                // less half of the value taken from the target's height.
-                ctp.y = (scrollRect.transform.InverseTransformPoint(contentRT.position).y - scrollRect.transform.InverseTransformPoint(scrollTarget.position).y) - halfViewportHeight / 2;
+                // less half the scroll view's height, so the target sits in the middle of the view.
+                ctp.y = (scrollRect.transform.InverseTransformPoint(contentRT.position).y - scrollRect.transform.InverseTransformPoint(scrollTarget.position).y) - halfViewportHeight;
                 contentRT.anchoredPosition = ctp;
             }
         });

@@ -198,6 +198,9 @@ public class RankPopupController : MonoBehaviour
 	/// </summary>
 	private void LoadLeaderboard( Button source, LeaderboardData.LeaderboardType leaderboardType )
     {
+        // Only one request at once, so the selection stays with the data on show
+        if( waitingForDataLoad ) return;
+
         currentLeaderboardType = leaderboardType;
         selectedHoleButton = source;
 
@@ -220,18 +223,21 @@ public class RankPopupController : MonoBehaviour
 
 	public void OnGlobalLeaderboardClicked( Button source )
 	{
+		if( waitingForDataLoad ) return;
 		selectedLeaderboardButton = source;
 		LoadLeaderboard(selectedHoleButton, LeaderboardData.LeaderboardType.Global);
 	}
 
 	public void OnFriendLeaderboardClicked( Button source )
 	{
+		if( waitingForDataLoad ) return;
 		selectedLeaderboardButton = source;
 		LoadLeaderboard( selectedHoleButton, LeaderboardData.LeaderboardType.Friend );
 	}
 
 	public void OnYouLeaderboardClicked( Button source )
 	{
+		if( waitingForDataLoad ) return;
 		selectedLeaderboardButton = source;
 		LoadLeaderboard( selectedHoleButton, LeaderboardData.LeaderboardType.Local );
 	}
