@@ -42,6 +42,18 @@ public class EndRoundTests : GameTest
     }
 
     /// <summary>
+    /// Logs in with a finished round on record: its course, strokes and kills, and the local player.
+    /// </summary>
+    private void LogInAfterRound(string course, int strokes, int kills)
+    {
+        boot = LogIn();
+        boot.MainController.SetCourseInfo(0, 1, course, Par, 0, 0);
+        boot.MainController.SetRewardInfo(strokes, kills, 60f);
+        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
+        new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController));
+    }
+
+    /// <summary>
     /// The results sub-scene's objects; gives its controller once the results have slid in and
     /// brought in the chest.
     /// </summary>
@@ -162,13 +174,9 @@ public class EndRoundTests : GameTest
     [InlineData(5, false)]
     public void StarsThatReachTheThresholdEarnAStarChestThatIsInTheInventoryAfter(int strokes, bool earned)
     {
-        boot = LogIn();
+        LogInAfterRound("Bamboo Forest", strokes, 0);
         CloudScriptFunctions.GiveStars(9, result => DataStore.LocalPlayerData.CurrentStars = result.starCount, null);
         EngineHost.RunFrames(2);
-        boot.MainController.SetCourseInfo(0, 1, "Bamboo Forest", Par, 0, 0);
-        boot.MainController.SetRewardInfo(strokes, 0, 60f);
-        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
-        new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController));
         boot.MainController.TransitionToGolf();
         boot.MainController.TransitionToVictory();
 
@@ -187,11 +195,7 @@ public class EndRoundTests : GameTest
     [Fact]
     public void KilledEnemiesThenEarnedStarsFlyToTheChestAndFillItsSlider()
     {
-        boot = LogIn();
-        boot.MainController.SetCourseInfo(0, 1, "Test Hole", Par, 0, 0);
-        boot.MainController.SetRewardInfo(Par - 1, 2, 60f);
-        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
-        new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController));
+        LogInAfterRound("Test Hole", Par - 1, 2);
         EndGameController end = ResultsScene();
         end.enemyKillPrefab = new GameObject("EnemyPrefab", typeof(EnemyKillController));
         end.starPrefab = new GameObject("StarPrefab", typeof(EndgameStarController));
@@ -215,11 +219,7 @@ public class EndRoundTests : GameTest
     [Fact]
     public void ResultsStillSlideInWhenTheBackendRefusesTheKillsAndTheStars()
     {
-        boot = LogIn();
-        boot.MainController.SetCourseInfo(0, 1, "Test Hole", Par, 0, 0);
-        boot.MainController.SetRewardInfo(Par - 1, 2, 60f);
-        SceneBuilder.Create<GamePlayerManager>("GamePlayerManager");
-        new GameObject("Player", typeof(GamePlayer), typeof(GameStatsController));
+        LogInAfterRound("Test Hole", Par - 1, 2);
         // The backend loses the session, so updateKillChest and giveStars both answer an error.
         PlayFabBackend.Reset();
 
