@@ -17,13 +17,10 @@ namespace TelreRex.Data
         public float AbilityRange;
 
         public Ball() {}
-        /// <summary>
-        /// The abilityValue argument is stored as AbilityPower.
-        /// </summary>
-        public Ball(BallAbilities ballAbility, float abilityValue, float abilityRange)
+        public Ball(BallAbilities ballAbility, float abilityPower, float abilityRange)
         {
             BallAbility = ballAbility;
-            AbilityPower = abilityValue;
+            AbilityPower = abilityPower;
             AbilityRange = abilityRange;
         }
     }

@@ -17,14 +17,10 @@ namespace TelreRex.Data
         public bool Unlocking; // whether this chest has been unlocked yet or not
 
         public Chest() {}
-        /// <summary>
-        /// The unlocked argument sets Unlocking, meaning an unlock is under way, not that the chest
-        /// is open.
-        /// </summary>
-        public Chest(int minutes, bool unlocked)
+        public Chest(int minutes, bool unlocking)
         {
             MinutesToOpen = minutes;
-            Unlocking = unlocked;
+            Unlocking = unlocking;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using TelreRex.IAP;
 
 namespace TelreRex.IAP
 {
