@@ -132,7 +132,7 @@ public class NetworkPlayer : NetworkBehaviour
             gameController.IncOpNinjasKilled();
         }
         GameStatusBarController gameStatusBarController = FindObjectOfType<GameStatusBarController>();
-        if ((bool)gameStatusBarController)
+        if (gameStatusBarController)
         {
             gameStatusBarController.UpdatePlayerStrokes(player.GetPlayerNumber(),strokes);
         }
