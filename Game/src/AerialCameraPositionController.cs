@@ -89,13 +89,13 @@ public partial class AerialCameraPositionController : MonoBehaviour
         Vector3 pos = target.transform.position;
         Vector3 dir = Camera.main.transform.forward;
         float yClamp = this.transform.position.y;
-        float percent = 0.5f;
+        float stepLength = 0.5f;
 
         // This steps in 0.5-unit increments along the camera's forward vector down to the camera's
         // height; a level or upward view never gets there, so the target's own point is kept.
         while (pos.y > yClamp && dir.y < 0)
         {
-            pos = pos + percent * dir;
+            pos = pos + stepLength * dir;
         }
         resetPosition = pos;
 
@@ -112,9 +112,9 @@ public partial class AerialCameraPositionController : MonoBehaviour
         // Example: halfway there it moves 2000 units per second.
         float percentOfDistance = Vector3.Distance(this.transform.position, this.resetPosition) / resetDistance;
 
-        float distRemaining = resetSpeed * percentOfDistance * 2;
+        float speed = resetSpeed * percentOfDistance * 2;
 
-        cameraPos = Vector3.MoveTowards(cameraPos, resetPosition, distRemaining * Time.deltaTime);
+        cameraPos = Vector3.MoveTowards(cameraPos, resetPosition, speed * Time.deltaTime);
 
         // Stops the reset within 5 units, since the slowing speed would otherwise take a long time
         // to reach the exact point.
