@@ -127,7 +127,7 @@ public class DebugClubSelect : MonoBehaviour
     /// </summary>
     public void SetOfflineClubs()
     {
-        GolfController gc = GamePlayerManager.LocalPlayer.GolfController;
+        GolfController golfController = GamePlayerManager.LocalPlayer.GolfController;
 
         // Placeholders are stored in the fields, so a later call reuses them until a real club
         // replaces them.
@@ -161,7 +161,7 @@ public class DebugClubSelect : MonoBehaviour
             putter = new GolfClub("Offline Putter", ClubType.Putter, 1, 1, 1, 1, 1, 0, 0);
         }
 
-        gc.SetDebugGolfClubs(driver, wood, iron, ninjaIron, wedge, putter);
+        golfController.SetDebugGolfClubs(driver, wood, iron, ninjaIron, wedge, putter);
     }
 
     /// <summary>
