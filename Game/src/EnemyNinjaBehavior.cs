@@ -191,12 +191,12 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
         bAttacked = false;
     }
 
-    private void SetAnimState(AnimState s, float b = 0.02f)
+    private void SetAnimState(AnimState s, float blend = 0.02f)
     {
         if (animState != s)
         {
             animState = s;
-            CrossFadeToNewAnim(s, b);
+            CrossFadeToNewAnim(s, blend);
         }
     }
 
@@ -792,14 +792,14 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
         }
     }
 
-    public void TakeDamage(Vector3 d, float a, bool force=false)
+    public void TakeDamage(Vector3 d, float amount, bool force=false)
     {
-        Debug.Log("Take Damage: " + a);
+        Debug.Log("Take Damage: " + amount);
 
-        // The floating number shows the player's DealDamage value, not a; for falls and forced
+        // The floating number shows the player's DealDamage value, not amount; for falls and forced
         // kills the two differ.
         FindObjectOfType<FloatingTextController>().AddDamageNumbers(gameObject, (int)runNinja.DealDamage());
-        currentHealth -= a;
+        currentHealth -= amount;
 
         if (force)
         {

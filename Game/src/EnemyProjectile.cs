@@ -97,9 +97,9 @@ public partial class EnemyProjectile : MonoBehaviour
 			if (velocity.y < 0f)
 			{
 				RaycastHit groundHit;
-				int i = 1 << 8; // ground layer
+				int groundLayerMask = 1 << 8; // ground layer
 				// A bounce happens only when ground on layer 8 lies within 6 units below.
-				if (Physics.Raycast(projPos, Vector3.down, out groundHit, Mathf.Infinity, i) && groundHit.distance < 6f)
+				if (Physics.Raycast(projPos, Vector3.down, out groundHit, Mathf.Infinity, groundLayerMask) && groundHit.distance < 6f)
 				{
 					bounces++;
 					velocity = Vector3.Reflect(velocity, groundHit.normal);

@@ -97,9 +97,9 @@ public class GopherEnemyController : EnemyController
 
 		// Ratio of distance to attack range, e.g. 30 of 60 gives 0.5, which halves the bomb's
 		// forward speed.
-		float distanceToPlayer = DistanceToPlayer / Range;
+		float distanceRatio = DistanceToPlayer / Range;
 
-		bomb.GetComponent<GopherBombController>().SetVelocityMod(distanceToPlayer);
+		bomb.GetComponent<GopherBombController>().SetVelocityMod(distanceRatio);
 
 		soundController.PlayThrow();
 		// About a 30% chance of a taunt sound with each throw.
