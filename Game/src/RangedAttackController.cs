@@ -22,7 +22,7 @@ public class RangedAttackController : MonoBehaviour
 	/// </summary>
 	private int _maxCharges;
 	private List<EnemyNinjaBehavior> _enemies;
-	private List<EnemyController> _moreEnemies;
+	private List<EnemyController> _enemyControllers;
 	private GameObject _currentTarget;
 	private GameObject _currentWeaponPrefab;
 	public bool HasTarget { get; private set; }
@@ -57,7 +57,7 @@ public class RangedAttackController : MonoBehaviour
 	    _currentWeaponPrefab = Resources.Load<GameObject>("WeaponModels/" + _weapon.CatalogData.ItemId);
 
 	    // Snapshot at Start; EnemyController instances spawned later are never scanned.
-	    _moreEnemies = FindObjectsOfType<EnemyController>().ToList();
+	    _enemyControllers = FindObjectsOfType<EnemyController>().ToList();
     }
 
     void Update()
@@ -176,7 +176,7 @@ public class RangedAttackController : MonoBehaviour
 	    
 	    
 	    // The second list can still replace a target picked from the first list if it is closer.
-	    foreach (var enemy in _moreEnemies)
+	    foreach (var enemy in _enemyControllers)
 	    {
 		    float dist = Vector3.Distance(_transform.position, enemy.transform.position);
 		    if (enemy.IsDead)

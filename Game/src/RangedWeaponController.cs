@@ -15,8 +15,8 @@ public abstract class RangedWeaponController : MonoBehaviour
 	/// A hit registers within 5 units of the target's aim point.
 	/// </summary>
 	private const float DamageRange = 5f;
-	private EnemyNinjaBehavior _behave;
-	private EnemyController _con;
+	private EnemyNinjaBehavior _enemyBehavior;
+	private EnemyController _enemyController;
 	public float WeaponRange
 	{
 		get { return _weapon.CatalogData.Range; }
@@ -51,8 +51,8 @@ public abstract class RangedWeaponController : MonoBehaviour
     {
 	    SetWeapon(weapon);
 	    SetTarget(target.transform);
-	    _behave = target.GetComponent<EnemyNinjaBehavior>();
-	    _con = target.GetComponent<EnemyController>();
+	    _enemyBehavior = target.GetComponent<EnemyNinjaBehavior>();
+	    _enemyController = target.GetComponent<EnemyController>();
     }
     
     private void SetWeapon(InventoryItem<RangedWeapon> weapon)
@@ -83,14 +83,14 @@ public abstract class RangedWeaponController : MonoBehaviour
 	    {
 		    // Enemy types are checked in order; a target with both components takes
 		    // EnemyNinjaBehavior damage only.
-		    if (_behave != null)
+		    if (_enemyBehavior != null)
 		    {
-			    _behave.TakeDamage(_transform.position, _weapon.CatalogData.Damage, false);
+			    _enemyBehavior.TakeDamage(_transform.position, _weapon.CatalogData.Damage, false);
 		    }
 
-		    else if (_con != null)
+		    else if (_enemyController != null)
 		    {
-			    _con.TakeDamage(_transform.position, _weapon.CatalogData.Damage);
+			    _enemyController.TakeDamage(_transform.position, _weapon.CatalogData.Damage);
 		    }
 		    // The projectile is destroyed on arrival even when the target has neither component.
 		    Destroy(gameObject);

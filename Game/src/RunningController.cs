@@ -34,10 +34,10 @@ public class RunningController : MonoBehaviour
     /// A networked round's runner comes with the player's network object, not the scene, so the
     /// running player's runner is the one the enemies and pickups measure from.
     /// </summary>
-    public void SetRunNinja(RunningBehavior b)
+    public void SetRunNinja(RunningBehavior runner)
     {
-        runNinja = b;
-        ninjaRef = b.gameObject;
+        runNinja = runner;
+        ninjaRef = runner.gameObject;
     }
 
     void Update()
