@@ -727,7 +727,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
         {
 
             lungeTimer = lungeTime;
-            prepareAttackTimer = 1f;
+            prepareAttackTimer = prepareAttackTime;
             ApproachTarget(dif, 60);
             if (animState != AnimState.ATTACK)
             {
@@ -762,7 +762,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
     void Attack()
     {
         SetAnimState(AnimState.ATTACK);
-        prepareAttackTimer = 1f;
+        prepareAttackTimer = prepareAttackTime;
 
         if (soundController)
         {
@@ -977,7 +977,7 @@ public partial class EnemyNinjaBehavior : MonoBehaviour
         {
 
             lungeTimer = lungeTime;
-            prepareAttackTimer = 1f;
+            prepareAttackTimer = prepareAttackTime;
             ApproachTarget(dif, 60);
         }
 
