@@ -72,7 +72,7 @@ public class VStickController : MonoBehaviour {
 				}
 				else
 				{
-					touchpoint.transform.position = (Vector2)((Vector2)Input.mousePosition - centerPoint).normalized * (wholeStick.GetComponent<RectTransform>().rect.width / 2) + centerPoint;
+					touchpoint.transform.position = ((Vector2)Input.mousePosition - centerPoint).normalized * (wholeStick.GetComponent<RectTransform>().rect.width / 2) + centerPoint;
 				}
 			}
 		}
