@@ -454,7 +454,7 @@ public static class CloudScriptFunctions
 
                     foreach (var clubItem in DataStore.LocalPlayerData.Inventory.Clubs)
                     {
-                        if (((Item)clubItem.CatalogData).ItemId == itemId)
+                        if (clubItem.CatalogData.ItemId == itemId)
                         {
                             // An item with no custom data or no "Level" entry is treated as level
                             // 1, the level every unlock starts at.
@@ -482,7 +482,7 @@ public static class CloudScriptFunctions
 
                     foreach(var weaponItem in DataStore.LocalPlayerData.Inventory.Weapons)
                     {
-                        if(((Item)weaponItem.CatalogData).ItemId == itemId)
+                        if(weaponItem.CatalogData.ItemId == itemId)
                         {
                             weaponItem.InstanceData.CustomData ??= new Dictionary<string, string>();
                             if (weaponItem.InstanceData.CustomData.TryGetValue("Level", out string lvl))
@@ -507,7 +507,7 @@ public static class CloudScriptFunctions
 
                     foreach (var weaponItem in DataStore.LocalPlayerData.Inventory.RangedWeapons)
                     {
-                        if (((Item)weaponItem.CatalogData).ItemId == itemId)
+                        if (weaponItem.CatalogData.ItemId == itemId)
                         {
                             // A missing CustomData dictionary is seeded at level 1.
                             if(weaponItem.InstanceData.CustomData == null)
@@ -542,7 +542,7 @@ public static class CloudScriptFunctions
             {
                 // Only the first shard stack whose ItemId matches is reduced, by the full shard
                 // cost.
-                if(((Item)shardItem.CatalogData).ItemId == shardId)
+                if(shardItem.CatalogData.ItemId == shardId)
                 {
                     shardItem.InstanceData.RemainingUses = shardItem.InstanceData.RemainingUses - shardCost;
                     break;
