@@ -22,12 +22,10 @@ public class DailyChallengeData
 
     public static DailyChallengeData CreateFromJson(string json)
     {
-        DailyChallengeData iapData = new DailyChallengeData()
+        return new DailyChallengeData()
         {
             DailyChallenges = JsonConvert.DeserializeObject<List<DailyChallenge>>(json)
         };
-
-        return iapData;
     }
 
     /// <summary>

@@ -266,14 +266,13 @@ public static class LevelInfo
         int level = GetItemLevel(rangedWeapon.InstanceData);
 
 
-        RangedWeaponStats stats = new RangedWeaponStats(rangedWeapon.CatalogData.Damage,
+        return new RangedWeaponStats(rangedWeapon.CatalogData.Damage,
                                                               rangedWeapon.CatalogData.Speed,
                                                               rangedWeapon.CatalogData.Range,
                                                               rangedWeapon.CatalogData.Cooldown,
                                                               rangedWeapon.CatalogData.Charges,
                                                               rangedWeapon.CatalogData.SpecialProperty,
                                                               rangedWeapon.CatalogData.SpValue);
-        return stats;
     }
 
     public static RangedWeaponStats GetRangedWeaponLevelUpStats(InventoryItem<RangedWeapon> rangedWeapon,
@@ -282,14 +281,13 @@ public static class LevelInfo
         int level = GetItemLevel(rangedWeapon.InstanceData);
 
 
-        RangedWeaponStats stats = new RangedWeaponStats(rangedWeapon.CatalogData.Damage,
+        return new RangedWeaponStats(rangedWeapon.CatalogData.Damage,
                                                               rangedWeapon.CatalogData.Speed,
                                                               rangedWeapon.CatalogData.Range,
                                                               rangedWeapon.CatalogData.Cooldown,
                                                               rangedWeapon.CatalogData.Charges,
                                                               rangedWeapon.CatalogData.SpecialProperty,
                                                               rangedWeapon.CatalogData.SpValue);
-        return stats;
     }
     #endregion
 
