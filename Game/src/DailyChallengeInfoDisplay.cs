@@ -44,19 +44,19 @@ public class DailyChallengeInfoDisplay : MonoBehaviour
 
             // Offset added to the leaderboard position when building the shown rank; it starts at
             // 1 and drops to 0 once a zero-score entry has been seen.
-            int isFirstPlayerIndex = 1;
+            int positionOffset = 1;
             foreach (var entry in entries)
             {
                 var isLocalPlayer = entry.PlayFabId == PlayFabManager.PlayFabId;
                 if (entry.StatValue == 0)
                 {
-                    isFirstPlayerIndex = 0;
+                    positionOffset = 0;
                 }
 
                 // Players with a zero score get no row.
                 if (entry.StatValue != 0)
                 {
-                    CreatePlayerRanking(entry.Position + isFirstPlayerIndex, entry.DisplayName, entry.StatValue, isLocalPlayer);
+                    CreatePlayerRanking(entry.Position + positionOffset, entry.DisplayName, entry.StatValue, isLocalPlayer);
                 }
             }
         });
@@ -64,14 +64,14 @@ public class DailyChallengeInfoDisplay : MonoBehaviour
 
     private void CreatePlayerRanking(int rank, string playerName, int score, bool isPlayer)
     {
-        var leaderboard = Instantiate(leaderboardEntry, leaderboardContentParent);
-        leaderboard.Rank = rank;
-        leaderboard.PlayerName = playerName;
-        leaderboard.Score = score;
+        var entry = Instantiate(leaderboardEntry, leaderboardContentParent);
+        entry.Rank = rank;
+        entry.PlayerName = playerName;
+        entry.Score = score;
 
         if (isPlayer)
         {
-            leaderboard.SetPlayerHighlight();
+            entry.SetPlayerHighlight();
         }
     }
 }

@@ -62,13 +62,13 @@ public class LeaderboardIntroPopup : MonoBehaviour
                 Canvas.ForceUpdateCanvases();
 
                 RectTransform contentRT = leaderboardContentParent.GetComponent<RectTransform>();
-                Vector2 ctp = contentRT.anchoredPosition;
+                Vector2 contentPosition = contentRT.anchoredPosition;
                 float halfViewportHeight = scrollRect.GetComponent<RectTransform>().rect.height / 2;
 
                 // Content offset is the gap between content and target in the scroll view's space,
                 // less half the scroll view's height, so the target sits in the middle of the view.
-                ctp.y = (scrollRect.transform.InverseTransformPoint(contentRT.position).y - scrollRect.transform.InverseTransformPoint(scrollTarget.position).y) - halfViewportHeight;
-                contentRT.anchoredPosition = ctp;
+                contentPosition.y = (scrollRect.transform.InverseTransformPoint(contentRT.position).y - scrollRect.transform.InverseTransformPoint(scrollTarget.position).y) - halfViewportHeight;
+                contentRT.anchoredPosition = contentPosition;
             }
         });
     }
@@ -78,15 +78,15 @@ public class LeaderboardIntroPopup : MonoBehaviour
     /// </summary>
     void CreatePlayerRanking(int rank, string playerName, int score, bool isPlayer)
     {
-        LeaderboardEntry b = Instantiate(leaderboardEntry, leaderboardContentParent);
-        b.Rank = rank;
-        b.PlayerName = playerName;
-        b.Score = score;
+        LeaderboardEntry entry = Instantiate(leaderboardEntry, leaderboardContentParent);
+        entry.Rank = rank;
+        entry.PlayerName = playerName;
+        entry.Score = score;
 
         if(isPlayer)
         {
-            b.SetPlayerHighlight();
-            scrollTarget = b.GetComponent<RectTransform>();
+            entry.SetPlayerHighlight();
+            scrollTarget = entry.GetComponent<RectTransform>();
         }
     }
 

@@ -48,8 +48,8 @@ public class RankPopupController : MonoBehaviour
         // Instantiate new entry if not already existing
         if( !leaderboardEntries.ContainsKey( rank ) )
         {
-            GameObject rew = Instantiate(playerRankingPrefab, content);
-            entry = rew.GetComponent<LeaderboardEntry>();
+            GameObject row = Instantiate(playerRankingPrefab, content);
+            entry = row.GetComponent<LeaderboardEntry>();
             leaderboardEntries.Add( rank, entry );
         }
         else
@@ -141,7 +141,7 @@ public class RankPopupController : MonoBehaviour
             PlayerLeaderboardEntry playerEntry = leaderboardData.GetSnapshotScore( key, currentLeaderboardType );
             // Positions from PlayFab start at zero, so one is added for display; once a zero score
             // appears the offset drops to zero for the remaining entries.
-            int skipValue = 1;
+            int positionOffset = 1;
 
 
             foreach( PlayerLeaderboardEntry e in result)
@@ -156,14 +156,14 @@ public class RankPopupController : MonoBehaviour
 						isNewBest = true;
                     }
                 }
-				// Zero scores are not shown, but they still change skipValue for the entries after
+				// Zero scores are not shown, but they still change positionOffset for the entries after
 				// them.
 				if (e.StatValue == 0) {
-					skipValue = 0;
+					positionOffset = 0;
 				}
 				// Only entries with a score are shown
 				if (e.StatValue != 0) {
-					CreatePlayerRanking( e.Position + skipValue, e.DisplayName, e.StatValue, isPlayer, isNewBest );
+					CreatePlayerRanking( e.Position + positionOffset, e.DisplayName, e.StatValue, isPlayer, isNewBest );
 				}
             }
             loadingScrim.SetActive( false );
