@@ -547,8 +547,8 @@ public class PlayFabManager : MonoBehaviour
                 }
 
                 Debug.LogError("Your inventory is missing the default Katana. Add it in PlayFab!");
-                var defaultInventorySkin = new InventoryItem<Weapon>(weaponFromCatalog, new ItemInstance());
-                DataStore.LocalPlayerData.Inventory.CurrentWeapon = defaultInventorySkin;
+                var defaultInventoryWeapon = new InventoryItem<Weapon>(weaponFromCatalog, new ItemInstance());
+                DataStore.LocalPlayerData.Inventory.CurrentWeapon = defaultInventoryWeapon;
             }
         }
     }
@@ -594,8 +594,8 @@ public class PlayFabManager : MonoBehaviour
                 }
 
                 Debug.LogError("Your inventory is missing the default RW-Shuriken. Add it in PlayFab!");
-                var defaultInventorySkin = new InventoryItem<RangedWeapon>(weaponFromCatalog, new ItemInstance());
-                DataStore.LocalPlayerData.Inventory.CurrentRangedWeapon = defaultInventorySkin;
+                var defaultInventoryWeapon = new InventoryItem<RangedWeapon>(weaponFromCatalog, new ItemInstance());
+                DataStore.LocalPlayerData.Inventory.CurrentRangedWeapon = defaultInventoryWeapon;
             }
         }
     }
@@ -1485,13 +1485,13 @@ public class PlayFabManager : MonoBehaviour
 
         PlayFabClientAPI.GetPlayerStatistics(request, result =>
         {
-            var names = new Dictionary<string, int>();
+            var statValues = new Dictionary<string, int>();
             foreach(var stat in result.Statistics)
             {
-                names.Add(stat.StatisticName, stat.Value);
+                statValues.Add(stat.StatisticName, stat.Value);
             }
 
-            returnStats(names);
+            returnStats(statValues);
         }, error =>
         {
             Debug.LogError(error.GenerateErrorReport());
