@@ -14,16 +14,16 @@ public static class LevelInfo
         public int specialProperty;
         public float spValue;
 
-        public RangedWeaponStats(float d, float s, float r, float cool,
-            float c, int sp, float v)
+        public RangedWeaponStats(float damage, float speed, float range, float cooldown,
+            float charges, int specialProperty, float spValue)
         {
-            damage = d;
-            speed = s;
-            range = r;
-            cooldown = cool;
-            charges = c;
-            specialProperty = sp;
-            spValue = v;
+            this.damage = damage;
+            this.speed = speed;
+            this.range = range;
+            this.cooldown = cooldown;
+            this.charges = charges;
+            this.specialProperty = specialProperty;
+            this.spValue = spValue;
         }
 
     }

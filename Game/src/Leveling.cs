@@ -14,36 +14,36 @@ public static class Leveling
     /// </summary>
     public static int GetLevelFromExp(int exp)
     {
-        int l = 0;
+        int playerLevel = 0;
         if (exp < 30)
         {
-            l = 1;
+            playerLevel = 1;
         }
         else if (exp >= 30 && exp < 80)
         {
-            l = 2;
+            playerLevel = 2;
         }
         else
         {
 
-            // The loop stops before level 200, so exp at or above the level-199 threshold leaves l
-            // at 0.
+            // The loop stops before level 200, so exp at or above the level-199 threshold leaves
+            // playerLevel at 0.
             for (int level = 2; level < 200; level++)
             {
                 // Threshold for reaching level: (level-1)(level-2)*25 + 30. Example: level 3 needs
                 // 80 and level 4 needs 180.
-                int val = (level - 1) * (level - 2) * 25 + 30;
-                if (exp < val)
+                int threshold = (level - 1) * (level - 2) * 25 + 30;
+                if (exp < threshold)
                 {
                     // The first threshold above exp belongs to the next level, so the player is
                     // one level below it. Example: 100 exp stops at level 4 (180), giving 3.
-                    l = level - 1;
+                    playerLevel = level - 1;
                     break;
                     
                 }
             }
         }
-        return l;
+        return playerLevel;
     }
 
     /// <summary>

@@ -14,12 +14,12 @@ public class PlayerStats
     public float BallTraveled;
 
 
-    public PlayerStats(string name, int strokes, int ninjasKilled, int coinsCollected, float ball)
+    public PlayerStats(string name, int strokes, int ninjasKilled, int coinsCollected, float ballTraveled)
     {
         this.Name = name;
         this.Strokes = strokes;
         this.NinjasKilled = ninjasKilled;
         this.CoinsCollected = coinsCollected;
-        this.BallTraveled = ball;
+        this.BallTraveled = ballTraveled;
     }
 }
