@@ -46,10 +46,10 @@ public class ChestReward
         }
     }
 
-    public ChestReward(RewardType type, string id, int number, string instanceId = "")
+    public ChestReward(RewardType type, string id, int amount, string instanceId = "")
     {
         Type = type;
-        Amount = number;
+        Amount = amount;
         // CLUB and WEAPON only store the type and amount here, so Club and Weapon stay null for
         // these rewards.
         switch (type)

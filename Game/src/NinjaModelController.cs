@@ -37,46 +37,46 @@ public class NinjaModelController : MonoBehaviour
 
         if (clubSocket)
         {
-            GameObject obj = Resources.Load<GameObject>("ClubModels/" + clubInfo.ItemId);
+            GameObject clubPrefab = Resources.Load<GameObject>("ClubModels/" + clubInfo.ItemId);
 
             // With no model for the item, falls back to the default for its club type, then to a
             // generic default club.
-            if (!obj)
+            if (!clubPrefab)
             {
                 switch (clubInfo.ClubType)
                 {
                     case ClubType.Driver:
-                        obj = Resources.Load<GameObject>("ClubModels/DefaultDriver");
+                        clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultDriver");
                         break;
 
                     case ClubType.Wood:
-                        obj = Resources.Load<GameObject>("ClubModels/DefaultWood");
+                        clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultWood");
                         break;
 
                     case ClubType.Iron:
-                        obj = Resources.Load<GameObject>("ClubModels/DefaultIron");
+                        clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultIron");
                         break;
 
                     case ClubType.NinjaIron:
-                        obj = Resources.Load<GameObject>("ClubModels/DefaultNinjaIron");
+                        clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultNinjaIron");
                         break;
 
                     case ClubType.Wedge:
-                        obj = Resources.Load<GameObject>("ClubModels/DefaultWedge");
+                        clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultWedge");
                         break;
 
                     case ClubType.Putter:
-                        obj = Resources.Load<GameObject>("ClubModels/DefaultPutter");
+                        clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultPutter");
                         break;
                 }
 
-                if (!obj)
+                if (!clubPrefab)
                 {
-                    obj = Resources.Load<GameObject>("ClubModels/DefaultClub");
+                    clubPrefab = Resources.Load<GameObject>("ClubModels/DefaultClub");
                 }
             }
 
-            currentClubModel = Instantiate(obj, clubSocket, false);
+            currentClubModel = Instantiate(clubPrefab, clubSocket, false);
         }
     }
 
@@ -101,10 +101,10 @@ public class NinjaModelController : MonoBehaviour
 
         if (weaponSocket)
         {
-            GameObject obj = Resources.Load<GameObject>("WeaponModels/" + weapon.ItemId);
+            GameObject weaponPrefab = Resources.Load<GameObject>("WeaponModels/" + weapon.ItemId);
             // The weapon is stored in currentClubModel, so the next SetClub or SetWeapon destroys
             // it through that field.
-            currentClubModel = Instantiate(obj, weaponSocket, false);
+            currentClubModel = Instantiate(weaponPrefab, weaponSocket, false);
         }
     }
 

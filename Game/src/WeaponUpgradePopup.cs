@@ -129,8 +129,8 @@ public class WeaponUpgradePopup : MonoBehaviour
 
     public void EquipWeapon()
     {
-        MainMenuController m = FindObjectOfType<MainMenuController>();
+        MainMenuController mainMenu = FindObjectOfType<MainMenuController>();
         // Equipping goes through the comparison popup rather than saving here.
-        m.CompareWeapons( _weapon );
+        mainMenu.CompareWeapons( _weapon );
     }
 }
