@@ -28,8 +28,7 @@ public class SkinScreenController : MonoBehaviour
         var ownedSkinCatalogItems = new List<NinjaSkin>();
         foreach (var ownedSkin in ownedSkins)
         {
-            var skinInventoryItem = Instantiate(skinPrefab, skinContainer);
-            var skinObject = skinInventoryItem.GetComponent<SkinController>();
+            var skinObject = Instantiate(skinPrefab, skinContainer).GetComponent<SkinController>();
             skinObject.SetSkin(ownedSkin, false);
             skins.Add(skinObject);
             ownedSkinCatalogItems.Add(ownedSkin.CatalogData);
