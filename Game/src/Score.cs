@@ -16,20 +16,20 @@ public static class Score
     /// </summary>
     public static int GetStrokesScore(int strokes, int par)
     {
-        int stroke = strokes - par;
-        if (stroke == 1)
+        int overPar = strokes - par;
+        if (overPar == 1)
         {
             return 25;
         }
-        if (stroke == 0)
+        if (overPar == 0)
         {
             return 50;
         }
-        if (stroke == -1)
+        if (overPar == -1)
         {
             return 150;
         }
-        if (stroke <= -2)
+        if (overPar <= -2)
         {
             return 250;
         }
