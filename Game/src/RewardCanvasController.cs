@@ -72,8 +72,7 @@ public class RewardCanvasController : MonoBehaviour
         _mainController = FindObjectOfType<MainController>();
         _timeline = transform.parent.GetComponent<PlayableDirector>();
 
-        GamePlayer gp = GamePlayerManager.LocalPlayer;
-        _gameStatsController = gp.GameStats;
+        _gameStatsController = GamePlayerManager.LocalPlayer.GameStats;
         
         SetupSequence1();
         SetupSequence2();

@@ -6,8 +6,7 @@ public static class Score
         int strokeScore = GetStrokesScore(strokes, par);
         int timeScore = GetTimeScore(secondsElasped);
         int enemyScore = GetEnemyScore(kills);
-        int total = strokeScore + timeScore + enemyScore;
-        return total;
+        return strokeScore + timeScore + enemyScore;
     }
 
     /// <summary>
