@@ -6,8 +6,7 @@ public static class Score
         int strokeScore = GetStrokesScore(strokes, par);
         int timeScore = GetTimeScore(secondsElasped);
         int enemyScore = GetEnemyScore(kills);
-        int total = strokeScore + timeScore + enemyScore;
-        return total;
+        return strokeScore + timeScore + enemyScore;
     }
 
     /// <summary>
@@ -16,20 +15,20 @@ public static class Score
     /// </summary>
     public static int GetStrokesScore(int strokes, int par)
     {
-        int stroke = strokes - par;
-        if (stroke == 1)
+        int overPar = strokes - par;
+        if (overPar == 1)
         {
             return 25;
         }
-        if (stroke == 0)
+        if (overPar == 0)
         {
             return 50;
         }
-        if (stroke == -1)
+        if (overPar == -1)
         {
             return 150;
         }
-        if (stroke <= -2)
+        if (overPar <= -2)
         {
             return 250;
         }
